@@ -1,0 +1,91 @@
+using UnityEngine; 
+
+/// <summary>
+/// Archer-like hero with two kick sounds and two skill animations chosen by how many friends stand
+/// in front.
+/// </summary>
+public class AI19 : RootPerson 
+{
+    static private AudioClip clipSpell1;
+    static private AudioClip clipSpell2;
+
+    private string spellAnim1 = "LukSpell1";
+    private string spellAnim2 = "LukSpell2";
+
+    private void Awake() 
+    {
+      if (AI19.clipSpell1 == null) 
+      {
+        AI19.clipSpell1 = (AudioClip)Resources.Load("Music/Persons/Luk/" + spellAnim1);
+        AI19.clipSpell2 = (AudioClip)Resources.Load("Music/Persons/Luk/" + spellAnim2);        
+      }
+    }
+
+    override protected void AttackFunc()
+    {
+    	mainAnimation.CrossFade (KicksRandom[randKick]);
+    	// One lets the kick sound play once per swing: once past half the clip, rearmed below
+    	// half.
+    	if (Kicks > 0.5f && One) {
+    		switch (randKick) {
+    		case 0:
+    			mainSource.clip = RootPerson.clipContainer [numberCart].ClipKick;
+    			break;
+    		case 1:
+    			mainSource.clip = RootPerson.clipContainer [numberCart].ClipKick2;
+    			break;
+    		}
+
+    		mainSource.Play ();
+    		One = false;
+    	} else if (Kicks < 0.5f && !One) {
+    		One = true;
+    	}
+
+    	if (Kicks > 0.8f) {		
+    		// A new kick of two is picked near the end of a swing.
+    		randKick = Random.Range (0, 2);			
+    	}
+    	Kicks = mainAnimation [KicksRandom[randKick]].normalizedTime;
+    }
+
+    override protected void SpellFunc()
+    {
+      // Ray from half a unit above the hero along its facing, 8 units long.
+      RaycastHit[] hits = Physics.RaycastAll(mainTransform.position + Vector3.up * 0.5f, mainTransform.forward, 8f);
+
+      int countFriend = 0;
+      for(int i = 0; i < hits.Length; i++) 
+      {
+        // After three friends in the way the rest of the hits are ignored.
+        if(countFriend > 2) {return;}
+        Transform hitObject = hits[i].transform;
+
+        if(hitObject.name == "BasePlayer1") {continue;}
+
+        if(hitObject.CompareTag(mainTransform.tag)) {
+          countFriend++;
+          continue;
+        }
+
+        // Fewer than two friends before an enemy gives the first animation, otherwise the second.
+        if(countFriend < 2) {
+          mainAnimation.CrossFade(spellAnim1);
+
+          if(!mainSource.isPlaying)
+          {
+            mainSource.clip = AI19.clipSpell1;
+            mainSource.Play();
+          }
+
+          continue;
+        }
+          mainAnimation.CrossFade(spellAnim2);
+          if (!mainSource.isPlaying) 
+          {
+             mainSource.clip = AI19.clipSpell2;
+             mainSource.Play();
+          }         
+      }
+    }
+}

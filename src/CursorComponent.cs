@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CursorComponent : MonoBehaviour {
+
+	void Awake ()
+	{
+		Cursor.visible = false;
+	}
+
+}

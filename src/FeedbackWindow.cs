@@ -1,0 +1,78 @@
+using UnityEngine;
+
+public class FeedbackWindow : MonoBehaviour
+{
+    public UILocalize themeLoc;
+	
+	System.Net.WebRequest request;
+	byte[] bytesWrite;
+	System.IO.Stream stream;
+	
+	string defaultTheme = "errorRequest",
+	defaultText = "Сообщение",
+	defaultEmail = "test@test.example";
+	
+	string URI = "http://203.0.113.10/local/data/clients/feedback.php",
+    Parameters = string.Empty;
+
+    private UIInput inputField;
+	
+	/// <summary>
+	/// One request object is created here and reused by SendFeedback, so a second send writes to
+	/// the same request.
+	/// </summary>
+	void Start()
+    {
+        request = System.Net.WebRequest.Create(URI);
+        request.ContentType = "application/x-www-form-urlencoded";
+        request.Method = "POST";
+
+        themeLoc.key = defaultTheme;
+        themeLoc.OnLocalize();
+	}
+
+    public void ChangeTheme()
+    {
+        defaultTheme = UIPopupList.current.value;
+        themeLoc.key = defaultTheme;
+        themeLoc.OnLocalize();
+    }
+	
+	public void SetTextFeedback()
+	{
+        if (inputField == null)
+        {
+            inputField = UIInput.current;
+        }
+		defaultText = inputField.value;
+	}
+	
+	public void SetEmail()
+	{
+		defaultEmail = UIInput.current.value;
+	}
+	
+	public void SendFeedback()
+	{
+		// Each free text value is URL escaped so '&' or '=' typed by the user cannot split the
+		// form fields; null or empty values become empty fields.
+		Parameters = "feedback=" + EscapeValue(defaultText) + "&user=" + GameVariables.variables.uID + "&subject=" + EscapeValue(defaultTheme) + "&email=" + EscapeValue(defaultEmail);
+
+		bytesWrite = System.Text.Encoding.UTF8.GetBytes(Parameters);
+        request.ContentLength = bytesWrite.Length;
+
+        stream = request.GetRequestStream();
+        stream.Write(bytesWrite, 0, bytesWrite.Length);
+        stream.Close();
+
+        // inputField is only set once SetTextFeedback has run, so sending before any text was
+        // typed reaches a null field here.
+        inputField.value = string.Empty;
+        inputField.label.text = string.Empty;
+	}
+
+	private static string EscapeValue(string value)
+	{
+		return string.IsNullOrEmpty(value) ? string.Empty : System.Uri.EscapeDataString(value);
+	}
+}

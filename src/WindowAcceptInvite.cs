@@ -1,0 +1,61 @@
+using UnityEngine;
+
+using UnityEngine.SceneManagement;
+
+public class WindowAcceptInvite : ComponentObject
+{
+    public static WindowAcceptInvite component;
+
+    public UILabel labelTimeToStart;
+    public UILabel labelNameOpponent;
+
+    private NGUIAnimWindow windowAcceptInvite;
+    private float timeToStart = 0;
+    private float fixedTime;
+
+    private AcceptInviteMessage messageAccept = new AcceptInviteMessage();
+
+    void Start()
+    {
+        component = this;
+        windowAcceptInvite = GetComponent<NGUIAnimWindow>();
+        windowAcceptInvite.WindowClose();
+        this.enabled = false;
+    }
+
+    void Update()
+    {
+        // Seconds left, truncated; counted from real time so it ignores the time scale.
+        int secondTime = (int)(timeToStart - (Time.realtimeSinceStartup - fixedTime));
+        labelTimeToStart.text = Localization.Get("left") + " " + secondTime + " " + Localization.Get("seconds");
+        // On timeout the window only closes; no reply is sent to the server.
+        if (secondTime <= 0)
+        {
+            windowAcceptInvite.WindowClose();
+            this.enabled = false;
+        }
+    }
+
+    public void AcceptInvite()
+    {
+        messageAccept.agree = true;
+        Menu.component.SendOnServer(messageAccept);
+    }
+
+    public void RefusedInvite()
+    {
+        messageAccept.agree = false;
+        Menu.component.SendOnServer(messageAccept);
+    }
+
+    public void ActivateWindowAcceptInvite(string nameOpponent, string wait)
+    {
+        fixedTime = Time.realtimeSinceStartup;
+        // Integer division: wait in milliseconds becomes whole seconds, e.g. 15999 gives 15.
+        timeToStart = int.Parse(wait)/1000;
+
+        windowAcceptInvite.WindowActivate();
+        labelNameOpponent.text = Localization.Get("player") + " " + nameOpponent + " " + Localization.Get("inviteToDuel");
+        this.enabled = true;
+    }
+}
