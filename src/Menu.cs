@@ -453,7 +453,7 @@ public class Menu : MonoBehaviour
 		loginField.value = login;
 		labelWarn = warningLocalize.GetComponent<UILabel>();
 		server = new InteractionNetwork();
-		server.SetDataServer(Ip, portNumber);
+		server.SetDataServer(serverIp = Ip, serverPort = portNumber);
 
 		if (IsLogin)
 		{
@@ -739,7 +739,7 @@ public class Menu : MonoBehaviour
 				server.ClientServer.Close();
 				server.ClientServer = new TcpClient();
 			}
-			server.SetDataServer(IPAddress.Parse(IP).GetAddressBytes(), PORT);
+			server.SetDataServer(serverIp = IPAddress.Parse(IP).GetAddressBytes(), serverPort = PORT);
 			server.Connect(
 				DataSystem.GetVariable("NamesPlayer", string.Empty),
 				DataSystem.GetVariable("PasswordPlayer", string.Empty));
@@ -940,9 +940,9 @@ public class Menu : MonoBehaviour
 		settingsWindow.SetActive(false);
 		storeWindow.SetActive(false);
 		topWindowObject.SetActive(false);
-		if (!windowBanned.gameObject.activeInHierarchy)
+		if (windowBanned.gameObject.activeInHierarchy)
 			windowBanned.WindowClose();
-		if (!windowServerShutdown.gameObject.activeInHierarchy)
+		if (windowServerShutdown.gameObject.activeInHierarchy)
 			windowServerShutdown.WindowClose();
 		windowPromo.SetActive(false);
 		windowRecall.SetActive(false);
@@ -986,6 +986,8 @@ public class Menu : MonoBehaviour
         CloseWindow();
     }
     private static int currentPosition = 0;
+    private byte[] serverIp;
+    private int serverPort;
     public void SendReadyForBattle()
 	{
         server.ReadyForBattle();
@@ -1243,6 +1245,7 @@ public class Menu : MonoBehaviour
 		HeroesVariables.InitVariables();
 		GameVariables.NewVariables();
 		server = new InteractionNetwork();
+		server.SetDataServer(serverIp, serverPort);
 
 		IsConnect = server.ConnectServer();
 	}

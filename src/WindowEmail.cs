@@ -37,9 +37,9 @@ public class WindowEmail : MonoBehaviour
 		DataSystem.SetVariable("EmailSet", "True");
 	}
 	
-	public void EmailIsSet(bool isSet)
+	public void EmailIsSet(bool state)
 	{
-		if(!isSet)
+		if(!state)
 		{
 			StartCoroutine(NotSet());
 		}
