@@ -96,7 +96,7 @@ public class BattleChatComponent : MonoBehaviour
             if(inputMessage.isSelected != isSelected)
             {
                 MoveCamera.moveCamera.ChangeMoved(!inputMessage.isSelected);
-                GuiCarts.isKeyboardCall = OpenBuildWindowClick.IsUse = !isSelected;
+                GuiCarts.isKeyboardCall = OpenBuildWindowClick.IsUse = !inputMessage.isSelected;
             }
             isSelected = inputMessage.isSelected;
         }

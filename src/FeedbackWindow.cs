@@ -17,16 +17,8 @@ public class FeedbackWindow : MonoBehaviour
 
     private UIInput inputField;
 	
-	/// <summary>
-	/// One request object is created here and reused by SendFeedback, so a second send writes to
-	/// the same request.
-	/// </summary>
 	void Start()
     {
-        request = System.Net.WebRequest.Create(URI);
-        request.ContentType = "application/x-www-form-urlencoded";
-        request.Method = "POST";
-
         themeLoc.key = defaultTheme;
         themeLoc.OnLocalize();
 	}
@@ -59,11 +51,16 @@ public class FeedbackWindow : MonoBehaviour
 		Parameters = "feedback=" + EscapeValue(defaultText) + "&user=" + GameVariables.variables.uID + "&subject=" + EscapeValue(defaultTheme) + "&email=" + EscapeValue(defaultEmail);
 
 		bytesWrite = System.Text.Encoding.UTF8.GetBytes(Parameters);
+        // A new request per send; the response is read and closed so the post completes.
+        request = System.Net.WebRequest.Create(URI);
+        request.ContentType = "application/x-www-form-urlencoded";
+        request.Method = "POST";
         request.ContentLength = bytesWrite.Length;
 
         stream = request.GetRequestStream();
         stream.Write(bytesWrite, 0, bytesWrite.Length);
         stream.Close();
+        request.GetResponse().Close();
 
         // inputField is only set once SetTextFeedback has run, so sending before any text was
         // typed reaches a null field here.

@@ -151,6 +151,7 @@ public class InteractionNetwork
 			{
 				if (DateTime.Now.ToOADate() * 100000.0 - num > (double)waitServer)
 				{
+					IsLogin = false;
 					MainCamera.SetRegistrWarning("serverNoteRequest");
 					return false;
 				}

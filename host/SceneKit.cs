@@ -1,0 +1,61 @@
+// Small helpers the scene builders use to make objects, add components and set what a scene holds.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static class SceneKit
+{
+	const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	// A new scene object under parent (null = root), active or not. Build inactive, add components,
+	// set references, then SetActive(true): the engine fills only the references still null.
+	public static GameObject Make(string name, Transform parent, bool active)
+	{
+		GameObject go = new GameObject(name);
+		if (!active) go.SetActive(false);
+		if (parent != null) go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	// Makes an object and adds one component to it.
+	public static T Make<T>(string name, Transform parent, bool active) where T : Component
+	{
+		return Add<T>(Make(name, parent, active));
+	}
+
+	public static T Add<T>(GameObject go) where T : Component
+	{
+		return go.AddComponent<T>();
+	}
+
+	// Child by path ("a/b"), or null.
+	public static GameObject Child(GameObject go, string path)
+	{
+		Transform t = go.transform.Find(path);
+		return t == null ? null : t.gameObject;
+	}
+
+	// Sets a field of any visibility (a [SerializeField] private one too), as the scene file would.
+	public static void Set(object target, string field, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, AnyInstance | BindingFlags.DeclaredOnly);
+			if (f == null) continue;
+			f.SetValue(target, value);
+			return;
+		}
+		throw new MissingFieldException(target.GetType().Name, field);
+	}
+
+	// Reads a field of any visibility.
+	public static object Get(object target, string field)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, AnyInstance | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(target);
+		}
+		throw new MissingFieldException(target.GetType().Name, field);
+	}
+}

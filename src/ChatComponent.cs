@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Lobby chat view on the menu camera: each message is one line of the label, oldest lines drop
+/// off past maxLines.
+/// </summary>
+public class ChatComponent : MonoBehaviour
+{
+	public static ChatComponent component;
+
+	public UILabel chatLabel;
+
+	public int maxLines = 50;
+
+	private List<string> lines = new List<string>();
+
+	void Awake()
+	{
+		component = this;
+	}
+
+	public void NewMessage(string message)
+	{
+		lines.Add(message);
+		if (lines.Count > maxLines)
+		{
+			lines.RemoveAt(0);
+		}
+		chatLabel.text = string.Join("\n", lines.ToArray());
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Material of the floating battle notification (GUIPlayer.NotificationAdd).
+/// </summary>
+public enum TypeMaterialAlert
+{
+	NotEnought,
+	Sabotage,
+	SelectObject,
+	Upgrade
+}
