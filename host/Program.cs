@@ -19,6 +19,7 @@ public static class Program
 		RegisterScenes();
 		SceneManager.LoadScene("Menu");
 		EngineLoop.RunFor(seconds, true);
+		Application.Quit();
 		return 0;
 	}
 }

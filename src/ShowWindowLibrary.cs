@@ -65,6 +65,8 @@ public class ShowWindowLibrary : WindowCardsRoot
 		gridCarts.Reposition();
 
 		Menu.component.updateCartInfo += UpdateCartInfo;
+		// The library is the last window Menu.ResetWindows builds: the menu can open now.
+		Menu.component.InitMenu = true;
 	}
 
 	void AddCart(int pos)

@@ -97,6 +97,8 @@ namespace GameServer
 			string id = card.Def.Id;
 			bool needsEnemy = id == "9" || id == "17" || id == "18", needsFriend = id == "14";
 			if ((needsEnemy && (target == null || target.Side == i)) || (needsFriend && (target == null || target.Side != i))) return false;
+			// The client keeps one shield per hero.
+			if (needsFriend && target.ShieldUntil != default) return false;
 			int x = GameData.Int(m["x"], 0), y = GameData.Int(m["y"], 0);
 			var building = id == "11" ? CellAt(enemy, x, y) : null;
 			if (id == "11" && (building == null || building.Type < 0)) return false;

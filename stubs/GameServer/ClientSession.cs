@@ -31,6 +31,9 @@ namespace GameServer
 		{
 			this.state = state;
 			this.client = client;
+			// A client that stops reading must not hold the shared lock for long: its writes time out and it is dropped.
+			client.SendTimeout = 5000;
+			client.NoDelay = true;
 			stream = client.GetStream();
 			lock (state.Sync) state.Sessions.Add(this);
 		}
@@ -78,7 +81,7 @@ namespace GameServer
 				bool secret = text.Contains("password_or_token");
 				state.Received.Add(Name + ": " + (secret ? "{\"_op\":\"" + (string)msg?["_op"] + "\"}" : text));
 				if (state.Received.Count > 2000) state.Received.RemoveAt(0);
-				Console.WriteLine("<- " + Name + ": " + (secret ? (string)msg?["_op"] : text));
+				state.Log("<- " + Name + ": " + (secret ? (string)msg?["_op"] : text));
 				if (msg == null)
 				{
 					Send(ServerState.Msg("error", 400));
@@ -90,7 +93,7 @@ namespace GameServer
 				}
 				catch (Exception e)
 				{
-					Console.WriteLine("error handling " + text + ": " + e);
+					Console.WriteLine("[server] error handling " + text + ": " + e);
 					Send(ServerState.Msg((string)msg["_op"] ?? "error", 500));
 				}
 			}
@@ -108,11 +111,12 @@ namespace GameServer
 				}
 				catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException || e is SocketException)
 				{
+					Close();
 					return;
 				}
 			}
 			string op = (string)message["_op"];
-			if (op != "frame") Console.WriteLine("-> " + Name + ": " + (text.Length > 300 ? text.Substring(0, 300) + "..." : text));
+			if (op != "frame") state.Log("-> " + Name + ": " + (text.Length > 300 ? text.Substring(0, 300) + "..." : text));
 		}
 
 		public void Close()

@@ -117,6 +117,10 @@ namespace GameServer
 		/// <summary>The price list of extra card slots in key order (the first is the 4th slot).</summary>
 		public List<(int gold, int silver)> SlotPrices() => PriceList("cards_slots");
 
+		/// <summary>Player level that unlocks the extra slot number <paramref name="index"/> (cards_slots "id").</summary>
+		public int SlotUnlockLevel(int index) =>
+			Int((Design["cards_slots"] as JsonObject)?.OrderBy(kv => int.TryParse(kv.Key, out int k) ? k : 0).ElementAtOrDefault(index).Value?["id"], 1);
+
 		public List<(int gold, int silver)> DeckPrices() => PriceList("decks_slots");
 
 		private List<(int gold, int silver)> PriceList(string section)

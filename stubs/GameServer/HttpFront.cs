@@ -1,4 +1,4 @@
-// Stand-in for the game's web hosts: a tiny HTTP/1.1 server used as the client's proxy for every http:// address.
+// Stand-in for the game's server: its HTTP side, a tiny HTTP/1.1 server the client uses as proxy for every http:// address.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -67,7 +67,7 @@ namespace GameServer
 					if (q >= 0) path = path.Substring(0, q);
 
 					var (status, type, content) = Answer(method, path, body);
-					Console.WriteLine("http " + method + " " + target + " -> " + status);
+					state.Log("http " + method + " " + target + " -> " + status);
 					string head = "HTTP/1.1 " + status + (status == 200 ? " OK" : status == 404 ? " Not Found" : " Error") + "\r\n" +
 						"Content-Type: " + type + "\r\nContent-Length: " + content.Length + "\r\nConnection: close\r\n\r\n";
 					Write(stream, head);
@@ -76,7 +76,7 @@ namespace GameServer
 				}
 				catch (Exception e)
 				{
-					Console.WriteLine("http error: " + e.Message);
+					state.Log("http error: " + e.Message);
 				}
 			}
 		}

@@ -14,6 +14,8 @@ namespace GameServer
 			{
 				case "playRequest":
 					bool training = B(m, "training");
+					// A pre-battle left without a cancel (e.g. training exited from the menu) gives way to the new search.
+					if (s.Room != null && !s.Room.InBattleScene) s.Room.Left(s);
 					if (s.Room != null || s.Searching || (!training && SearchClosed))
 					{
 						s.Send(Msg(op, 400).With("training", training));

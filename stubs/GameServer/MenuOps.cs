@@ -25,7 +25,7 @@ namespace GameServer
 				case "registration": Registration(s, m); return;
 				case "restore_password":
 					if (FindAccount(S(m, "login")) == null) s.Send(Msg(op, 496));
-					else { Console.WriteLine("password mail sent to " + S(m, "login")); s.Send(Msg(op)); }
+					else { Log("password mail sent to " + S(m, "login")); s.Send(Msg(op)); }
 					return;
 				case "connect": s.Send(Msg(op)); return;
 			}
@@ -189,7 +189,7 @@ namespace GameServer
 			var a = s.Account;
 			var prices = Data.SlotPrices();
 			int index = a.Slots - 3;
-			if (a.Slots >= 9 || index >= prices.Count || !Pay(a, B(m, "isGold"), prices[index])) { s.Send(Msg("buySlot", 400)); return; }
+			if (a.Slots >= 9 || index >= prices.Count || Data.SlotUnlockLevel(index) > a.Level || !Pay(a, B(m, "isGold"), prices[index])) { s.Send(Msg("buySlot", 400)); return; }
 			a.Slots++;
 			s.Send(Msg("buySlot").With("user", UserJson(a)));
 		}
@@ -284,7 +284,7 @@ namespace GameServer
 				s.InviteFrom.Send(Msg("battle_with_login_response", 475).With("agree", false));
 				s.InviteFrom = null;
 			}
-			if (s.Account != null) Console.WriteLine("logout " + s.Account.Login);
+			if (s.Account != null) Log("logout " + s.Account.Login);
 		}
 	}
 }

@@ -89,6 +89,8 @@ namespace GameServer
 		public int BaseHealth = 1000;
 		public double BattleSpeed = 1.0;
 		public double BotSpawnSeconds = 10;
+		/// <summary>No per-message lines on the console (feedback is still printed).</summary>
+		public bool Quiet;
 		#endregion
 
 		internal readonly List<ClientSession> Sessions = new List<ClientSession>();
@@ -204,7 +206,7 @@ namespace GameServer
 		public void AddFeedback(Dictionary<string, string> form)
 		{
 			lock (Sync) Feedback.Add(form);
-			Console.WriteLine("feedback: " + string.Join(", ", form.Select(kv => kv.Key + "=" + kv.Value)));
+			Console.WriteLine("[server] feedback: " + string.Join(", ", form.Select(kv => kv.Key + "=" + kv.Value)));
 		}
 		#endregion
 
@@ -216,18 +218,24 @@ namespace GameServer
 
 		internal int NewRoomId() => nextRoom++;
 
+		internal void Log(string text)
+		{
+			if (!Quiet) Console.WriteLine("[server] " + text);
+		}
+
 		/// <summary>DataPlayer as the client's LitJson class reads it (premium: ms left, as a string).</summary>
 		internal JsonObject UserJson(Account a)
 		{
-			int bought = a.Slots - 3;
-			int priced = Data.SlotPrices().Count;
+			// Slots for sale: the next priced ones whose unlock level the player has reached.
+			int priced = Data.SlotPrices().Count, forSale = 0;
+			while (a.Slots - 3 + forSale < priced && a.Slots + forSale < 9 && Data.SlotUnlockLevel(a.Slots - 3 + forSale) <= a.Level) forSale++;
 			var avatars = new JsonArray();
 			foreach (int av in a.Avatars) avatars.Add(av);
 			return new JsonObject
 			{
 				["id"] = a.Id, ["gold"] = a.Gold, ["silver"] = a.Silver, ["level"] = a.Level, ["exp"] = a.Exp,
 				["energy"] = 0, ["energy_timer"] = 0, ["slots"] = a.Slots,
-				["slots_to_buy"] = Math.Max(0, Math.Min(priced - bought, 9 - a.Slots)),
+				["slots_to_buy"] = forSale,
 				["decks_count"] = a.Decks.Count, ["rating"] = a.Rating, ["currentAvatar"] = a.Avatar,
 				["premium"] = a.PremiumLeftMs.ToString(), ["login"] = a.Login, ["email"] = a.Email, ["avatars"] = avatars,
 			};

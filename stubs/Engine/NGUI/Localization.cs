@@ -10,8 +10,19 @@ public static class Localization
 	static Dictionary<string, string[]> mDictionary = new Dictionary<string, string[]>();
 	static string mLanguage;
 
-	/// <summary>Languages named in the CSV header, in column order.</summary>
-	public static string[] knownLanguages { get { return mLanguages; } }
+	/// <summary>Languages named in the CSV header, in column order. Before any LoadCSV they come from the bundled table Resources/Localization.csv.</summary>
+	public static string[] knownLanguages { get { LoadBundled(); return mLanguages; } }
+
+	static bool mBundledTried;
+
+	// NGUI reads its bundled localization asset when nothing was loaded yet.
+	static void LoadBundled()
+	{
+		if (mLanguages.Length > 0 || mBundledTried) return;
+		mBundledTried = true;
+		string file = System.IO.Path.Combine(Resources.Root, "Localization.csv");
+		if (Resources.Root.Length > 0 && System.IO.File.Exists(file)) LoadCSV(System.IO.File.ReadAllBytes(file));
+	}
 
 	/// <summary>The current language ("English" until set or loaded); setting it re-localizes every active UILocalize.</summary>
 	public static string language
@@ -138,6 +149,7 @@ public static class Localization
 }
 
 /// <summary>Sets the text of the UILabel on the same object from its key, on start and whenever the language changes.</summary>
+[RequireComponent(typeof(UILabel))]
 public class UILocalize : MonoBehaviour
 {
 	static readonly List<UILocalize> mActive = new List<UILocalize>();

@@ -143,6 +143,14 @@ namespace UnityEngine
 			}
 		}
 
+		// Application.Quit: every running script gets OnApplicationQuit once, then the loop stops.
+		internal static void Quit()
+		{
+			if (QuitRequested) return;
+			foreach (MonoBehaviour b in Running()) Lifecycle.CallMessage(b, "OnApplicationQuit");
+			QuitRequested = true;
+		}
+
 		public static void RunFrames(int count)
 		{
 			for (int i = 0; i < count && !QuitRequested; i++) Frame();

@@ -246,7 +246,7 @@ namespace UnityEngine
 		#endregion
 	}
 
-	// Fills the references a scene would hold: null serialized fields of engine object types get a blank child carrying that type.
+	// Fills the references a scene would hold: null serialized fields of engine object types get the child named after the field, or a blank child, carrying that type.
 	static class SceneReferences
 	{
 		const int MaxDepth = 4;
@@ -286,6 +286,13 @@ namespace UnityEngine
 				Object asset = (Object)Activator.CreateInstance(type, true);
 				asset.name = name;
 				return asset;
+			}
+			Transform existing = c.transform.Find(name);
+			if (existing != null)
+			{
+				if (type == typeof(GameObject)) return existing.gameObject;
+				if (type == typeof(Transform)) return existing;
+				return existing.GetComponent(type) ?? existing.gameObject.AddComponent(type);
 			}
 			GameObject child = new GameObject(name, false);
 			child.transform.SetParentSilently(c.transform);

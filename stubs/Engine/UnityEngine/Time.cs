@@ -32,7 +32,7 @@ namespace UnityEngine
 		}
 
 		public static void OpenURL(string url) { Console.Out.WriteLine("OpenURL: " + url); }
-		public static void Quit() { EngineLoop.QuitRequested = true; }
+		public static void Quit() { EngineLoop.Quit(); }
 
 		[Obsolete("Use SceneManager.GetActiveScene")] public static string loadedLevelName { get { return EngineLoop.activeScene; } }
 		[Obsolete("Use SceneManager.LoadScene")] public static void LoadLevel(string name) { EngineLoop.LoadNextFrame(name); }

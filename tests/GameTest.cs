@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using GameServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: one server stand-in on free loopback ports for the whole run, the game's
+/// HTTP pointed at it through the proxy setting, saved data in a fresh folder, and the start's
+/// scene builders registered. Each test begins from an empty engine and a fresh profile.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected static readonly GameServerHost Server = StartServer();
+	static readonly StringBuilder log = new StringBuilder();
+	static readonly string dataPath = Path.Combine(Path.GetTempPath(), "cardgame-tests-" + Environment.ProcessId);
+
+	static GameServerHost StartServer()
+	{
+		string root = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
+		GameServerHost server = new GameServerHost(Path.Combine(root, "data"));
+		server.Start();
+		string proxy = "http://127.0.0.1:" + server.HttpPort;
+		Environment.SetEnvironmentVariable("http_proxy", proxy);
+		WebRequest.DefaultWebProxy = new WebProxy(proxy);
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+		Environment.SetEnvironmentVariable("GAME_RESOURCES", Path.Combine(root, "Resources"));
+		Console.SetOut(new LogWriter(Console.Out));
+		Program.RegisterScenes();
+		return server;
+	}
+
+	protected GameTest()
+	{
+		EngineLoop.Reset();
+		lock (log) log.Clear();
+		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+		typeof(DataSystem).GetField("variables", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		SavedVariables.NewVariables();
+		GameVariables.NewVariables();
+		HeroesVariables.InitVariables();
+	}
+
+	public void Dispose()
+	{
+		if (SavedVariables.variables.Server != null) SavedVariables.variables.Server.Close();
+		EngineLoop.Reset();
+	}
+
+	/// <summary>What the game logged since the test began.</summary>
+	protected static string Log { get { lock (log) return log.ToString(); } }
+
+	protected static void Frames(int count) { EngineLoop.RunFrames(count); }
+
+	protected static void Until(Func<bool> condition, float seconds = 20f)
+	{
+		Assert.True(EngineLoop.RunUntil(condition, seconds), "timed out; log:\n" + Log);
+	}
+
+	/// <summary>Loads the Menu scene as the start does and waits for the TCP connection.</summary>
+	protected static Menu StartMenu()
+	{
+		SceneManager.LoadScene("Menu");
+		Frames(2);
+		return Menu.component;
+	}
+
+	sealed class LogWriter : TextWriter
+	{
+		readonly TextWriter inner;
+		public LogWriter(TextWriter inner) { this.inner = inner; }
+		public override Encoding Encoding { get { return Encoding.UTF8; } }
+		public override void Write(char value) { lock (log) log.Append(value); inner.Write(value); }
+		public override void Write(string value) { lock (log) log.Append(value); inner.Write(value); }
+		public override void WriteLine(string value) { Write(value + "\n"); }
+	}
+}
