@@ -17,9 +17,9 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
-	protected static readonly GameServerHost Server = StartServer();
 	static readonly StringBuilder log = new StringBuilder();
 	static readonly string dataPath = Path.Combine(Path.GetTempPath(), "cardgame-tests-" + Environment.ProcessId);
+	protected static readonly GameServerHost Server = StartServer();
 
 	static GameServerHost StartServer()
 	{

@@ -1,5 +1,6 @@
 // Stand-in for the game's server: console start (--http PORT --tcp PORT --data DIR).
 using System;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace GameServer
@@ -26,7 +27,9 @@ namespace GameServer
 				Console.WriteLine("Game server stand-in: http proxy 127.0.0.1:" + host.HttpPort + ", game tcp 127.0.0.1:" + host.TcpPort + ", data " + data);
 				var done = new ManualResetEvent(false);
 				Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
-				done.WaitOne();
+				using (PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; done.Set(); }))
+					done.WaitOne();
+				Console.WriteLine("Game server stand-in stopped");
 			}
 			return 0;
 		}

@@ -46,6 +46,8 @@ namespace GameServer
 		public int[] Shop = { 0, 1, 1, 0, 0 };
 		public List<Research> Researching = new List<Research>();
 		public bool GateClosed;
+		/// <summary>The tutorial bot sends heroes half as often.</summary>
+		public bool Tutorial;
 		public DateTime CrisisUntil;
 		public bool IsBot => Session == null;
 
@@ -110,8 +112,7 @@ namespace GameServer
 		private Side Bot(int level)
 		{
 			int cardLevel = level <= 1 ? 1 : sides[0].Account.Cards.Select(c => c.Level).DefaultIfEmpty(1).Max();
-			// The tutorial bot (avatar 0) sends heroes half as often.
-			var bot = new Side { Nick = "Bot", Avatar = level <= 1 ? 0 : 1, Selected = true, Ready = true };
+			var bot = new Side { Nick = "Bot", Avatar = 1, Selected = true, Ready = true, Tutorial = level <= 1 };
 			int bag = 1;
 			foreach (string id in new[] { "0", "2", "4", "5" })
 				bot.Cards.Add(new OwnedCard { InBagId = bag++, HeroId = id, Level = cardLevel });
@@ -260,7 +261,7 @@ namespace GameServer
 				}
 				if (side.IsBot && (side.BotTimer -= dt) <= 0)
 				{
-					side.BotTimer = state.BotSpawnSeconds * (side.Avatar == 0 ? 2 : 1);
+					side.BotTimer = state.BotSpawnSeconds * (side.Tutorial ? 2 : 1);
 					var card = side.Cards[state.Random.Next(side.Cards.Count)];
 					Spawn(i, card);
 				}
