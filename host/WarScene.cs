@@ -27,7 +27,6 @@ public static class WarScene
 		public SettingsModule settings;
 		public NGUIAnimWindow settingsWindow, forgeWindow, shopWindow, marketWindow;
 		public GameObject ratio, market, buttonMarket, chatButton, chatContainer;
-		public PlaceOfConstructionDOWN firstPlot;
 		public Transform cartButton0, curtainLeft, curtainRight, miniMap, forgeIcons, shopIcons;
 	}
 
@@ -476,7 +475,7 @@ public static class WarScene
 		EventDelegate.Add(bar.onChange, () => m.SetCurrentValue());
 		Button("ButtonExchange", t, () => m.StartExchange());
 		Button("ButtonClose", t, () => p.marketWindow.WindowClose());
-		// The market on the workshop's model, shown once it is built.
+		// The market on the workshop's model, shown once it is built (a root left off).
 		p.market = Root("Market", typeof(BoxCollider));
 		p.market.transform.position = new Vector3(-BaseX + 10f, 0f, 8f);
 	}
@@ -560,10 +559,7 @@ public static class WarScene
 		for (int y = 0; y < Rows; y++)
 		{
 			for (int x = 0; x < PlotsX; x++)
-			{
-				PlaceOfConstructionDOWN plot = MakePlot(p, field, (byte)x, (byte)y);
-				if (x == 0 && y == 0) p.firstPlot = plot;
-			}
+				MakePlot(p, field, (byte)x, (byte)y);
 			for (int x = PlotsX; x < PlotsX + GarretsX; x++)
 				MakeGarret(field, x, y);
 			// The enemy's places on the same cells, mirrored; WorkingMessage finds them by name.
@@ -582,7 +578,7 @@ public static class WarScene
 	static Vector3 CellPosition(int x, int y)
 	{
 		bool garret = x >= PlotsX;
-		return new Vector3(-BaseX + 8f + 5f * x, garret ? 6f : 0f, 4f + 5f * y);
+		return new Vector3(-BaseX + 8f + 5f * (garret ? x - PlotsX : x), garret ? 6f : 0f, 4f + 5f * y);
 	}
 
 	static Vector3 Mirror(Vector3 position)
@@ -606,7 +602,7 @@ public static class WarScene
 
 	// A plot: "+" button, the room button, the building buttons with their cost hints
 	// (button / icon / hint), and the stone shown once a room stands.
-	static PlaceOfConstructionDOWN MakePlot(Parts p, Transform field, byte x, byte y)
+	static void MakePlot(Parts p, Transform field, byte x, byte y)
 	{
 		GameObject go = Go("PlaceOfConstruction" + x + y, field, typeof(PlaceOfConstructionDOWN));
 		go.transform.position = CellPosition(x, y);
@@ -635,7 +631,6 @@ public static class WarScene
 			// Touch screens: the sawmill's info button is a tutorial step too.
 			p.training.sawmillInfoButton = SceneButton("InfoButton", sawmill.transform.GetChild(0), new Vector3(0f, 1f, 0f), null);
 		}
-		return plot;
 	}
 
 	static GameObject BuildButton(Transform container, string name, int slot, UnityAction pay)
@@ -694,9 +689,7 @@ public static class WarScene
 		p.training.cardButton = p.cartButton0;
 		p.training.leftCurtain = p.curtainLeft;
 		p.training.rightCurtain = p.curtainRight;
-		ShopBuildersWindow shop = p.shopWindow.GetComponent<ShopBuildersWindow>();
-		shop.marketObject = p.market;
-		p.market.SetActive(false);
+		p.shopWindow.GetComponent<ShopBuildersWindow>().marketObject = p.market;
 	}
 	#endregion
 

@@ -110,6 +110,9 @@ namespace GameServer
 		#region Account
 		private void Login(ClientSession s, JsonObject m)
 		{
+			// A login of a wrong form is answered as at registration (499 short, 483 long, 481 bad characters).
+			int form = CheckLogin(S(m, "login"), out _);
+			if (form != 200 && form != 498) { s.Send(Msg("login", form)); return; }
 			var a = FindAccount(S(m, "login"));
 			if (a == null || a.Password != S(m, "password_or_token")) { s.Send(Msg("login", 496)); return; }
 			if (a.BanUntil > DateTime.UtcNow)
