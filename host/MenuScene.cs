@@ -378,11 +378,16 @@ public static class MenuScene
 		TweenScale defExp = Add<TweenScale>(upgrade.labelDefExp.gameObject);
 		defExp.enabled = false;
 		upgrade.maxLevel = Label("LabelMaxLevel", upgradeObject);
-		upgrade.labelSellCard = Label("LabelSellCard", upgradeObject);
-		upgrade.windowSellCard = Window("WindowSellCard", upgradeObject);
-		upgrade.areYouSellCard = Label("LabelAreYouSell", upgrade.windowSellCard.gameObject);
-		Button("ButtonSell", upgrade.windowSellCard.gameObject, upgrade.SellCard);
-		Button("ButtonStartSell", upgradeObject, upgrade.StartSell);
+		// Selling: the button fills the question and opens it; the result window belongs to the
+		// library, since the card window closes when the sale is confirmed.
+		NGUIAnimWindow confirmSell = Window("WindowConfirmSell", upgradeObject);
+		upgrade.areYouSellCard = Label("LabelAreYouSell", confirmSell.gameObject);
+		EventDelegate.Add(Button("ButtonSell", confirmSell.gameObject, upgrade.SellCard).onClick, confirmSell.WindowClose);
+		Button("ButtonCancel", confirmSell.gameObject, confirmSell.WindowClose);
+		EventDelegate.Add(Button("ButtonStartSell", upgradeObject, upgrade.StartSell).onClick, confirmSell.WindowActivate);
+		upgrade.windowSellCard = Window("WindowSellCard", libraryWindow);
+		upgrade.labelSellCard = Label("LabelSellCard", upgrade.windowSellCard.gameObject);
+		Button("ButtonClose", upgrade.windowSellCard.gameObject, upgrade.windowSellCard.WindowClose);
 		Button("ButtonClose", upgradeObject, upgrade.CloseUpgrade);
 
 		GameObject createPackObject = Obj("CreatePackWindow", libraryWindow);
@@ -467,14 +472,15 @@ public static class MenuScene
 		store.labelWindowPay = Label("LabelWindowPay", store.windowPayButtons.gameObject);
 		store.windowPayConfirm = Window("WindowPayConfirm", storeObject);
 		ConfirmPurchase confirm = Add<ConfirmPurchase>(store.windowPayConfirm.gameObject);
-		Button("ButtonConfirm", store.windowPayConfirm.gameObject, confirm.Confirm);
+		// Confirming runs the section's purchase and closes the question.
+		EventDelegate.Add(Button("ButtonConfirm", store.windowPayConfirm.gameObject, confirm.Confirm).onClick, store.windowPayConfirm.WindowClose);
 		store.windowThanksPay = Window("WindowThanksPay", storeObject);
 		menu.windowThanksPay = store.windowThanksPay;
 		Button("TabButtons", storeObject, store.SetButtonsState);
 		Button("TabCollections", storeObject, store.SetCollectionsState);
 		Button("TabAvatars", storeObject, store.SetAvatarsState);
 		Button("TabPremium", storeObject, store.SetPremiumState);
-		Button("ButtonOpenShop", main, menu.OpenShop);
+		EventDelegate.Add(Button("ButtonOpenShop", main, menu.OpenShop).onClick, storeObject.GetComponent<NGUIAnimWindow>().WindowActivate);
 
 		// Real-money packs: button names are the pack numbers.
 		GameObject buttonsObject = Obj("Buttons", storeObject);
@@ -590,6 +596,9 @@ public static class MenuScene
 		settings.MusicSlide = Comp<UISlider>("SliderMusic", settings.audioSettings);
 		settings.EffectSlide = Comp<UISlider>("SliderEffects", settings.audioSettings);
 		settings.AlertSlide = Comp<UISlider>("SliderAlerts", settings.audioSettings);
+		EventDelegate.Add(settings.MusicSlide.onChange, settings.SetMusicLevel);
+		EventDelegate.Add(settings.EffectSlide.onChange, settings.SetEffectLevel);
+		EventDelegate.Add(settings.AlertSlide.onChange, settings.SetAlertsLevel);
 		settings.windowTrainingError = Window("WindowTrainingError", settingsObject);
 		settings.windowNoneRecomended = Window("WindowNoneRecomended", settingsObject);
 		Button("ButtonSettings", main, settingsObject.GetComponent<NGUIAnimWindow>().WindowActivate);
@@ -606,6 +615,7 @@ public static class MenuScene
 		news.typeNews = Sprite("SpriteType", news.descriptionNews);
 		news.buttonBack = Button("ButtonBack", newsObject, news.StartState).gameObject;
 		news.buttonBack.SetActive(false);
+		Button("ButtonNews", main, Add<NGUIAnimWindow>(newsObject).WindowActivate);
 
 		GameObject feedbackObject = Obj("WindowFeedback", root, false);
 		menu.windowRecall = feedbackObject;
@@ -618,6 +628,7 @@ public static class MenuScene
 		EventDelegate.Add(Input("InputText", feedbackObject).onChange, feedback.SetTextFeedback);
 		EventDelegate.Add(Input("InputEmail", feedbackObject).onChange, feedback.SetEmail);
 		Button("ButtonSend", feedbackObject, feedback.SendFeedback);
+		Button("ButtonFeedback", main, feedbackObject.GetComponent<NGUIAnimWindow>().WindowActivate);
 
 		GameObject promoObject = Obj("WindowPromo", root, false);
 		menu.windowPromo = promoObject;

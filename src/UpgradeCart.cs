@@ -154,9 +154,7 @@ public class UpgradeCart : ComponentObject
 		labelSilver.text = GameVariables.variables.Silver.ToString();		
 		labelLevel.text = level.text = HeroesVariables.infoOfCart[posInMassive].level.ToString();
 		labellevelToMax.text = HeroesVariables.infoOfCart[posInMassive].level + "/" + HeroesVariables.levelCards;
-		// If exp and expCards are both integers this divides as integers, so the fill is 0 until
-		// exp reaches expCards, then 1 or more.
-		expSprite.fillAmount = HeroesVariables.infoOfCart[posInMassive].exp / HeroesVariables.expCards;
+		expSprite.fillAmount = (float)HeroesVariables.infoOfCart[posInMassive].exp / HeroesVariables.expCards;
 		
 		updateMessage.idInBag = HeroesVariables.infoOfCart[posInMassive].inBagId;
 		description.key = HeroesVariables.AvailableCarts[posInMassive] + "Des";

@@ -1,3 +1,4 @@
+using System.Reflection;
 using System;
 using System.Linq;
 using GameServer;
@@ -21,7 +22,12 @@ public class AccountTests : GameTest
 
 	static bool Shown(string path) { return GameObject.Find("UI Root/" + path) != null; }
 
-	static void Click(string path) { Find(path).SendMessage("OnClick"); }
+	/// <summary>Clicks a shown button; a frame passes, as before the user's next click.</summary>
+	static void Click(string path)
+	{
+		Find(path).SendMessage("OnClick");
+		Frames(1);
+	}
 
 	static void Type(string path, string text) { Find(path).GetComponent<UIInput>().value = text; }
 
@@ -35,13 +41,19 @@ public class AccountTests : GameTest
 		lock (Server.State.Sync) return Server.State.Received.Count(r => r == line);
 	}
 
+	/// <summary>Drops DataSystem's memory, as a new process would start.</summary>
+	static void ForgetSavedData()
+	{
+		typeof(DataSystem).GetField("variables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+	}
+
 	static string Warning(Menu menu)
 	{
 		return menu.warningLocalize.GetComponent<UILabel>().enabled ? menu.warningLocalize.key : null;
 	}
 
 	/// <summary>Starts the menu and waits until the first keep-alive reply is read, as a user typing would.</summary>
-	static Menu Start()
+	static Menu OpenMenu()
 	{
 		Menu menu = StartMenu();
 		Until(() => (bool)SceneKit.Get(menu, "IsCheck"));
@@ -51,7 +63,7 @@ public class AccountTests : GameTest
 	/// <summary>Starts the menu, leaves the first-launch registration and sends the login form.</summary>
 	static Menu Login(string login, string password, bool remember = false)
 	{
-		Menu menu = Start();
+		Menu menu = OpenMenu();
 		if (Shown("LoginWindow/RegistrationStartContainer")) Click("LoginWindow/RegistrationStartContainer/ButtonBack");
 		Type("LoginWindow/LoginContainer/InputLogin", login);
 		Type("LoginWindow/LoginContainer/InputPassword", password);
@@ -77,6 +89,7 @@ public class AccountTests : GameTest
 		lock (Server.State.Sync)
 		{
 			a.Gold = 321; a.Silver = 4321; a.Level = 3; a.Exp = level3.sum + 10; a.Rating = 77; a.Avatars.Add(2); a.Avatar = 2;
+			a.PremiumEnd = DateTime.UtcNow.AddDays(2).AddHours(5).AddMinutes(1);
 		}
 		Menu menu = LoggedIn(a, remember: true);
 
@@ -84,6 +97,8 @@ public class AccountTests : GameTest
 		Assert.Equal("10/" + level3.toNext, menu.labelExp.text);
 		Assert.Equal(10f / level3.toNext, menu.barExp.fillAmount, 4);
 		Assert.Equal("Avatar_big_2", menu.buttonAvatar.GetComponent<UISprite>().spriteName);
+		Assert.Equal("2d 5h", menu.labelPremium.text);
+		Assert.True(menu.premiumInfoObject.activeSelf);
 		Assert.False(menu.LoginWindow.activeSelf);
 		Assert.True(Server.State.IsLoggedIn("j2_hero"));
 		Assert.Equal("j2_hero", DataSystem.GetVariable("NamesPlayer", ""));
@@ -95,7 +110,7 @@ public class AccountTests : GameTest
 	{
 		Account a = NewAccount("j2_wrong");
 		Menu menu = Login(a.Login, "nope");
-		Assert.True("badLogin" == Warning(menu), Log);
+		Assert.Equal("badLogin", Warning(menu));
 		Assert.True(menu.LoginWindow.activeSelf);
 
 		Type("LoginWindow/LoginContainer/InputLogin", "ab");
@@ -109,7 +124,7 @@ public class AccountTests : GameTest
 	public void RegistrationOfATakenLoginTakesTheSuggestionAndLogsTheNewAccountIn()
 	{
 		NewAccount("j3_taken");
-		Menu menu = Start();
+		Menu menu = OpenMenu();
 		Type("LoginWindow/RegistrationStartContainer/InputRegistrationLogin", "j3_taken");
 		Click("LoginWindow/RegistrationStartContainer/ButtonNext");
 		Assert.Equal("[u]j3_taken1[/u]", Find("LoginWindow/RegistrationStartContainer/LabelNameNewLogin").GetComponent<UILabel>().text);
@@ -125,6 +140,307 @@ public class AccountTests : GameTest
 		Assert.Equal("j3_taken1", menu.nameLabel.text);
 		Assert.Equal("j3_taken1", DataSystem.GetVariable("NamesPlayer", ""));
 		Assert.Contains("Registration / Complete", Log);
+	}
+
+	[Fact]
+	public void RecoverPasswordAsksTheServerAndShowsTheDonePanel()
+	{
+		OpenMenu();
+		Click("LoginWindow/ButtonRecoverPassword");
+		Type("LoginWindow/WindowRecoverPassword/Start/InputLogin", "player1");
+		Click("LoginWindow/WindowRecoverPassword/Start/ButtonRecover");
+		Until(() => Shown("LoginWindow/WindowRecoverPassword/Done"));
+
+		Assert.False(Shown("LoginWindow/WindowRecoverPassword/Start"));
+		Assert.Contains("password mail sent to player1", Log);
+	}
+
+	[Fact]
+	public void BackFromBattleAtLevelTwoAsksForAnEmailRefusesABadOneAndKeepsAGoodOne()
+	{
+		Account a = NewAccount("j5_mail");
+		lock (Server.State.Sync) { a.Level = 2; a.Exp = Server.State.Data.Levels()[1].sum; }
+		LoggedIn(a);
+		SavedVariables.variables.IsConnect = true;
+		SceneManager.LoadScene("Menu");
+		Menu menu = OpenMenu();
+		Assert.True(menu.windowEmail.openState);
+		Assert.True(menu.MainMenu.activeSelf);
+
+		Type("WindowEmail/SetMail/InputEmail", "no-address");
+		Click("WindowEmail/SetMail/ButtonConfirm");
+		Until(() => WindowEmail.component.labelNotSet.enabled);
+		Type("WindowEmail/SetMail/InputEmail", "j5@mail.example");
+		Click("WindowEmail/SetMail/ButtonConfirm");
+		Until(() => Shown("WindowEmail/MailIsSet"));
+
+		Assert.Equal("j5@mail.example", a.Email);
+		Assert.Equal("True", DataSystem.GetVariable("EmailSet", "False"));
+	}
+	#endregion
+
+	#region J6 J7: log out, reconnect, keep-alive, notices, ban
+	[Fact]
+	public void ChangePlayerLogsOutAndShowsTheSavedLoginOnAFreshConnection()
+	{
+		Account a = NewAccount("j6_out");
+		Menu menu = LoggedIn(a, remember: true);
+		Click("MainMenu/ButtonSettings");
+		Click("WindowSettings/Standart/ButtonExit");
+		Until(() => Menu.component != menu && !Server.State.IsLoggedIn(a.Login));
+
+		menu = Menu.component;
+		Assert.True(menu.LoginContainer.activeInHierarchy);
+		Assert.False(menu.MainMenu.activeSelf);
+		Assert.Equal(a.Login, menu.loginField.value);
+		Assert.True(menu.Server.ClientServer.Connected);
+		Assert.Null(SavedVariables.variables.Server);
+	}
+
+	[Fact]
+	public void ServerReconnectMovesTheLoggedInClientToTheGivenAddress()
+	{
+		Account a = NewAccount("j6_move");
+		Menu menu = LoggedIn(a, remember: true);
+		var old = menu.Server.ClientServer;
+		Server.State.PushReconnect(a.Login, "127.0.0.1", Server.TcpPort);
+		Until(() => menu.Server.ClientServer != old && Server.State.IsLoggedIn(a.Login));
+
+		Assert.False(old.Connected);
+		Assert.Null(Warning(menu));
+		int pings = Count(a.Login + ": {\"_op\":\"connect\"}");
+		EngineLoop.RunUntil(() => false, 26f);
+		Assert.Equal(pings + 1, Count(a.Login + ": {\"_op\":\"connect\"}"));
+		Assert.False(menu.windowConnect.activeSelf);
+		menu.Server.ClientServer.Close();
+	}
+
+	[Fact]
+	public void KeepAliveIsAnsweredUntilTheServerFallsSilentThenReloadStartsAgain()
+	{
+		Account a = NewAccount("j7_ping");
+		Menu menu = LoggedIn(a);
+		string ping = a.Login + ": {\"_op\":\"connect\"}";
+		int pings = Count(ping);
+		EngineLoop.RunUntil(() => false, 51f);
+		Assert.Equal(pings + 2, Count(ping));
+		Assert.False(menu.windowConnect.activeSelf);
+
+		lock (Server.State.Sync) Until(() => menu.windowConnect.activeSelf, 51f);
+		Assert.Contains("Disconnect Window", Log);
+
+		Click("WindowConnect/ButtonReload");
+		Until(() => Menu.component != menu && !Server.State.IsLoggedIn(a.Login));
+		Assert.True(Menu.component.LoginContainer.activeInHierarchy);
+	}
+
+	[Fact]
+	public void ShutdownAndOldVersionNoticesOpenTheirWindows()
+	{
+		Menu menu = LoggedIn(NewAccount("j7_notice"));
+		Server.State.PushServerShutdown(5 * 60 * 1000);
+		Server.State.PushClientVersion("1.4");
+		Until(() => menu.windowServerShutdown.openState && menu.oldVersionWindow.activeSelf);
+
+		Assert.Equal("The server closes in 5 minutes", menu.labelShutdown.text);
+		Click("WindowOldVersion/ButtonUpdate");
+		Assert.Contains("OpenURL: https://play.google.com/", Log);
+	}
+
+	[Fact]
+	public void BannedAccountLoginShowsTheBanWindowWithTheTimeLeft()
+	{
+		Account a = NewAccount("j7_banned");
+		Server.State.Ban(a.Login, TimeSpan.FromMinutes(185));
+		Menu menu = Login(a.Login, a.Password);
+
+		Assert.True(menu.windowBanned.openState);
+		Assert.Equal("Your account is banned for 3 h.", menu.labelBanned.text);
+		Assert.True(menu.LoginWindow.activeSelf);
+		Assert.False(Server.State.IsLoggedIn(a.Login));
+	}
+	#endregion
+
+	#region J25 J26 J27 J28: top, chat, news, feedback
+	[Fact]
+	public void TopWindowListsThePlayersByRating()
+	{
+		LoggedIn(NewAccount("j25_top"));
+		Click("MainMenu/ButtonTop");
+		Transform grid = Find("Top/WindowTop/Grid").transform;
+		string[] expected;
+		lock (Server.State.Sync) expected = Server.State.Accounts.Values.OrderByDescending(x => x.Rating).ThenBy(x => x.Id).Take(10).Select(x => x.Login).ToArray();
+		Until(() => grid.childCount == expected.Length);
+
+		ComponentTopPlayer[] rows = grid.GetComponentsInChildren<ComponentTopPlayer>();
+		Assert.Equal(expected, rows.Select(r => r.labelName.text));
+		Assert.Equal("richman", rows[0].labelName.text);
+		Assert.Equal(new[] { "1", "1200" }, new[] { rows[0].labelPosition.text, rows[0].labelRating.text });
+		Assert.Equal((Color)Color.yellow, (Color)rows[0].spritePos.color);
+	}
+
+	[Fact]
+	public void LobbyChatShowsOldMessagesNewOnesAndTheChatBan()
+	{
+		Account a = NewAccount("j26_chat");
+		Server.State.PushChat("System", "j26 before");
+		Menu menu = LoggedIn(a);
+		UILabel chat = Find("MainMenu/Chat/LabelChat").GetComponent<UILabel>();
+		Until(() => chat.text.Contains("[b]System:[/b] j26 before"));
+
+		Server.State.PushChat("judge", "j26 pushed");
+		Until(() => chat.text.EndsWith("\n[b]judge:[/b] j26 pushed"));
+
+		Server.State.BanChat(a.Login, TimeSpan.FromDays(2) + TimeSpan.FromMinutes(1));
+		// The fragment has no chat input (ChatComponent only shows lines): the message goes out as its MessageChat would.
+		menu.SendOnServer(new MessageChat { message = "j26 muted" });
+		Until(() => chat.text.EndsWith("\nSystem: Your chat is banned for 2 d."));
+		lock (Server.State.Sync) Assert.DoesNotContain(Server.State.Chat, l => l.Message == "j26 muted");
+	}
+
+	[Fact]
+	public void NewsWindowListsTheNewsAndOpensOne()
+	{
+		LoggedIn(NewAccount("j27_news"));
+		Click("MainMenu/ButtonNews");
+		Transform grid = Find("WindowNews/PanelNews/Grid").transform;
+		Assert.Equal(2, grid.childCount);
+		Assert.Equal("New cards", grid.GetChild(0).Find("NameNews").GetComponent<UILabel>().text);
+		Assert.Equal("event", grid.GetChild(1).Find("TypeNews").GetComponent<UISprite>().spriteName);
+
+		grid.GetChild(1).Find("1").gameObject.SendMessage("OnClick");
+		Assert.Equal("Weekend duels", Find("WindowNews/Description/LabelName").GetComponent<UILabel>().text);
+		Assert.Equal("Invite a friend to a duel this weekend.", Find("WindowNews/Description/LabelDescription").GetComponent<UILabel>().text);
+		Click("WindowNews/ButtonBack");
+		Assert.True(Shown("WindowNews/PanelNews") && !Shown("WindowNews/Description"));
+	}
+
+	[Fact]
+	public void FeedbackFormReachesTheServer()
+	{
+		Account a = NewAccount("j28_feedback");
+		LoggedIn(a);
+		Click("MainMenu/ButtonFeedback");
+		Find("WindowFeedback/PopupTheme").GetComponent<UIPopupList>().value = "errorRequest";
+		Type("WindowFeedback/InputText", "Cards vanish & return");
+		Type("WindowFeedback/InputEmail", "j28@mail.example");
+		Click("WindowFeedback/ButtonSend");
+
+		lock (Server.State.Sync)
+		{
+			var form = Server.State.Feedback.Last();
+			Assert.Equal(new[] { "Cards vanish & return", a.Id.ToString(), "errorRequest", "j28@mail.example" },
+				new[] { form["feedback"], form["user"], form["subject"], form["email"] });
+		}
+		Assert.Equal("", Find("WindowFeedback/InputText").GetComponent<UIInput>().value);
+	}
+	#endregion
+
+	#region J29 J30: settings, links
+	[Fact]
+	public void SettingsApplyRelocalizeAndAreKeptAfterARestart()
+	{
+		Menu menu = LoggedIn(NewAccount("j29_settings"));
+		SettingsModule settings = SettingsModule.ComponentWindow;
+		Click("MainMenu/ButtonSettings");
+		Click("WindowSettings/Standart/ButtonGraphics");
+		Click("WindowSettings/Graphics/Quality/ButtonHigher");
+		Click("WindowSettings/Graphics/ButtonAccept");
+		Assert.Equal(7, QualitySettings.GetQualityLevel());
+		Assert.True(settings.windowNoneRecomended.openState);
+		Click("WindowSettings/ButtonBack");
+		Click("WindowSettings/Standart/ButtonAudio");
+		Find("WindowSettings/Audio/SliderMusic").GetComponent<UISlider>().value = 0.5f;
+		Find("WindowSettings/Audio/SliderEffects").GetComponent<UISlider>().value = 0.25f;
+		Assert.Equal(0.35f, SettingsModule.musicSource.volume, 4);
+		Assert.Equal(0.25f, menu.effectSource.volume, 4);
+		Click("WindowSettings/ButtonBack");
+		Click("WindowSettings/Standart/ButtonGeneral");
+		Find("WindowSettings/General/SliderSpeedCamera").GetComponent<UISlider>().value = 0.75f;
+		Click("WindowSettings/General/ButtonPress");
+		Assert.Equal("DraggingCamera", settings.TypeCamera);
+		Click("WindowSettings/General/ButtonDragging");
+		Click("WindowSettings/ButtonBack");
+		Click("WindowSettings/Standart/ButtonLanguage");
+		try
+		{
+			Find("WindowSettings/Language").GetComponentsInChildren<LanguageButton>().First(b => b.labelLanguage.text == "Русский").ChangeLanguage();
+			Click("WindowSettings/ButtonBack");
+			Assert.Equal("Сменить игрока", settings.exitLocalize.GetComponent<UILabel>().text);
+			Click("WindowSettings/Standart/ButtonGraphics");
+			Assert.Equal("Ультра", settings.graphLocalize.GetComponent<UILabel>().text);
+
+			Application.Quit();
+			EngineLoop.Reset();
+			ForgetSavedData();
+			typeof(Localization).GetField("mLanguage", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			SavedVariables.NewVariables();
+			Until(() => !Server.State.IsLoggedIn("j29_settings"));
+			OpenMenu();
+			settings = SettingsModule.ComponentWindow;
+			Assert.Equal("Русский", Localization.language);
+			Assert.Equal(7, QualitySettings.GetQualityLevel());
+			Assert.Equal("UltraGraph", settings.graphLocalize.key);
+			Assert.Equal(new[] { 0.5f, 0.25f, 0.75f }, new[] { settings.MusicSlide.value, settings.EffectSlide.value, settings.speedCameraSlider.value });
+			Assert.Equal(0.35f, SettingsModule.musicSource.volume, 4);
+		}
+		finally { Localization.language = "English"; }
+		Assert.Equal("DraggingCamera", DataSystem.GetVariable("TypeMoveCamera", ""));
+	}
+
+	[Fact]
+	public void SocialButtonsAndTermsOpenTheirPages()
+	{
+		OpenMenu();
+		Click("LoginWindow/RegistrationStartContainer/ButtonBack");
+		foreach (string button in new[] { "SocialLeft/ButtonSteam", "SocialLeft/ButtonGooglePlay", "SocialLeft/ButtonAppleStore", "SocialRight/ButtonFB", "SocialRight/ButtonTwitter", "SocialRight/ButtonVK", "LoginWindow/LoginContainer/ButtonTermsOfUse" })
+			Click(button);
+		string[] hosts = Log.Split('\n').Where(l => l.StartsWith("OpenURL: ")).Select(l => new Uri(l.Substring(9).Trim()).Host).ToArray();
+		Assert.Equal(new[] { "store.steampowered.com", "play.google.com", "itunes.apple.com", "www.facebook.com", "twitter.com", "vk.com", "www.cardgame.example" }, hosts);
+	}
+	#endregion
+
+	#region Rules and error paths
+	[Fact]
+	public void ShortPasswordAndUnknownRecoveryLoginAreRefusedWithTheirWarnings()
+	{
+		Menu menu = OpenMenu();
+		Type("LoginWindow/RegistrationStartContainer/InputRegistrationLogin", "j3_short");
+		Click("LoginWindow/RegistrationStartContainer/ButtonNext");
+		Type("LoginWindow/RegistrationDoneContainer/InputRegistrationPassword", "abc");
+		Click("LoginWindow/RegistrationDoneContainer/ButtonRegistration");
+		Until(() => Warning(menu) == "lengthPassword");
+		Assert.Null(Server.State.FindAccount("j3_short"));
+
+		Click("LoginWindow/ButtonRecoverPassword");
+		Type("LoginWindow/WindowRecoverPassword/Start/InputLogin", "j4_nobody");
+		Click("LoginWindow/WindowRecoverPassword/Start/ButtonRecover");
+		Until(() => Warning(menu) == "badLogin");
+		Assert.False(Shown("LoginWindow/WindowRecoverPassword/Done"));
+	}
+
+	[Fact]
+	public void BanAndShutdownTimesAreShownInTheLargestWholeUnit()
+	{
+		Menu menu = OpenMenu();
+		menu.BannedAccount("600");
+		Assert.Equal("Your account is banned for 10 min.", menu.labelBanned.text);
+		menu.BannedChat("7300");
+		Assert.EndsWith("System: Your chat is banned for 2 h.", ChatComponent.component.chatLabel.text);
+		menu.ServerShutdown(45000);
+		Assert.Equal("The server closes in 45 seconds", menu.labelShutdown.text);
+	}
+
+	[Fact]
+	public void UnreadableSavedDataStartsAnEmptyProfileAndIsWrittenAnew()
+	{
+		System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "PlayerData.dat"), "not encrypted");
+		Assert.Equal("none", DataSystem.GetVariable("NamesPlayer", "none"));
+		DataSystem.SetVariable("NamesPlayer", "j0_saved");
+		DataSystem.WriteData();
+		ForgetSavedData();
+		Assert.Equal("j0_saved", DataSystem.GetVariable("NamesPlayer", "none"));
 	}
 	#endregion
 }

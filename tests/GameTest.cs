@@ -50,7 +50,9 @@ public abstract class GameTest : IDisposable
 
 	public void Dispose()
 	{
+		if (ButtonsSection.component != null) ButtonsSection.component.DisposePaySystem();
 		if (SavedVariables.variables.Server != null) SavedVariables.variables.Server.Close();
+		if (Menu.component != null && Menu.component.Server != null && Menu.component.Server.ClientServer != null) Menu.component.Server.ClientServer.Close();
 		EngineLoop.Reset();
 	}
 

@@ -22,7 +22,7 @@ public class HelperTests : GameTest
 	{
 		DataSystem.SetVariable("NamesPlayer", "keeper");
 		DataSystem.WriteData();
-		string file = Directory.GetFiles(UnityEngine.Application.persistentDataPath).Single();
+		string file = Path.Combine(UnityEngine.Application.persistentDataPath, "PlayerData.dat");
 		Assert.DoesNotContain("keeper", File.ReadAllText(file));
 
 		typeof(DataSystem).GetField("variables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);

@@ -104,9 +104,11 @@ namespace GameServer
 			if (id == "11" && (building == null || building.Type < 0)) return false;
 			if (!Pay(side, 0, 0, card.Def.Mana)) return false;
 			int power = 100 + 10 * (card.Level - 1);
+			// Effect times run faster with the battle, as the research times do.
+			int duration = (int)(card.Def.DurationMs / state.BattleSpeed);
 			switch (id)
 			{
-				case "9": target.StunUntil = now.AddMilliseconds(card.Def.DurationMs); break;
+				case "9": target.StunUntil = now.AddMilliseconds(duration); break;
 				case "11":
 					building.FrozenUntil = now.AddSeconds(15);
 					foreach (var r in enemy.Researching.Where(r => r.Shop ? building.Type == ShopBuilders : building.Type == Forge)) r.End = r.End.AddSeconds(15);
@@ -115,15 +117,15 @@ namespace GameServer
 					foreach (var h in heroes.Where(h => h.Alive && h.Side != i).ToList()) HitHero(h, card.Def.Damage * power / 100, now);
 					break;
 				case "13": HitBase(i, -side.MaxBaseHp * 15 * power / 10000); break;
-				case "14": target.ShieldUntil = now.AddMilliseconds(card.Def.DurationMs); break;
+				case "14": target.ShieldUntil = now.AddMilliseconds(duration); break;
 				case "17": HitHero(target, card.Def.Damage * power / 100, now); break;
 				case "18":
 					target.X = BaseX[target.Side];
-					target.StunUntil = now.AddMilliseconds(card.Def.DurationMs);
+					target.StunUntil = now.AddMilliseconds(duration);
 					break;
-				case "22": enemy.CrisisUntil = now.AddMilliseconds(card.Def.DurationMs); break;
+				case "22": enemy.CrisisUntil = now.AddMilliseconds(duration); break;
 			}
-			var data = new JsonObject { ["x"] = x, ["y"] = y, ["duration"] = card.Def.DurationMs };
+			var data = new JsonObject { ["x"] = x, ["y"] = y, ["duration"] = duration };
 			Both(v =>
 			{
 				var msg = Msg("spell").With("card", id).With("isPlayer", v == i).With("data", data.DeepClone());

@@ -8,7 +8,7 @@ namespace GameServer
 {
 	internal sealed class Hero
 	{
-		public int Id, Side, Level, Hp, MaxHp, Damage, InBag;
+		public int Id, Side, Level, Hp, MaxHp, Damage, InBag, Swings;
 		public CardDef Def;
 		public double X, Speed, AttackTimer, DeadFor;
 		public int State; // HeroState: stand 0, move 1, attack 2, spell 3, death 4
@@ -294,9 +294,11 @@ namespace GameServer
 			bool atBase = Math.Abs(enemyBase - h.X) <= 3;
 			if (foe != null || atBase)
 			{
-				h.State = 2;
+				// Every third swing is the hero's skill (HeroState spell).
+				h.State = h.Swings % 3 == 2 ? 3 : 2;
 				if ((h.AttackTimer -= dt) > 0) return;
 				h.AttackTimer = 1;
+				h.Swings++;
 				if (foe != null) HitHero(foe, h.Damage, now);
 				else HitBase(1 - h.Side, h.Damage);
 				return;
@@ -325,6 +327,11 @@ namespace GameServer
 		public void DamageBase(int side, int amount)
 		{
 			if (phase == Phase.Running) HitBase(side, amount);
+		}
+
+		public void SetResources(int side, double wood, double cloth, double science)
+		{
+			sides[side].Wood = wood; sides[side].Cloth = cloth; sides[side].Science = science;
 		}
 
 		/// <summary>Each base shoots the nearest enemy hero within 20 m every 3 s (the workshop's line 1 speeds and strengthens it).</summary>

@@ -162,7 +162,17 @@ namespace GameServer
 
 		public void PushClientVersion(string version) => PushAll(Msg("client_version").With("version", version));
 
-		public void PushReconnect(string login, string ip, int port) => Push(login, Msg("reconnect").With("ip", ip).With("port", port));
+		/// <summary>Sends the client to another server; the account leaves this session at once, so its login there is not refused as still logged in.</summary>
+		public void PushReconnect(string login, string ip, int port)
+		{
+			lock (Sync)
+			{
+				var s = SessionOf(login);
+				if (s == null) return;
+				s.Send(Msg("reconnect").With("ip", ip).With("port", port));
+				s.Account = null;
+			}
+		}
 
 		/// <summary>A lobby chat line from anyone (e.g. "System") to every logged-in client.</summary>
 		public void PushChat(string from, string message)
@@ -194,6 +204,16 @@ namespace GameServer
 			{
 				var s = SessionOf(login);
 				if (s?.Room != null) s.Room.DamageBase(s.Side, amount);
+			}
+		}
+
+		/// <summary>Sets the wood, cloth and science of the named player's side in its running battle (capped as usual).</summary>
+		public void SetResources(string login, int wood, int cloth, int science)
+		{
+			lock (Sync)
+			{
+				var s = SessionOf(login);
+				s?.Room?.SetResources(s.Side, wood, cloth, science);
 			}
 		}
 

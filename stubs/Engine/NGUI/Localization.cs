@@ -24,16 +24,25 @@ public static class Localization
 		if (Resources.Root.Length > 0 && System.IO.File.Exists(file)) LoadCSV(System.IO.File.ReadAllBytes(file));
 	}
 
-	/// <summary>The current language ("English" until set or loaded); setting it re-localizes every active UILocalize.</summary>
+	/// <summary>The current language ("English" until set or loaded); setting it re-localizes every active UILocalize.
+	/// Kept across starts in the file "Language" under Application.persistentDataPath, as NGUI keeps it in its player settings.</summary>
 	public static string language
 	{
-		get { return string.IsNullOrEmpty(mLanguage) ? "English" : mLanguage; }
+		get
+		{
+			if (mLanguage == null && System.IO.File.Exists(LanguageFile)) mLanguage = System.IO.File.ReadAllText(LanguageFile);
+			return string.IsNullOrEmpty(mLanguage) ? "English" : mLanguage;
+		}
 		set
 		{
 			mLanguage = value;
+			System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+			System.IO.File.WriteAllText(LanguageFile, value);
 			UILocalize.LocalizeAll();
 		}
 	}
+
+	static string LanguageFile { get { return System.IO.Path.Combine(Application.persistentDataPath, "Language"); } }
 
 	/// <summary>
 	/// Reads a CSV whose first row is KEY,&lt;language&gt;,&lt;language&gt;...; merge keeps the keys and languages loaded before.

@@ -1,0 +1,476 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Issue 6: match-making, hero selection, the battle's connection and the end of a game (J13-J16, J21),
+/// driven through the start's Menu and WarScene scenes against the server stand-in. The second player
+/// is a bare TCP client (Rival) speaking the zero-terminated JSON protocol.
+/// </summary>
+public class MatchTests : GameTest
+{
+	#region Helpers
+	static int accounts;
+
+	static Account NewAccount(string name)
+	{
+		int n = Interlocked.Increment(ref accounts);
+		return Server.State.AddAccount(name + "_" + n, "pw_" + n);
+	}
+
+	static GameObject Find(string path)
+	{
+		GameObject go = GameObject.Find("UI Root/" + path);
+		Assert.True(go != null, path + " is not shown");
+		return go;
+	}
+
+	static bool Shown(string path) { return GameObject.Find("UI Root/" + path) != null; }
+
+	static void Click(string path) { Find(path).SendMessage("OnClick"); }
+
+	static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+	/// <summary>What the game client sent with this op, as the server received it.</summary>
+	static List<JsonObject> Sent(Account a, string op)
+	{
+		lock (Server.State.Sync)
+			return Server.State.Received.Where(r => r.StartsWith(a.Login + ": ")).Select(r => JsonNode.Parse(r.Substring(a.Login.Length + 2)).AsObject())
+				.Where(m => (string)m["_op"] == op).ToList();
+	}
+
+	/// <summary>Starts the menu and logs in through its form, as a user would once the first keep-alive is back.</summary>
+	static Menu LoggedIn(Account a, bool tutorialDone = true)
+	{
+		if (tutorialDone) DataSystem.SetVariable("IsTraining", "True");
+		Menu menu = StartMenu();
+		Until(() => (bool)SceneKit.Get(menu, "IsCheck"));
+		menu.loginField.value = a.Login;
+		menu.passwordField.value = a.Password;
+		menu.ConnectToServer();
+		Until(() => menu.MainMenu.activeSelf);
+		return menu;
+	}
+
+	/// <summary>The game client searches and a rival who searches too is paired with it.</summary>
+	static Rival Paired(Menu menu, string name)
+	{
+		Click("MainMenu/ButtonMultiplayer");
+		Until(() => menu.findGameWindow.gameObject.activeSelf);
+		Rival rival = new Rival(NewAccount(name));
+		rival.Send("playRequest", "type", "phone", "training", false, "level", 0);
+		rival.Wait("initCombat");
+		Until(() => PreBattleWindow.component.nameOpponent.text == rival.Account.Login);
+		return rival;
+	}
+
+	/// <summary>The first deck button puts the deck's cards into the slots.</summary>
+	static void PickDeck()
+	{
+		Click("WindowPreBattle/Decks/Deck0");
+		Until(() => PreBattleWindow.component.SlotMassive[2].Child != null);
+	}
+
+	/// <summary>Both sides pick their heroes; the battle scene loads and, with the rival ready, starts.</summary>
+	static void ToBattle(Rival rival)
+	{
+		PickDeck();
+		Click("WindowPreBattle/ButtonApply");
+		rival.SelectHeroes();
+		Until(() => Scene == "WarScene" && GUIPlayer.component != null);
+		rival.Send("ready");
+		Until(() => (bool)SceneKit.Get(GUIPlayer.component, "IsBattle"));
+	}
+
+	/// <summary>The reward screen's "menu" button, then the menu as it comes back after a battle.</summary>
+	static Menu BackToMenu()
+	{
+		Click("Windows/WindowEnd/ButtonMenu");
+		Until(() => Scene == "Menu" && Menu.component != null && Menu.component.MainMenu.activeSelf);
+		return Menu.component;
+	}
+
+	static void WithSetting(Action<ServerState> set, Action<ServerState> restore, Action test)
+	{
+		set(Server.State);
+		try { test(); }
+		finally { restore(Server.State); }
+	}
+
+	/// <summary>The second player: a bare TCP client speaking the zero-terminated JSON protocol to the server stand-in.</summary>
+	sealed class Rival : IDisposable
+	{
+		public readonly Account Account;
+		int room;
+		readonly TcpClient tcp = new TcpClient();
+		readonly List<JsonObject> inbox = new List<JsonObject>();
+
+		public Rival(Account account)
+		{
+			Account = account;
+			tcp.Connect(IPAddress.Loopback, Server.TcpPort);
+			new Thread(Read) { IsBackground = true }.Start();
+			Send("login", "type", "login_password", "login", account.Login, "password_or_token", account.Password);
+			Assert.Equal(200, (int)Wait("login")["_status"]);
+		}
+
+		/// <summary>Sends a message with the current room and the given name/value pairs.</summary>
+		public void Send(string op, params object[] fields)
+		{
+			JsonObject m = new JsonObject { ["_op"] = op, ["room"] = room };
+			for (int i = 0; i < fields.Length; i += 2) m[(string)fields[i]] = JsonSerializer.SerializeToNode(fields[i + 1]);
+			byte[] data = Encoding.UTF8.GetBytes(m.ToJsonString() + "\0");
+			tcp.GetStream().Write(data, 0, data.Length);
+		}
+
+		public void SelectHeroes()
+		{
+			Send("selected_heroes", "heroes", Account.Cards.Take(3).Select(c => c.InBagId).ToArray());
+		}
+
+		void Read()
+		{
+			List<byte> bytes = new List<byte>();
+			try
+			{
+				NetworkStream stream = tcp.GetStream();
+				int b;
+				while ((b = stream.ReadByte()) >= 0)
+				{
+					if (b != 0) { bytes.Add((byte)b); continue; }
+					JsonObject m = JsonNode.Parse(Encoding.UTF8.GetString(bytes.ToArray())).AsObject();
+					bytes.Clear();
+					if ((string)m["_op"] == "initCombat") room = (int)m["room"];
+					lock (inbox) inbox.Add(m);
+				}
+			}
+			catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException) { }
+		}
+
+		/// <summary>Takes the first unread message of that op, or null.</summary>
+		public JsonObject Take(string op)
+		{
+			lock (inbox)
+			{
+				JsonObject m = inbox.FirstOrDefault(x => (string)x["_op"] == op);
+				inbox.Remove(m);
+				return m;
+			}
+		}
+
+		public bool Has(string op)
+		{
+			lock (inbox) return inbox.Any(x => (string)x["_op"] == op);
+		}
+
+		/// <summary>Runs the game's frames until a message of that op arrives, and takes it.</summary>
+		public JsonObject Wait(string op, float seconds = 60f)
+		{
+			Until(() => Has(op), seconds);
+			return Take(op);
+		}
+
+		public void Dispose() { tcp.Close(); }
+	}
+	#endregion
+
+	#region J13 J14 J15 J16: finding a battle, training, duel, hero selection
+	[Fact]
+	public void SearchCanBeMinimisedAndCancelledThenPairsWithASecondClient()
+	{
+		Account a = NewAccount("j13");
+		Menu menu = LoggedIn(a);
+		Click("MainMenu/ButtonMultiplayer");
+		Until(() => menu.findGameWindow.gameObject.activeSelf);
+		Assert.False((bool)Sent(a, "playRequest")[0]["training"]);
+		EngineLoop.RunFor(3f, false);
+		Assert.True(int.Parse(menu.labelTimer.text) >= 2, menu.labelTimer.text);
+
+		Click("WindowFindGame/ButtonTurn");
+		Assert.True(menu.findingBattle.activeSelf && !menu.findGameWindow.gameObject.activeSelf);
+		Click("FindingBattle");
+		Click("WindowFindGame/ButtonCancel");
+		Until(() => !menu.findGameWindow.gameObject.activeSelf);
+		Assert.False((bool)SceneKit.Get(menu, "IsStartSearch"));
+
+		// With the search cancelled, a second player's search finds nobody.
+		using Rival rival = new Rival(NewAccount("j13r"));
+		rival.Send("playRequest", "type", "phone", "training", false, "level", 0);
+		rival.Wait("playRequest");
+		EngineLoop.RunFor(1f, true);
+		Assert.False(rival.Has("initCombat"));
+
+		Click("MainMenu/ButtonMultiplayer");
+		JsonObject init = rival.Wait("initCombat");
+		Until(() => menu.PreBattleWindowObj.activeSelf);
+		Assert.Equal(a.Login, (string)init["enemyNick"]);
+		Assert.Equal(rival.Account.Login, PreBattleWindow.component.nameOpponent.text);
+		Assert.Equal(Server.State.RoomOf(a.Login), SavedVariables.variables.Room);
+		Assert.False(SavedVariables.variables.IsTrain);
+		Assert.Equal("standart", PreBattleWindow.component.typeBattle.key);
+		Assert.False(menu.MainMenu.activeSelf || menu.findGameWindow.gameObject.activeSelf || menu.findingBattle.activeSelf);
+		Assert.True(PreBattleWindow.component.timeLabel.enabled);
+		EngineLoop.RunFor(3f, false);
+		Assert.InRange(int.Parse(PreBattleWindow.component.timeLabel.text), 110, 118);
+	}
+
+	[Fact]
+	public void FirstTrainingGuidesTheMenuAndBattleStepsAndReturnsToTheMenu()
+	{
+		Account a = NewAccount("j14");
+		Menu menu = LoggedIn(a, tutorialDone: false);
+		TrainingComponent training = TrainingComponent.component;
+		Until(() => training.windowApplyTraining.gameObject.activeSelf);
+		Click("Training/WindowApplyTraining/ButtonYes");
+		Until(() => training.spriteArrowPrebattle.enabled);
+		Assert.True(training.blackBackground.enabled);
+		Assert.Equal(1, (int)Sent(a, "playRequest")[0]["level"]);
+		Assert.Equal("learn", PreBattleWindow.component.typeBattle.key);
+		Assert.Equal("Bot", PreBattleWindow.component.nameOpponent.text);
+
+		PickDeck();
+		Until(() => training.arrowApply.enabled && training.labelTrainingApply.enabled);
+		Assert.False(training.spriteArrowPrebattle.enabled);
+		Click("WindowPreBattle/ButtonApply");
+		Until(() => Scene == "WarScene" && GUIPlayer.component != null);
+		Assert.False(training.arrowApply.enabled);
+
+		// The battle part: the overlay is up, and after the start the "+" plot is pointed at.
+		TrainingContinueComponent tutorial = UnityEngine.Object.FindObjectOfType<TrainingContinueComponent>();
+		Assert.True(tutorial.blackPlane.activeSelf);
+		Until(() => tutorial.arrowPlusTraining.enabled);
+		Assert.False(GUIPlayer.component.loadWindow.gameObject.activeSelf);
+		tutorial.plusButton.GetComponent<ButtonScene>().eventClick.Invoke();
+		Assert.True(tutorial.arrowIconTraining.enabled && !tutorial.arrowPlusTraining.enabled);
+		tutorial.sawmillButton.GetComponent<ButtonScene>().eventClick.Invoke();
+		Assert.True(tutorial.arrowInfoTraining.enabled);
+
+		// Losing the training ends the tutorial and asks for a replay next time.
+		Until(() => GUIPlayer.component.treeLabel.text != "0");
+		Server.State.DamageBase(a.Login, 1000000);
+		Until(() => FinishGame.component.WindowEnd.activeSelf);
+		Assert.Equal("Lose", FinishGame.component.stateSprite.spriteName);
+		Assert.False(tutorial.blackPlane.activeSelf);
+		Assert.Equal("True", DataSystem.GetVariable("IsReplyTraining", ""));
+		Assert.Equal("0", FinishGame.component.addRating.text);
+		menu = BackToMenu();
+		Assert.Equal(Server.State.FindAccount(a.Login).Silver.ToString(), menu.silverLabel.text);
+	}
+
+	[Fact]
+	public void InviteByLoginIsRefusedOrAcceptedIntoADuel()
+	{
+		Account a = NewAccount("j15");
+		Menu menu = LoggedIn(a);
+		using Rival rival = new Rival(NewAccount("j15r"));
+
+		// The game client invites the rival, who refuses.
+		Click("MainMenu/ButtonFriendlyBattle");
+		Find("WindowFriendlyBattle/General/InputName").GetComponent<UIInput>().value = rival.Account.Login;
+		Click("WindowFriendlyBattle/General/ButtonInvite");
+		Until(() => FriendlyBattleComponent.component.objectAwait.activeSelf);
+		Assert.Equal(rival.Account.Login, (string)Sent(a, "battle_with_login")[0]["login"]);
+		Assert.Equal(a.Login, (string)rival.Wait("battle_with_login_request")["login"]);
+		rival.Send("battle_with_login_response", "agree", false);
+		Until(() => FriendlyBattleComponent.component.objectGeneral.activeSelf);
+		Assert.Equal("opponentRefused", FriendlyBattleComponent.component.labelMessage.key);
+		Assert.True(FriendlyBattleComponent.component.labelMessage.GetComponent<UILabel>().enabled);
+
+		// The rival invites the game client, who accepts: a duel's pre-battle opens on both sides.
+		rival.Send("battle_with_login", "login", a.Login);
+		Until(() => Shown("WindowAcceptInvite"));
+		Assert.Contains(rival.Account.Login, WindowAcceptInvite.component.labelNameOpponent.text);
+		Click("WindowAcceptInvite/ButtonAccept");
+		Assert.True((bool)rival.Wait("battle_with_login_response")["agree"]);
+		rival.Wait("initCombat");
+		Until(() => menu.PreBattleWindowObj.activeSelf);
+		Assert.Equal(rival.Account.Login, PreBattleWindow.component.nameOpponent.text);
+		Assert.Equal(Server.State.RoomOf(a.Login), Server.State.RoomOf(rival.Account.Login));
+	}
+
+	[Fact]
+	public void HeroesPickedIntoSlotsGoWhenTheSelectionTimeRunsOut()
+	{
+		Account a = NewAccount("j16");
+		Menu menu = LoggedIn(a);
+		WithSetting(s => s.SelectTimeMs = 1500, s => s.SelectTimeMs = 120000, () =>
+		{
+			using Rival rival = Paired(menu, "j16r");
+			// Empty slots: the apply button sends nothing.
+			Click("WindowPreBattle/ButtonApply");
+			PickDeck();
+			Assert.Empty(Sent(a, "selected_heroes"));
+
+			rival.SelectHeroes();
+			Until(() => PreBattleWindow.component.spriteReadyEnemy.spriteName == "icon_ready");
+			Until(() => Sent(a, "selected_heroes").Count == 1, 200f);
+			int[] deck = a.Decks[0].Cards.ToArray();
+			Assert.Equal(deck, Sent(a, "selected_heroes")[0]["heroes"].AsArray().Select(n => (int)n));
+			Until(() => Scene == "WarScene" && WorkingMessage.server != null);
+			Assert.Equal(deck, SavedVariables.variables.PlayerCart);
+			Assert.Equal(rival.Account.Cards.Take(3).Select(c => c.HeroId), SavedVariables.variables.OpponentCart.Select(h => h.id));
+			Until(() => Sent(a, "ready").Count == 1);
+			Assert.True(GUIPlayer.component.waitingWindow.gameObject.activeSelf);
+		});
+	}
+	#endregion
+
+	#region J21: the end of a game
+	[Fact]
+	public void PairedBattleEndsWithRewardsAcrossALevelAndReturnsToTheRefreshedMenu()
+	{
+		Account a = NewAccount("j21");
+		lock (Server.State.Sync) a.Exp = 99;
+		Menu menu = LoggedIn(a);
+		using Rival rival = Paired(menu, "j21r");
+		ToBattle(rival);
+		Assert.True(rival.Has("start_battle"));
+		Assert.False(GUIPlayer.component.waitingWindow.gameObject.activeSelf);
+		Until(() => GUIPlayer.component.treeLabel.text != "0");
+
+		// The rival's hero comes onto the field and walks in from the enemy base.
+		rival.Send("matchAddHero", "heroInBag", rival.Account.Cards[0].InBagId);
+		Until(() => WorkingMessage.server.HeroesScene.Count == 1);
+		GameObject hero = WorkingMessage.server.HeroesScene.Values.First();
+		Assert.Equal("Enemy", hero.tag);
+		Until(() => hero.transform.position.x < 34f);
+
+		int cards = HeroesVariables.AvailableCarts.Count;
+		Server.State.DamageBase(rival.Account.Login, 1000000);
+		Until(() => FinishGame.component.WindowEnd.activeSelf);
+		Assert.False((bool)rival.Wait("end_game")["win"]);
+		FinishGame end = FinishGame.component;
+		Assert.Equal("Win", end.stateSprite.spriteName);
+		Assert.Equal(a.Silver.ToString(), end.labelSilver.text);
+		Assert.Equal("+" + (a.Silver - 1000), end.silverAddLabel.text);
+		Assert.Equal("+25", end.addRating.text);
+		Assert.True(end.cartsContainer[0].gameObject.activeSelf && !end.notCarts.activeSelf);
+		Assert.Equal(cards + 1, HeroesVariables.AvailableCarts.Count);
+		Assert.Equal(20, HeroesVariables.infoOfCart[HeroesVariables.getPosBagId[a.Decks[0].Cards[0]]].exp);
+
+		// 99 + 22 exp crosses into level 2: the bar fills, rolls over and stops inside level 2.
+		Until(() => end.addExpLabel.enabled);
+		Assert.Equal("+22", end.addExpLabel.text);
+		Assert.Equal("2", end.levelLabel.text);
+		Assert.True(end.newLevel.enabled);
+		EngineLoop.RunFor(3f, false);
+		Assert.Equal(21f / 200f, end.XpRate.fillAmount, 2);
+
+		menu = BackToMenu();
+		Assert.Equal(new[] { "2", a.Silver.ToString(), "25" }, new[] { menu.labelLevel.text, menu.silverLabel.text, menu.labelRating.text });
+		Assert.Equal(2, Sent(a, "old_messages").Count);
+	}
+
+	[Fact]
+	public void GivingUpLosesAndAnOpponentLeavingWinsAfterTheNotice()
+	{
+		Account a = NewAccount("j21g");
+		Menu menu = LoggedIn(a);
+		using Rival rival = Paired(menu, "j21gr");
+		ToBattle(rival);
+		Click("HUD/ButtonOptions");
+		Click("Windows/WindowSettings/Standart/ButtonExit");
+		Until(() => FinishGame.component.WindowEnd.activeSelf);
+		Assert.Equal("Lose", FinishGame.component.stateSprite.spriteName);
+		JsonObject rivalEnd = rival.Wait("end_game");
+		Assert.True((bool)rivalEnd["win"] && (bool)rivalEnd["give_up"]);
+		Assert.Equal("-15", FinishGame.component.addRating.text);
+		menu = BackToMenu();
+
+		rival.Send("playRequest", "type", "phone", "training", false, "level", 0);
+		Click("MainMenu/ButtonMultiplayer");
+		rival.Wait("initCombat");
+		Until(() => menu.PreBattleWindowObj.activeSelf);
+		ToBattle(rival);
+		rival.Dispose();
+		Until(() => FinishGame.component.windowEnemyGetOut.gameObject.activeSelf);
+		Assert.False(FinishGame.component.WindowEnd.activeSelf);
+		EngineLoop.RunFor(4f, false);
+		Assert.False(FinishGame.component.WindowEnd.activeSelf);
+		Until(() => FinishGame.component.WindowEnd.activeSelf);
+		Assert.Equal("Win", FinishGame.component.stateSprite.spriteName);
+		Assert.Equal(Server.State.FindAccount(a.Login).Rating.ToString(), FinishGame.component.labelRating.text);
+		BackToMenu();
+	}
+	#endregion
+
+	#region Rules and error paths
+	[Fact]
+	public void ClosedSearchAndAnOpponentCancellingShowTheirWindows()
+	{
+		Account a = NewAccount("rule");
+		Menu menu = LoggedIn(a);
+		WithSetting(s => s.SearchClosed = true, s => s.SearchClosed = false, () =>
+		{
+			Click("MainMenu/ButtonMultiplayer");
+			Until(() => menu.windowNotAvailableFindBattle.gameObject.activeSelf);
+			Assert.False(menu.findGameWindow.gameObject.activeSelf);
+		});
+
+		using Rival rival = Paired(menu, "ruler");
+		rival.Send("cancel_battle");
+		Until(() => menu.windowCancelOpponent.gameObject.activeSelf);
+		Assert.False(menu.PreBattleWindowObj.activeSelf);
+		Assert.Equal(0, Server.State.RoomOf(a.Login));
+	}
+
+	[Fact]
+	public void InviteErrorsAndAnUnansweredInviteEndWithoutADuel()
+	{
+		Account a = NewAccount("inv");
+		Menu menu = LoggedIn(a);
+		FriendlyBattleComponent friendly = FriendlyBattleComponent.component;
+		Click("MainMenu/ButtonFriendlyBattle");
+		UIInput input = Find("WindowFriendlyBattle/General/InputName").GetComponent<UIInput>();
+		foreach (var (login, key) in new[] { (a.Login, "notPlayerSameName"), ("nobody_here", "playerNotConnect") })
+		{
+			input.value = login;
+			Click("WindowFriendlyBattle/General/ButtonInvite");
+			Until(() => friendly.labelMessage.key == key);
+			Assert.False(friendly.objectAwait.activeSelf);
+		}
+
+		WithSetting(s => s.InviteWaitMs = 1500, s => s.InviteWaitMs = 15000, () =>
+		{
+			using Rival rival = new Rival(NewAccount("invr"));
+			rival.Send("battle_with_login", "login", a.Login);
+			Until(() => Shown("WindowAcceptInvite"));
+			Until(() => !Shown("WindowAcceptInvite"));
+			Assert.Equal(475, (int)rival.Wait("battle_with_login_response", 200f)["_status"]);
+			Assert.Empty(Sent(a, "battle_with_login_response"));
+			Assert.Equal(0, Server.State.RoomOf(a.Login));
+		});
+	}
+
+	[Fact]
+	public void OpponentNotReadyInTheBattleSceneCancelsItWithoutRewards()
+	{
+		Account a = NewAccount("ready");
+		Menu menu = LoggedIn(a);
+		WithSetting(s => s.ReadyWaitMs = 1000, s => s.ReadyWaitMs = 20000, () =>
+		{
+			using Rival rival = Paired(menu, "readyr");
+			PickDeck();
+			Click("WindowPreBattle/ButtonApply");
+			rival.SelectHeroes();
+			Until(() => Scene == "WarScene" && GUIPlayer.component != null);
+			Until(() => GUIPlayer.component.windowCancelOpponentBattle.gameObject.activeSelf, 200f);
+			Assert.False(rival.Has("start_battle"));
+			Assert.Equal(1000, Server.State.FindAccount(a.Login).Silver);
+			Click("Windows/WindowCancelBattle/ButtonMenu");
+			Until(() => Scene == "Menu" && Menu.component.MainMenu.activeSelf);
+		});
+	}
+	#endregion
+}
