@@ -458,8 +458,16 @@ public static class MenuScene
 		preBattle.filters = preBattle.componentFilters.gameObject;
 		preBattle.filtersMulty1 = Obj("FiltersMulty1", preBattleObject, false);
 		preBattle.filtersMulty2 = Obj("FiltersMulty2", preBattleObject, false);
-		Button("ButtonCancel", preBattleObject, menu.CancelPreBattle);
-		Button("ButtonExit", preBattleObject, menu.ExitSingleBattle);
+		// Leaving the pre-battle (cancel: multiplayer, exit: training) also closes it and brings the
+		// main menu back (CloseWindow is called from the buttons only).
+		UIButton cancel = Button("ButtonCancel", preBattleObject, menu.CancelPreBattle);
+		UIButton exit = Button("ButtonExit", preBattleObject);
+		foreach (UIButton leave in new[] { cancel, exit })
+		{
+			EventDelegate.Add(leave.onClick, menu.ExitSingleBattle);
+			EventDelegate.Add(leave.onClick, preBattle.CloseWindow);
+			EventDelegate.Add(leave.onClick, preBattleObject.GetComponent<NGUIAnimWindow>().WindowClose);
+		}
 		#endregion
 
 		#region Store
@@ -685,8 +693,9 @@ public static class MenuScene
 		WindowAcceptInvite accept = Add<WindowAcceptInvite>(acceptWindow.gameObject);
 		accept.labelTimeToStart = Label("LabelTimeToStart", acceptWindow.gameObject);
 		accept.labelNameOpponent = Label("LabelNameOpponent", acceptWindow.gameObject);
-		Button("ButtonAccept", acceptWindow.gameObject, accept.AcceptInvite);
-		Button("ButtonRefuse", acceptWindow.gameObject, accept.RefusedInvite);
+		// Either answer also closes the invite window.
+		EventDelegate.Add(Button("ButtonAccept", acceptWindow.gameObject, accept.AcceptInvite).onClick, acceptWindow.WindowClose);
+		EventDelegate.Add(Button("ButtonRefuse", acceptWindow.gameObject, accept.RefusedInvite).onClick, acceptWindow.WindowClose);
 		#endregion
 
 		#region Advertising and tutorial
@@ -702,10 +711,11 @@ public static class MenuScene
 		training.readyButton = apply.GetComponent<UISprite>();
 		training.trainingButton = Button("ButtonTraining", trainingObject).transform;
 		training.windowApplyTraining = Window("WindowApplyTraining", trainingObject);
-		Button("ButtonYes", training.windowApplyTraining.gameObject, training.ConfirmedTraining);
-		Button("ButtonNo", training.windowApplyTraining.gameObject, training.CloseTraining);
+		// Each answer also closes the offer window.
+		EventDelegate.Add(Button("ButtonYes", training.windowApplyTraining.gameObject, training.ConfirmedTraining).onClick, training.windowApplyTraining.WindowClose);
+		EventDelegate.Add(Button("ButtonNo", training.windowApplyTraining.gameObject, training.CloseTraining).onClick, training.windowApplyTraining.WindowClose);
 		training.windowReplyTraining = Window("WindowReplyTraining", trainingObject);
-		Button("ButtonYes", training.windowReplyTraining.gameObject, training.ConfirmedTraining);
+		EventDelegate.Add(Button("ButtonYes", training.windowReplyTraining.gameObject, training.ConfirmedTraining).onClick, training.windowReplyTraining.WindowClose);
 		training.noneScrollObject = Comp<BoxCollider>("NoneScroll", preBattleObject, false).gameObject;
 		training.blackBackground = Sprite("BlackBackground", trainingObject, "black");
 		training.blackBackground.enabled = false;

@@ -52,6 +52,24 @@ public static class WarScene
 		p.marketWindow.gameObject.SetActive(true);
 		p.forgeWindow.gameObject.SetActive(true);
 		p.shopWindow.gameObject.SetActive(true);
+		// Cost hints colour their numbers red while the stock is short; they read GUIPlayer from
+		// Camera.main, so they are added once the camera is on.
+		foreach (ResourceLabelInit hint in UnityEngine.Object.FindObjectsOfType<ResourceLabelInit>())
+			CostColours(hint.transform.Find("Resources"));
+	}
+
+	static void CostColours(Transform resources)
+	{
+		string[] names = { "Tree", "Cloth", "Mana" };
+		ResourceUnavailableComponent.TypeAllRes[] types = { ResourceUnavailableComponent.TypeAllRes.Wood,
+			ResourceUnavailableComponent.TypeAllRes.Clothe, ResourceUnavailableComponent.TypeAllRes.Mana };
+		for (int i = 0; i < names.Length; i++)
+		{
+			Transform label = resources.Find(names[i]);
+			// The check parses the number, so the label holds one before the design data fills it.
+			label.GetComponent<TypogenicText>().Text = "0";
+			label.gameObject.AddComponent<ResourceUnavailableComponent>().type = types[i];
+		}
 	}
 
 	#region Camera
@@ -371,12 +389,26 @@ public static class WarScene
 		f.notCarts.SetActive(false);
 		f.notRewardInThis = Go("NotReward", t, typeof(UILabel));
 		f.notRewardInThis.SetActive(false);
-		// Up to two new cards; their Awake needs SettingsModule, so they wake when shown.
+		// Up to two new cards; their Awake needs SettingsModule, so they wake when shown. Their
+		// views are set here: FinishGame fills them while the end window is still closed.
 		for (int i = 0; i < f.cartsContainer.Length; i++)
 		{
 			GameObject card = Go("CartEnd" + i, t, typeof(UISprite));
 			card.SetActive(false);
-			f.cartsContainer[i] = card.AddComponent<CartGameEnd>();
+			CartGameEnd c = card.AddComponent<CartGameEnd>();
+			Transform ct = card.transform;
+			c.mainSprite = card.GetComponent<UISprite>();
+			c.expSprite = Sprite("Exp", ct, "exp");
+			c.faceCart = Sprite("Face", ct, string.Empty);
+			c.nameCart = Sprite("Name", ct, string.Empty);
+			c.mana = Label("Mana", ct, "0");
+			c.health = Label("Health", ct, "0");
+			c.damage = Label("Damage", ct, "0");
+			c.tree = Label("Tree", ct, "0");
+			c.cloth = Label("Cloth", ct, "0");
+			c.level = Label("Level", ct, "1");
+			c.description = Localized("Description", ct, string.Empty).GetComponent<UILocalize>();
+			f.cartsContainer[i] = c;
 		}
 		Button("ButtonMenu", t, () => p.finish.EndRound());
 

@@ -208,7 +208,7 @@ public class FinishGame : ComponentObject
             notRewardInThis.SetActive(true);
         }
 
-        if (DataSystem.GetVariable("IsTraining", "True") != "True")
+        if (DataSystem.GetVariable("IsTraining", "False") != "True")
         {
             DataSystem.SetVariable("IsReplyTraining", "True");
         }
@@ -310,7 +310,7 @@ public class FinishGame : ComponentObject
         }
         // Finishing training with a win marks it done. Any other result outside finished training
         // asks for a replay, and if training is already done the replay flag is cleared.
-        if (DataSystem.GetVariable("IsTraining", "True") != "True")
+        if (DataSystem.GetVariable("IsTraining", "False") != "True")
         {
             if (IsVictory)
             {

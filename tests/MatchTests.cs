@@ -40,6 +40,13 @@ public class MatchTests : GameTest
 
 	static void Click(string path) { Find(path).SendMessage("OnClick"); }
 
+	/// <summary>Types the login into the duel window and presses "invite".</summary>
+	static void Invite(string login)
+	{
+		Find("WindowFriendlyBattle/General/InputName").GetComponent<UIInput>().value = login;
+		Click("WindowFriendlyBattle/General/ButtonInvite");
+	}
+
 	static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
 	/// <summary>What the game client sent with this op, as the server received it.</summary>
@@ -69,9 +76,7 @@ public class MatchTests : GameTest
 		Click("MainMenu/ButtonMultiplayer");
 		Until(() => menu.findGameWindow.gameObject.activeSelf);
 		Rival rival = new Rival(NewAccount(name));
-		rival.Send("playRequest", "type", "phone", "training", false, "level", 0);
-		rival.Wait("initCombat");
-		Until(() => PreBattleWindow.component.nameOpponent.text == rival.Account.Login);
+		rival.Search();
 		return rival;
 	}
 
@@ -89,6 +94,7 @@ public class MatchTests : GameTest
 		Click("WindowPreBattle/ButtonApply");
 		rival.SelectHeroes();
 		Until(() => Scene == "WarScene" && GUIPlayer.component != null);
+		Assert.Equal(3, SavedVariables.variables.PlayerCart.Count);
 		rival.Send("ready");
 		Until(() => (bool)SceneKit.Get(GUIPlayer.component, "IsBattle"));
 	}
@@ -113,6 +119,9 @@ public class MatchTests : GameTest
 	{
 		public readonly Account Account;
 		int room;
+
+		/// <summary>The room of the last initCombat.</summary>
+		public int Room { get { return room; } }
 		readonly TcpClient tcp = new TcpClient();
 		readonly List<JsonObject> inbox = new List<JsonObject>();
 
@@ -132,6 +141,14 @@ public class MatchTests : GameTest
 			for (int i = 0; i < fields.Length; i += 2) m[(string)fields[i]] = JsonSerializer.SerializeToNode(fields[i + 1]);
 			byte[] data = Encoding.UTF8.GetBytes(m.ToJsonString() + "\0");
 			tcp.GetStream().Write(data, 0, data.Length);
+		}
+
+		/// <summary>Searches for a battle and waits until the game client's pre-battle shows this rival in the same room.</summary>
+		public void Search()
+		{
+			Send("playRequest", "type", "phone", "training", false, "level", 0);
+			Wait("initCombat");
+			Until(() => SavedVariables.variables.Room == room && PreBattleWindow.component.nameOpponent.text == Account.Login);
 		}
 
 		public void SelectHeroes()
@@ -202,7 +219,7 @@ public class MatchTests : GameTest
 		Click("FindingBattle");
 		Click("WindowFindGame/ButtonCancel");
 		Until(() => !menu.findGameWindow.gameObject.activeSelf);
-		Assert.False((bool)SceneKit.Get(menu, "IsStartSearch"));
+		Assert.False(Menu.IsStartSearch);
 
 		// With the search cancelled, a second player's search finds nobody.
 		using Rival rival = new Rival(NewAccount("j13r"));
@@ -211,15 +228,18 @@ public class MatchTests : GameTest
 		EngineLoop.RunFor(1f, true);
 		Assert.False(rival.Has("initCombat"));
 
+		// A shutdown notice open over the menu closes when the match is found.
+		Server.State.PushServerShutdown(600000);
+		Until(() => menu.windowServerShutdown.gameObject.activeSelf);
 		Click("MainMenu/ButtonMultiplayer");
 		JsonObject init = rival.Wait("initCombat");
-		Until(() => menu.PreBattleWindowObj.activeSelf);
+		Until(() => PreBattleWindow.component.nameOpponent.text == rival.Account.Login);
+		Assert.True(menu.PreBattleWindowObj.activeSelf);
 		Assert.Equal(a.Login, (string)init["enemyNick"]);
-		Assert.Equal(rival.Account.Login, PreBattleWindow.component.nameOpponent.text);
 		Assert.Equal(Server.State.RoomOf(a.Login), SavedVariables.variables.Room);
 		Assert.False(SavedVariables.variables.IsTrain);
 		Assert.Equal("standart", PreBattleWindow.component.typeBattle.key);
-		Assert.False(menu.MainMenu.activeSelf || menu.findGameWindow.gameObject.activeSelf || menu.findingBattle.activeSelf);
+		Assert.False(menu.MainMenu.activeSelf || menu.findGameWindow.gameObject.activeSelf || menu.findingBattle.activeSelf || menu.windowServerShutdown.gameObject.activeSelf);
 		Assert.True(PreBattleWindow.component.timeLabel.enabled);
 		EngineLoop.RunFor(3f, false);
 		Assert.InRange(int.Parse(PreBattleWindow.component.timeLabel.text), 110, 118);
@@ -234,10 +254,11 @@ public class MatchTests : GameTest
 		Until(() => training.windowApplyTraining.gameObject.activeSelf);
 		Click("Training/WindowApplyTraining/ButtonYes");
 		Until(() => training.spriteArrowPrebattle.enabled);
+		Assert.False(training.windowApplyTraining.gameObject.activeSelf);
 		Assert.True(training.blackBackground.enabled);
 		Assert.Equal(1, (int)Sent(a, "playRequest")[0]["level"]);
 		Assert.Equal("learn", PreBattleWindow.component.typeBattle.key);
-		Assert.Equal("Bot", PreBattleWindow.component.nameOpponent.text);
+		Until(() => PreBattleWindow.component.nameOpponent.text == "Bot");
 
 		PickDeck();
 		Until(() => training.arrowApply.enabled && training.labelTrainingApply.enabled);
@@ -274,29 +295,43 @@ public class MatchTests : GameTest
 		Account a = NewAccount("j15");
 		Menu menu = LoggedIn(a);
 		using Rival rival = new Rival(NewAccount("j15r"));
+		FriendlyBattleComponent friendly = FriendlyBattleComponent.component;
 
 		// The game client invites the rival, who refuses.
 		Click("MainMenu/ButtonFriendlyBattle");
-		Find("WindowFriendlyBattle/General/InputName").GetComponent<UIInput>().value = rival.Account.Login;
-		Click("WindowFriendlyBattle/General/ButtonInvite");
-		Until(() => FriendlyBattleComponent.component.objectAwait.activeSelf);
-		Assert.Equal(rival.Account.Login, (string)Sent(a, "battle_with_login")[0]["login"]);
+		Invite(rival.Account.Login);
+		Until(() => friendly.objectAwait.activeSelf);
 		Assert.Equal(a.Login, (string)rival.Wait("battle_with_login_request")["login"]);
 		rival.Send("battle_with_login_response", "agree", false);
-		Until(() => FriendlyBattleComponent.component.objectGeneral.activeSelf);
-		Assert.Equal("opponentRefused", FriendlyBattleComponent.component.labelMessage.key);
-		Assert.True(FriendlyBattleComponent.component.labelMessage.GetComponent<UILabel>().enabled);
+		Until(() => friendly.objectGeneral.activeSelf && friendly.labelMessage.key == "opponentRefused");
 
-		// The rival invites the game client, who accepts: a duel's pre-battle opens on both sides.
-		rival.Send("battle_with_login", "login", a.Login);
-		Until(() => Shown("WindowAcceptInvite"));
-		Assert.Contains(rival.Account.Login, WindowAcceptInvite.component.labelNameOpponent.text);
-		Click("WindowAcceptInvite/ButtonAccept");
-		Assert.True((bool)rival.Wait("battle_with_login_response")["agree"]);
+		// The rival invites the game client, who refuses and then accepts in the invite window.
+		foreach (bool agree in new[] { false, true })
+		{
+			rival.Send("battle_with_login", "login", a.Login);
+			Until(() => Shown("WindowAcceptInvite"));
+			Assert.Contains(rival.Account.Login, WindowAcceptInvite.component.labelNameOpponent.text);
+			Click(agree ? "WindowAcceptInvite/ButtonAccept" : "WindowAcceptInvite/ButtonRefuse");
+			Assert.Equal(agree, (bool)rival.Wait("battle_with_login_response")["agree"]);
+			Assert.False(Shown("WindowAcceptInvite"));
+		}
 		rival.Wait("initCombat");
-		Until(() => menu.PreBattleWindowObj.activeSelf);
-		Assert.Equal(rival.Account.Login, PreBattleWindow.component.nameOpponent.text);
+		Until(() => PreBattleWindow.component.nameOpponent.text == rival.Account.Login);
 		Assert.Equal(Server.State.RoomOf(a.Login), Server.State.RoomOf(rival.Account.Login));
+
+		// Leaving that pre-battle cancels it for the rival; then the rival accepts the game client's invite.
+		Click("WindowPreBattle/ButtonCancel");
+		rival.Wait("cancel_battle");
+		Assert.True(menu.MainMenu.activeSelf && !menu.PreBattleWindowObj.activeSelf);
+		Click("MainMenu/ButtonFriendlyBattle");
+		Invite(rival.Account.Login);
+		rival.Wait("battle_with_login_request");
+		rival.Send("battle_with_login_response", "agree", true);
+		rival.Wait("initCombat");
+		Until(() => menu.PreBattleWindowObj.activeSelf && PreBattleWindow.component.nameOpponent.text == rival.Account.Login);
+		Assert.True(SavedVariables.variables.IsDuel);
+		Assert.Equal("duel", PreBattleWindow.component.typeBattle.key);
+		Assert.False(Shown("WindowFriendlyBattle"));
 	}
 
 	[Fact]
@@ -376,6 +411,7 @@ public class MatchTests : GameTest
 	public void GivingUpLosesAndAnOpponentLeavingWinsAfterTheNotice()
 	{
 		Account a = NewAccount("j21g");
+		lock (Server.State.Sync) a.Rating = 100;
 		Menu menu = LoggedIn(a);
 		using Rival rival = Paired(menu, "j21gr");
 		ToBattle(rival);
@@ -388,10 +424,8 @@ public class MatchTests : GameTest
 		Assert.Equal("-15", FinishGame.component.addRating.text);
 		menu = BackToMenu();
 
-		rival.Send("playRequest", "type", "phone", "training", false, "level", 0);
 		Click("MainMenu/ButtonMultiplayer");
-		rival.Wait("initCombat");
-		Until(() => menu.PreBattleWindowObj.activeSelf);
+		rival.Search();
 		ToBattle(rival);
 		rival.Dispose();
 		Until(() => FinishGame.component.windowEnemyGetOut.gameObject.activeSelf);
@@ -426,17 +460,34 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
+	public void RefusedTutorialIsMarkedDoneAndTrainingThenFightsTheNormalBot()
+	{
+		Account a = NewAccount("refuse");
+		Menu menu = LoggedIn(a, tutorialDone: false);
+		Until(() => TrainingComponent.component.windowApplyTraining.gameObject.activeSelf);
+		Click("Training/WindowApplyTraining/ButtonNo");
+		Assert.Equal("True", DataSystem.GetVariable("IsTraining", ""));
+		Assert.True(TrainingComponent.isTraining);
+		Click("MainMenu/ButtonTraining");
+		Until(() => PreBattleWindow.component.nameOpponent.text == "Bot");
+		Assert.Equal(2, (int)Sent(a, "playRequest")[0]["level"]);
+		Assert.Equal("Train", PreBattleWindow.component.typeBattle.key);
+		Assert.False(TrainingComponent.component.spriteArrowPrebattle.enabled || TrainingComponent.component.blackBackground.enabled);
+		Click("WindowPreBattle/ButtonExit");
+		Assert.True(menu.MainMenu.activeSelf && !menu.PreBattleWindowObj.activeSelf);
+		Assert.Empty(Sent(a, "cancel_battle"));
+	}
+
+	[Fact]
 	public void InviteErrorsAndAnUnansweredInviteEndWithoutADuel()
 	{
 		Account a = NewAccount("inv");
 		Menu menu = LoggedIn(a);
 		FriendlyBattleComponent friendly = FriendlyBattleComponent.component;
 		Click("MainMenu/ButtonFriendlyBattle");
-		UIInput input = Find("WindowFriendlyBattle/General/InputName").GetComponent<UIInput>();
 		foreach (var (login, key) in new[] { (a.Login, "notPlayerSameName"), ("nobody_here", "playerNotConnect") })
 		{
-			input.value = login;
-			Click("WindowFriendlyBattle/General/ButtonInvite");
+			Invite(login);
 			Until(() => friendly.labelMessage.key == key);
 			Assert.False(friendly.objectAwait.activeSelf);
 		}

@@ -274,7 +274,8 @@ namespace GameServer
 				Both(v => Msg("spell").With("card", "14").With("enemy", h.Id.ToString()).With("isPlayer", v == h.Side)
 					.With("dataSpells", new JsonObject { ["14"] = "end" }));
 			}
-			heroes.RemoveAll(h => !h.Alive && (h.DeadFor += dt) > 1.0);
+			// A dead hero stays listed about a real second, whatever the battle speed, so the clients' frames show its death.
+			heroes.RemoveAll(h => !h.Alive && (h.DeadFor += ServerState.TickMs / 1000.0) > 1.0);
 			for (int i = 0; i < 2; i++)
 				if (sides[i].BaseHp <= 0 && phase == Phase.Running)
 				{
