@@ -633,24 +633,26 @@ public class BattleTests : GameTest, IDisposable
 		Frames(1);
 	}
 
-	/// <summary>Scrolls the camera over the point, rests the mouse on it and clicks.</summary>
-	static void ClickAt(Vector3 world)
+	static void ClickAt(Vector3 world) { ClickOn(() => world); }
+
+	/// <summary>Scrolls the camera over the point and clicks it, the mouse following it if it moves.</summary>
+	static void ClickOn(Func<Vector3> world)
 	{
 		Transform camera = Camera.main.transform;
-		camera.position = new Vector3(world.x, camera.position.y, camera.position.z);
-		Input.mousePosition = Camera.main.WorldToScreenPoint(world);
-		Frames(2);
-		Hold(true);
-		Frames(1);
-		Hold(false);
-		Frames(1);
+		for (int frame = 0; frame < 4; frame++)
+		{
+			camera.position = new Vector3(world().x, camera.position.y, camera.position.z);
+			Input.mousePosition = Camera.main.WorldToScreenPoint(world());
+			Hold(frame == 2);
+			Frames(1);
+		}
 	}
 
 	/// <summary>Presses a spell card, then clicks its target (none: the card sends at once).</summary>
 	static void Cast(string card, GameObject target)
 	{
 		Press(Card(card));
-		if (target != null) ClickAt(target.transform.position);
+		if (target != null) ClickOn(() => target.transform.position);
 	}
 
 	/// <summary>A rising notification shows the text of the key.</summary>

@@ -370,7 +370,7 @@ public class MatchTests : GameTest
 		Menu menu = LoggedIn(a);
 		using Rival rival = Paired(menu, "j21r");
 		ToBattle(rival);
-		Assert.True(rival.Has("start_battle"));
+		Until(() => rival.Has("start_battle"));
 		Assert.False(GUIPlayer.component.waitingWindow.gameObject.activeSelf);
 		Until(() => GUIPlayer.component.treeLabel.text != "0");
 
