@@ -34,7 +34,7 @@ public class CardStoreComponent : MonoBehaviour
 
         nameCart.atlas = Menu.atlasLaunguage[Localization.language];
         // The bar shows exp as a fraction of expCards.
-        expSprite.fillAmount = HeroesVariables.infoOfCart[posInMassive].exp/HeroesVariables.expCards;
+        expSprite.fillAmount = (float)HeroesVariables.infoOfCart[posInMassive].exp/HeroesVariables.expCards;
         if (HeroesVariables.infoOfCart[posInMassive].IsSpell)
         {
             // Only unique values 0, 1 and 2 pick a frame. Any other value keeps the previous

@@ -81,9 +81,8 @@ public class CartGameEnd : ComponentObject
         mainSprite.spriteName = currentNull;
         // The card id names the face and name sprites as well as the GameObject itself.
         faceCart.spriteName = nameCart.spriteName = base.name = HeroesVariables.AvailableCarts[posInMassive].ToString();
-        // Experience over the per-level threshold gives the fill. If both are integers the
-        // division truncates, so the bar shows only 0 or full.
-        expSprite.fillAmount = HeroesVariables.infoOfCart[posInMassive].exp / HeroesVariables.expCards;
+        // Experience over the per-level threshold gives the fill.
+        expSprite.fillAmount = (float)HeroesVariables.infoOfCart[posInMassive].exp / HeroesVariables.expCards;
         level.text = HeroesVariables.infoOfCart[posInMassive].level.ToString();
         // The description localization key is the card id with "Des" appended.
         description.key = HeroesVariables.AvailableCarts[posInMassive] + "Des";
