@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Deck editor: the card pool (gridCartsUp, one CartLibraryPack per owned card) and the deck
 /// slots the cards are dragged into. DeckComponent loads a deck into the slots and saves them.
 /// </summary>
-public class CreatePackWindow : WindowCardsRoot
+public class CreatePackWindow : CardGridWindow
 {
 	#region Public Variables
 
@@ -23,12 +23,8 @@ public class CreatePackWindow : WindowCardsRoot
 
 	#region Private Variables
 
-	// Indexed like HeroesVariables.infoOfCart; sold cards keep a null entry.
-	private List<CartLibraryPack> InstCarts = new List<CartLibraryPack>();
-	private List<Transform> cartTransform = new List<Transform>();
 	// Bag ids the slot cards answer with, in slot order.
 	private List<int> deckCards;
-	private int minDepth = int.MinValue;
 
 	#endregion
 
@@ -58,52 +54,8 @@ public class CreatePackWindow : WindowCardsRoot
 			slotMassive[countBlock].BlockedSlot(countBlock - 3);
 		}
 
-		for (int i = 0; i < HeroesVariables.amountCart; i++)
-		{
-			if (!HeroesVariables.infoOfCart[i].IsSold)
-			{
-				AddCart(i);
-			}
-			else
-			{
-				InstCarts.Add(null);
-				cartTransform.Add(null);
-			}
-		}
-
-		componentFilters.TransformCart = cartTransform;
-		componentFilters.GridTransform = gridCartsUp.transform;
-		gridCartsUp.Reposition();
-
-		Menu.component.updateCartInfo += UpdateCartInfo;
+		BuildCards(gridCartsUp, cartPack, componentFilters);
 		Menu.component.updateSlotInfo += UpdateSlotInfo;
-	}
-
-	void AddCart(int pos)
-	{
-		CartLibraryPack cart = NGUITools.AddChild(gridCartsUp.gameObject, cartPack).GetComponent<CartLibraryPack>();
-		InstCarts.Add(cart);
-		cartTransform.Add(cart.mainTransform);
-
-		if (minDepth == int.MinValue)
-		{
-			minDepth = cart.mainSprite.depth;
-		}
-
-		cart.PosInMassive(pos);
-		minDepth = cart.ChangeDepth(minDepth);
-	}
-
-	void UpdateCartInfo(int posMassive)
-	{
-		if (HeroesVariables.infoOfCart[posMassive].IsSold)
-		{
-			Destroy(InstCarts[posMassive].gameObject);
-		}
-		else
-		{
-			InstCarts[posMassive].PosInMassive(posMassive);
-		}
 	}
 
 	/// <summary>
@@ -125,32 +77,23 @@ public class CreatePackWindow : WindowCardsRoot
 
 	#region Comunications
 
-	public void AddNewCards(int[] cards)
-	{
-		for (int i = 0; i < cards.Length; i++)
-		{
-			AddCart(cards[i]);
-		}
-		gridCartsUp.repositionNow = true;
-	}
-
 	/// <summary>
 	/// Empties the slots, then puts the deck's cards (bag ids) into them in order.
 	/// </summary>
-	public void ShowDeck(int[] cards)
+	public void ShowDeck(int[] bagIds)
 	{
 		for (int i = 0; i < slotMassive.Length; i++)
 		{
 			slotMassive[i].ResetSlot();
 		}
 
-		for (int i = 0; i < cards.Length; i++)
+		for (int i = 0; i < bagIds.Length; i++)
 		{
-			int pos = HeroesVariables.getPosBagId[cards[i]];
-			InstCarts[pos].gameObject.SetActive(true);
-			InstCarts[pos].mainTransform.parent = slotMassive[i].transform;
-			InstCarts[pos].GetComponent<UIDragDropCart>().ChangeParent();
-			Destroy(InstCarts[pos].GetComponent<SpringPosition>());
+			int pos = HeroesVariables.getPosBagId[bagIds[i]];
+			cards[pos].gameObject.SetActive(true);
+			cards[pos].mainTransform.parent = slotMassive[i].transform;
+			cards[pos].GetComponent<UIDragDropCart>().ChangeParent();
+			Destroy(cards[pos].GetComponent<SpringPosition>());
 		}
 	}
 
