@@ -30,7 +30,7 @@ public static class Localization
 	{
 		get
 		{
-			if (mLanguage == null && System.IO.File.Exists(LanguageFile)) mLanguage = System.IO.File.ReadAllText(LanguageFile);
+			if (mLanguage == null) mLanguage = System.IO.File.Exists(LanguageFile) ? System.IO.File.ReadAllText(LanguageFile) : string.Empty;
 			return string.IsNullOrEmpty(mLanguage) ? "English" : mLanguage;
 		}
 		set
