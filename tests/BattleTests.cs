@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.Json.Nodes;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -458,9 +455,8 @@ public class BattleTests : GameTest, IDisposable
 
 	#region Helpers
 	/// <summary>The opponent: a second client on the game protocol, run by the test.</summary>
-	sealed class Opponent : IDisposable
+	sealed class Opponent : ProtocolClient
 	{
-		readonly TcpClient tcp = new TcpClient();
 		readonly List<JsonObject> got = new List<JsonObject>();
 		JsonObject lastFrame;
 		public int Room;
@@ -469,27 +465,14 @@ public class BattleTests : GameTest, IDisposable
 		public Opponent(Account a)
 		{
 			Login = a.Login;
-			tcp.Connect("127.0.0.1", Server.TcpPort);
-			new Thread(Read) { IsBackground = true }.Start();
 			Send("login", new JsonObject { ["login"] = a.Login, ["password_or_token"] = a.Password, ["type"] = "login_password" });
 		}
 
-		void Read()
+		protected override void Received(JsonObject m)
 		{
-			List<byte> buffer = new List<byte>();
-			try
-			{
-				for (int b; (b = tcp.GetStream().ReadByte()) >= 0;)
-				{
-					if (b != 0) { buffer.Add((byte)b); continue; }
-					JsonObject m = JsonNode.Parse(Encoding.UTF8.GetString(buffer.ToArray())).AsObject();
-					buffer.Clear();
-					lock (got)
-						if ((string)m["_op"] == "frame") lastFrame = m;
-						else got.Add(m);
-				}
-			}
-			catch (Exception) { }
+			lock (got)
+				if ((string)m["_op"] == "frame") lastFrame = m;
+				else got.Add(m);
 		}
 
 		public void Send(string op, JsonObject m = null)
@@ -497,8 +480,7 @@ public class BattleTests : GameTest, IDisposable
 			m = m ?? new JsonObject();
 			m["_op"] = op;
 			if (Room != 0) m["room"] = Room;
-			byte[] bytes = Encoding.UTF8.GetBytes(m.ToJsonString() + "\0");
-			tcp.GetStream().Write(bytes, 0, bytes.Length);
+			Write(m);
 		}
 
 		/// <summary>Runs the game's frames until the opponent got the message.</summary>
@@ -514,8 +496,6 @@ public class BattleTests : GameTest, IDisposable
 		{
 			lock (got) return lastFrame == null ? -1 : (int)lastFrame["playerLeft"]["woodIncrease"].GetValue<double>();
 		}
-
-		public void Dispose() { tcp.Close(); }
 	}
 
 	/// <summary>A fresh account logs in through the menu, searches a multiplayer battle, meets the opponent

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -72,6 +76,48 @@ public abstract class GameTest : IDisposable
 		SceneManager.LoadScene("Menu");
 		Frames(2);
 		return Menu.component;
+	}
+
+	/// <summary>
+	/// A second player speaking the game's protocol (zero-terminated JSON) straight to the server
+	/// stand-in; every message read is handed to Received on the reader thread.
+	/// </summary>
+	protected abstract class ProtocolClient : IDisposable
+	{
+		readonly TcpClient tcp = new TcpClient();
+
+		protected ProtocolClient()
+		{
+			tcp.Connect(IPAddress.Loopback, Server.TcpPort);
+			new Thread(Read) { IsBackground = true }.Start();
+		}
+
+		protected void Write(JsonObject m)
+		{
+			byte[] data = Encoding.UTF8.GetBytes(m.ToJsonString() + "\0");
+			tcp.GetStream().Write(data, 0, data.Length);
+		}
+
+		protected abstract void Received(JsonObject m);
+
+		void Read()
+		{
+			List<byte> bytes = new List<byte>();
+			try
+			{
+				NetworkStream stream = tcp.GetStream();
+				int b;
+				while ((b = stream.ReadByte()) >= 0)
+				{
+					if (b != 0) { bytes.Add((byte)b); continue; }
+					Received(JsonNode.Parse(Encoding.UTF8.GetString(bytes.ToArray())).AsObject());
+					bytes.Clear();
+				}
+			}
+			catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException) { }
+		}
+
+		public void Dispose() { tcp.Close(); }
 	}
 
 	sealed class LogWriter : TextWriter

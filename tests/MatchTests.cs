@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -115,21 +111,18 @@ public class MatchTests : GameTest
 	}
 
 	/// <summary>The second player: a bare TCP client speaking the zero-terminated JSON protocol to the server stand-in.</summary>
-	sealed class Rival : IDisposable
+	sealed class Rival : ProtocolClient
 	{
 		public readonly Account Account;
 		int room;
 
 		/// <summary>The room of the last initCombat.</summary>
 		public int Room { get { return room; } }
-		readonly TcpClient tcp = new TcpClient();
 		readonly List<JsonObject> inbox = new List<JsonObject>();
 
 		public Rival(Account account)
 		{
 			Account = account;
-			tcp.Connect(IPAddress.Loopback, Server.TcpPort);
-			new Thread(Read) { IsBackground = true }.Start();
 			Send("login", "type", "login_password", "login", account.Login, "password_or_token", account.Password);
 			Assert.Equal(200, (int)Wait("login")["_status"]);
 		}
@@ -139,8 +132,7 @@ public class MatchTests : GameTest
 		{
 			JsonObject m = new JsonObject { ["_op"] = op, ["room"] = room };
 			for (int i = 0; i < fields.Length; i += 2) m[(string)fields[i]] = JsonSerializer.SerializeToNode(fields[i + 1]);
-			byte[] data = Encoding.UTF8.GetBytes(m.ToJsonString() + "\0");
-			tcp.GetStream().Write(data, 0, data.Length);
+			Write(m);
 		}
 
 		/// <summary>Searches for a battle and waits until the game client's pre-battle shows this rival in the same room.</summary>
@@ -156,23 +148,10 @@ public class MatchTests : GameTest
 			Send("selected_heroes", "heroes", Account.Cards.Take(3).Select(c => c.InBagId).ToArray());
 		}
 
-		void Read()
+		protected override void Received(JsonObject m)
 		{
-			List<byte> bytes = new List<byte>();
-			try
-			{
-				NetworkStream stream = tcp.GetStream();
-				int b;
-				while ((b = stream.ReadByte()) >= 0)
-				{
-					if (b != 0) { bytes.Add((byte)b); continue; }
-					JsonObject m = JsonNode.Parse(Encoding.UTF8.GetString(bytes.ToArray())).AsObject();
-					bytes.Clear();
-					if ((string)m["_op"] == "initCombat") room = (int)m["room"];
-					lock (inbox) inbox.Add(m);
-				}
-			}
-			catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException) { }
+			if ((string)m["_op"] == "initCombat") room = (int)m["room"];
+			lock (inbox) inbox.Add(m);
 		}
 
 		/// <summary>Takes the first unread message of that op, or null.</summary>
@@ -197,8 +176,6 @@ public class MatchTests : GameTest
 			Until(() => Has(op), seconds);
 			return Take(op);
 		}
-
-		public void Dispose() { tcp.Close(); }
 	}
 	#endregion
 
