@@ -13,14 +13,6 @@ using Xunit;
 public class AccountTests : GameTest
 {
 	#region Helpers
-	static GameObject Find(string path)
-	{
-		GameObject go = GameObject.Find("UI Root/" + path);
-		Assert.True(go != null, path + " is not shown");
-		return go;
-	}
-
-	static bool Shown(string path) { return GameObject.Find("UI Root/" + path) != null; }
 
 	/// <summary>Clicks a shown button; a frame passes, as before the user's next click.</summary>
 	static void Click(string path)

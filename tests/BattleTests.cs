@@ -517,11 +517,7 @@ public class BattleTests : GameTest, IDisposable
 		DataSystem.SetVariable("IsTraining", "True");
 		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 		Menu menu = StartMenu();
-		Until(() => Log.Contains("\n{\"_op\":\"connect\",\"_status\":200}"));
-		menu.loginField.value = login;
-		menu.passwordField.value = me.Password;
-		menu.ConnectToServer();
-		Until(() => menu.MainMenu.activeSelf && PreBattleWindow.component != null);
+		LogIn(menu, login, me.Password);
 
 		enemy = new Opponent(foe);
 		enemy.Wait("login");

@@ -16,19 +16,9 @@ public class CollectionTests : GameTest
 		string login = "col" + (++accounts);
 		Account account = Server.State.AddAccount(login, "pass" + accounts);
 		lock (Server.State.Sync) setup?.Invoke(account);
+		player = login;
 		LogIn(menu, login, account.Password);
 		return account;
-	}
-
-	static void LogIn(Menu menu, string login, string password)
-	{
-		player = login;
-		// The first frame's ping reply is read before the user types (Connect would take it for the login reply).
-		Until(() => Log.Contains("\n{\"_op\":\"connect\",\"_status\":200}"));
-		menu.loginField.value = login;
-		menu.passwordField.value = password;
-		menu.ConnectToServer();
-		Until(() => menu.MainMenu.activeSelf && ShowWindowLibrary.component != null);
 	}
 
 	/// <summary>A click as NGUI makes it: the button is current while its onClick runs.</summary>
@@ -213,6 +203,7 @@ public class CollectionTests : GameTest
 			lock (Server.State.Sync) rich.Slots = 3;
 			Menu menu = StartMenu();
 			Until(() => !Server.State.IsLoggedIn("richman"));
+			player = "richman";
 			LogIn(menu, "richman", "secret3");
 			Click(menu.MainMenu.transform.Find("ButtonLibrary"));
 			SlotRoot[] slots = CreatePackWindow.createPackComponent.slotMassive;

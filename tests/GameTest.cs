@@ -78,6 +78,29 @@ public abstract class GameTest : IDisposable
 		return Menu.component;
 	}
 
+	/// <summary>The shown object at that path under the UI root.</summary>
+	protected static GameObject Find(string path)
+	{
+		GameObject go = GameObject.Find("UI Root/" + path);
+		Assert.True(go != null, path + " is not shown");
+		return go;
+	}
+
+	protected static bool Shown(string path) { return GameObject.Find("UI Root/" + path) != null; }
+
+	/// <summary>
+	/// Logs in through the started menu's form once the first keep-alive reply is read (Connect would
+	/// take a pending one for the login reply), and waits until the menu opened.
+	/// </summary>
+	protected static void LogIn(Menu menu, string login, string password)
+	{
+		Until(() => (bool)SceneKit.Get(menu, "IsCheck"));
+		menu.loginField.value = login;
+		menu.passwordField.value = password;
+		menu.ConnectToServer();
+		Until(() => menu.MainMenu.activeSelf);
+	}
+
 	/// <summary>
 	/// A second player speaking the game's protocol (zero-terminated JSON) straight to the server
 	/// stand-in; every message read is handed to Received on the reader thread.

@@ -25,14 +25,6 @@ public class MatchTests : GameTest
 		return Server.State.AddAccount(name + "_" + n, "pw_" + n);
 	}
 
-	static GameObject Find(string path)
-	{
-		GameObject go = GameObject.Find("UI Root/" + path);
-		Assert.True(go != null, path + " is not shown");
-		return go;
-	}
-
-	static bool Shown(string path) { return GameObject.Find("UI Root/" + path) != null; }
 
 	static void Click(string path) { Find(path).SendMessage("OnClick"); }
 
@@ -58,11 +50,7 @@ public class MatchTests : GameTest
 	{
 		if (tutorialDone) DataSystem.SetVariable("IsTraining", "True");
 		Menu menu = StartMenu();
-		Until(() => (bool)SceneKit.Get(menu, "IsCheck"));
-		menu.loginField.value = a.Login;
-		menu.passwordField.value = a.Password;
-		menu.ConnectToServer();
-		Until(() => menu.MainMenu.activeSelf);
+		LogIn(menu, a.Login, a.Password);
 		return menu;
 	}
 
