@@ -33,12 +33,6 @@ public class AccountTests : GameTest
 		lock (Server.State.Sync) return Server.State.Received.Count(r => r == line);
 	}
 
-	/// <summary>Drops DataSystem's memory, as a new process would start.</summary>
-	static void ForgetSavedData()
-	{
-		typeof(DataSystem).GetField("variables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-	}
-
 	static string Warning(Menu menu)
 	{
 		return menu.warningLocalize.GetComponent<UILabel>().enabled ? menu.warningLocalize.key : null;

@@ -46,7 +46,7 @@ public abstract class GameTest : IDisposable
 		EngineLoop.Reset();
 		lock (log) log.Clear();
 		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
-		typeof(DataSystem).GetField("variables", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		ForgetSavedData();
 		SavedVariables.NewVariables();
 		GameVariables.NewVariables();
 		HeroesVariables.InitVariables();
@@ -58,6 +58,12 @@ public abstract class GameTest : IDisposable
 		if (SavedVariables.variables.Server != null) SavedVariables.variables.Server.Close();
 		if (Menu.component != null && Menu.component.Server != null && Menu.component.Server.ClientServer != null) Menu.component.Server.ClientServer.Close();
 		EngineLoop.Reset();
+	}
+
+	/// <summary>Drops DataSystem's memory, as a new process would start.</summary>
+	protected static void ForgetSavedData()
+	{
+		typeof(DataSystem).GetField("variables", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	/// <summary>What the game logged since the test began.</summary>

@@ -25,7 +25,7 @@ public class HelperTests : GameTest
 		string file = Path.Combine(UnityEngine.Application.persistentDataPath, "PlayerData.dat");
 		Assert.DoesNotContain("keeper", File.ReadAllText(file));
 
-		typeof(DataSystem).GetField("variables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		ForgetSavedData();
 		Assert.Equal("keeper", DataSystem.GetVariable("NamesPlayer", string.Empty));
 		Assert.Equal(7, DataSystem.GetIntVariable("CountBattlesToAds", 7));
 	}
