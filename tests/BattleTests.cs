@@ -94,7 +94,8 @@ public class BattleTests : GameTest, IDisposable
 		// Sabotage on the opponent's sawmill: the effect stands by it and its wood income stops.
 		EnemyBuild(0, 4);
 		EnemyBuild(0, 1);
-		Await(() => WorkingMessage.server.buildingsEnemy[0, 0] != null && enemy.Income() == 4);
+		Await(() => WorkingMessage.server.buildingsEnemy[0, 0] != null);
+		Await(() => enemy.Income() == 4);
 		GameObject sawmill = WorkingMessage.server.buildingsEnemy[0, 0];
 		Cast("11", sawmill);
 		Await(() => Find<Sabotage>() != null);
