@@ -268,6 +268,7 @@ public static class MenuScene
 		EventDelegate.Add(Input("InputLogin", recoverPassword.objectStart).onChange, recoverPassword.SetLoginRecover);
 		Button("ButtonRecover", recoverPassword.objectStart, recoverPassword.RecoverPassword);
 		recoverPassword.objectDone = Obj("Done", recover, false);
+		EventDelegate.Add(Button("ButtonBack", recover, recoverPassword.ToStartState).onClick, recover.GetComponent<NGUIAnimWindow>().WindowClose);
 		Button("ButtonRecoverPassword", login, recover.GetComponent<NGUIAnimWindow>().WindowActivate);
 		#endregion
 
@@ -294,6 +295,9 @@ public static class MenuScene
 		Button("ButtonSite", main, menu.GoToSite);
 		GameObject chatWindow = Obj("Chat", main);
 		chat.chatLabel = Label("LabelChat", chatWindow);
+		chat.inputMessage = Input("InputChat", chatWindow);
+		EventDelegate.Add(chat.inputMessage.onSubmit, chat.SendedMessage);
+		Button("ButtonSend", chatWindow, chat.SendedMessage);
 
 		GameObject socialLeft = Obj("SocialLeft", root);
 		GameObject socialRight = Obj("SocialRight", root);
@@ -519,6 +523,7 @@ public static class MenuScene
 		collections.panelPay = Obj("PanelPay", collectionsObject, false);
 		for (int i = 0; i < 3; i++) collections.componentCards[i] = StoreCard("Card" + i, collections.panelPay);
 		collections.componentAnimCard = AnimCard(Comp<CollectionAnimComponent>("AnimCard", collections.panelPay));
+		Button("ButtonHide", collections.componentAnimCard.gameObject, collections.componentAnimCard.HideCartInfo);
 		collections.spriteCollection = Sprite("SpriteCollection", collections.panelPay);
 		Button("ButtonClose", collections.panelPay, collections.ClosePay);
 		collectionsInfo.objectCollections = Obj("PackInfo", collectionsObject, false);
@@ -609,7 +614,7 @@ public static class MenuScene
 		EventDelegate.Add(settings.AlertSlide.onChange, settings.SetAlertsLevel);
 		settings.windowTrainingError = Window("WindowTrainingError", settingsObject);
 		settings.windowNoneRecomended = Window("WindowNoneRecomended", settingsObject);
-		Button("ButtonSettings", main, settingsObject.GetComponent<NGUIAnimWindow>().WindowActivate);
+		EventDelegate.Add(Button("ButtonSettings", main, settingsObject.GetComponent<NGUIAnimWindow>().WindowActivate).onClick, menu.OpenWindow);
 		#endregion
 
 		#region News, feedback, promo, top, e-mail, duel windows

@@ -415,7 +415,11 @@ public static class WarScene
 		f.windowLoad = Window("WindowLoadMenu", windows, false);
 		f.windowEnemyGetOut = Window("WindowEnemyGetOut", windows, false);
 		f.windowLevelSix = Window("WindowLevelSix", windows, false);
-		f.windowLevelSix.gameObject.AddComponent<WindowLevelSix>();
+		WindowLevelSix six = f.windowLevelSix.gameObject.AddComponent<WindowLevelSix>();
+		Button("buttonStore", f.windowLevelSix.transform, () => six.StoreFeed());
+		Button("ButtonFB", f.windowLevelSix.transform, () => six.FeedFB());
+		Button("ButtonTwitter", f.windowLevelSix.transform, () => six.FeedTwitter());
+		Button("ButtonVK", f.windowLevelSix.transform, () => six.FeedVK());
 	}
 
 	// Forge research window: six upgrade lines.
@@ -606,11 +610,12 @@ public static class WarScene
 		}
 	}
 
-	// World position of the player's cell: plots along the ground, garrets above them.
+	// World position of the player's cell: plots along the ground, garrets above them; the back row
+	// stands higher, so that the camera sees its places and buttons above the front row's.
 	static Vector3 CellPosition(int x, int y)
 	{
 		bool garret = x >= PlotsX;
-		return new Vector3(-BaseX + 8f + 5f * (garret ? x - PlotsX : x), garret ? 6f : 0f, 4f + 5f * y);
+		return new Vector3(-BaseX + 8f + 5f * (garret ? x - PlotsX : x), (garret ? 6f : 0f) + 10f * y, 4f + 5f * y);
 	}
 
 	static Vector3 Mirror(Vector3 position)

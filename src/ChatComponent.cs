@@ -1,9 +1,8 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
-/// Lobby chat view on the menu camera: each message is one line of the label, oldest lines drop
-/// off past maxLines.
+/// Lobby chat on the menu camera: each message is one line of the label; the input sends a line
+/// through the menu's connection.
 /// </summary>
 public class ChatComponent : MonoBehaviour
 {
@@ -11,9 +10,9 @@ public class ChatComponent : MonoBehaviour
 
 	public UILabel chatLabel;
 
-	public int maxLines = 50;
+	public UIInput inputMessage;
 
-	private List<string> lines = new List<string>();
+	private MessageChat chatMessage = new MessageChat();
 
 	void Awake()
 	{
@@ -22,11 +21,18 @@ public class ChatComponent : MonoBehaviour
 
 	public void NewMessage(string message)
 	{
-		lines.Add(message);
-		if (lines.Count > maxLines)
+		// A line break only between messages, never before the first one.
+		chatLabel.text += (string.IsNullOrEmpty(chatLabel.text) ? string.Empty : "\n") + message;
+	}
+
+	public void SendedMessage()
+	{
+		chatMessage.message = inputMessage.value;
+		// An empty input sends nothing; after a send the input is cleared.
+		if (chatMessage.message.Length > 0)
 		{
-			lines.RemoveAt(0);
+			Menu.component.SendOnServer(chatMessage);
+			chatMessage.message = inputMessage.value = string.Empty;
 		}
-		chatLabel.text = string.Join("\n", lines.ToArray());
 	}
 }

@@ -40,6 +40,7 @@ public class WindowAcceptInvite : ComponentObject
     {
         messageAccept.agree = true;
         Menu.component.SendOnServer(messageAccept);
+        SavedVariables.variables.IsDuel = true;
     }
 
     public void RefusedInvite()

@@ -139,6 +139,11 @@ public class AccountTests : GameTest
 
 		Assert.False(Shown("LoginWindow/WindowRecoverPassword/Start"));
 		Assert.Contains("password mail sent to player1", Log);
+		// Back leaves the window; it opens again at its start.
+		Click("LoginWindow/WindowRecoverPassword/ButtonBack");
+		Until(() => !Shown("LoginWindow/WindowRecoverPassword"));
+		Click("LoginWindow/ButtonRecoverPassword");
+		Until(() => Shown("LoginWindow/WindowRecoverPassword/Start"));
 	}
 
 	[Fact]
@@ -277,9 +282,21 @@ public class AccountTests : GameTest
 		Server.State.PushChat("judge", "j26 pushed");
 		Until(() => chat.text.EndsWith("\n[b]judge:[/b] j26 pushed"));
 
+		// A line typed and sent reaches another player and shows here; an empty one sends nothing.
+		using (Rival other = new Rival(NewAccount("j26_other")))
+		{
+			Type("MainMenu/Chat/InputChat", "j26 hello");
+			Click("MainMenu/Chat/ButtonSend");
+			Assert.Equal("j26 hello", (string)other.Wait("chat")["message"]);
+			Until(() => chat.text.EndsWith("\n[b]j26_chat:[/b] j26 hello"));
+			Click("MainMenu/Chat/ButtonSend");
+			Frames(10);
+			lock (Server.State.Sync) Assert.Single(Server.State.Chat, l => l.From == a.Login);
+		}
+
 		Server.State.BanChat(a.Login, TimeSpan.FromDays(2) + TimeSpan.FromMinutes(1));
-		// The fragment has no chat input (ChatComponent only shows lines): the message goes out as its MessageChat would.
-		menu.SendOnServer(new MessageChat { message = "j26 muted" });
+		Type("MainMenu/Chat/InputChat", "j26 muted");
+		Click("MainMenu/Chat/ButtonSend");
 		Until(() => chat.text.EndsWith("\nSystem: Your chat is banned for 2 d."));
 		lock (Server.State.Sync) Assert.DoesNotContain(Server.State.Chat, l => l.Message == "j26 muted");
 	}
@@ -350,7 +367,7 @@ public class AccountTests : GameTest
 		Click("WindowSettings/Standart/ButtonLanguage");
 		try
 		{
-			Find("WindowSettings/Language").GetComponentsInChildren<LanguageButton>().First(b => b.labelLanguage.text == "Русский").ChangeLanguage();
+			Find("WindowSettings/Language").GetComponentsInChildren<LanguageButton>().First(b => b.labelLanguage.text == "Русский").SendMessage("OnClick");
 			Click("WindowSettings/ButtonBack");
 			Assert.Equal("Сменить игрока", settings.exitLocalize.GetComponent<UILabel>().text);
 			Click("WindowSettings/Standart/ButtonGraphics");

@@ -97,6 +97,8 @@ public class BattleTests : GameTest, IDisposable
 		Await(() => WorkingMessage.server.buildingsEnemy[0, 0] != null);
 		Await(() => enemy.Income() == 4);
 		GameObject sawmill = WorkingMessage.server.buildingsEnemy[0, 0];
+		// A hero passing in front of the sawmill would take the click: cast when none is near it.
+		Await(() => WorkingMessage.server.HeroesScene.Values.All(h => h == null || Mathf.Abs(h.transform.position.x - sawmill.transform.position.x) > 3f));
 		Cast("11", sawmill);
 		Await(() => Find<Sabotage>() != null);
 		Assert.Equal(sawmill.transform.position.x + 1f, Find<Sabotage>().transform.position.x, 2);
@@ -159,12 +161,13 @@ public class BattleTests : GameTest, IDisposable
 		GameObject sawmill = WorkingMessage.server.buildingsPlayer[0, 0];
 		Assert.False(plot.gameObject.activeSelf);
 
-		// The upgrade: the panel, the cost on the first tap, the request on the second.
+		// The upgrade: a click on the building opens its panel; the cost on the first tap, the request on the second.
 		BasicBuilding building = sawmill.GetComponent<BasicBuilding>();
-		building.ActivateUI();
-		building.UpBuildLevel();
+		ClickAt(sawmill.transform.position);
+		Transform up = Child(building, "ButtonScene/UpButton");
+		ClickAt(up.position);
 		Assert.True(Child(building, "ButtonScene/UpButton/Resources").gameObject.activeSelf);
-		building.UpBuildLevel();
+		ClickAt(up.position);
 		Await(() => Child(building, "ButtonScene/UpButton/LevelBuild").GetComponent<TypogenicText>().Text == "2" && gui.treeAddLabel.text == "+6");
 
 		// A garret room, then a warehouse in it: the cap rises to 300, so 200 wood is no longer red.
@@ -182,21 +185,26 @@ public class BattleTests : GameTest, IDisposable
 		Assert.Equal(Color.white, gui.treeLabel.color);
 
 		// Demolishing the sawmill: two taps, then the confirm window; the room stays, the income goes.
-		DestroyBuildComponent demolish = sawmill.GetComponent<DestroyBuildComponent>();
-		demolish.DestroyConstruction();
-		demolish.DestroyConstruction();
+		Transform demolish = sawmill.transform.Find("ButtonDestroy");
+		ClickAt(demolish.position);
+		ClickAt(demolish.position);
 		Assert.True(gui.windowApplyDestroyBuild.openState);
 		Press(Child(gui.windowApplyDestroyBuild, "ButtonYes").gameObject);
 		Await(() => sawmill == null && plot.gameObject.activeSelf && gui.treeAddLabel.text == "+2");
 		Assert.True(GameObject.Find("Building00").activeSelf);
-
-		// One forge only: the second plot's forge button only shows the notification.
-		PlaceOfConstructionDOWN plot1 = WorkingMessage.server.placesPlayer[0, 1], plot2 = WorkingMessage.server.placesPlayer[0, 2];
+		// The plot keeps its room: a weaving mill is built on it.
 		Give(200, 200, 200);
-		Raise(plot1, plot1.PayForge);
+		ClickAt(Child(plot, "Plus/PlusButton").position);
+		Build(plot, "WeavingButton");
+		Await(() => WorkingMessage.server.buildingsPlayer[0, 0] != null);
+
+		// One forge only, on a back-row plot: the second plot's forge button only shows the notification.
+		PlaceOfConstructionDOWN plot1 = WorkingMessage.server.placesPlayer[1, 1], plot2 = WorkingMessage.server.placesPlayer[0, 2];
+		Give(200, 200, 200);
+		Raise(plot1, "ForgeButton");
 		Await(() => Forge.isBuild);
 		int builds = Sent("build") + 1;
-		Raise(plot2, plot2.PayForge);
+		Raise(plot2, "ForgeButton");
 		Await(() => Notice("noBuildForge"));
 		Assert.Equal(builds, Sent("build"));
 	}
@@ -208,16 +216,13 @@ public class BattleTests : GameTest, IDisposable
 		GUIPlayer gui = GUIPlayer.component;
 		PlaceOfConstructionDOWN forgePlot = WorkingMessage.server.placesPlayer[0, 1], shopPlot = WorkingMessage.server.placesPlayer[0, 2];
 		Give(200, 200, 200);
-		Raise(forgePlot, forgePlot.PayForge);
-		Raise(shopPlot, shopPlot.PayShopBuilders);
+		Raise(forgePlot, "ForgeButton");
+		Raise(shopPlot, "ShopBuildersButton");
 		Await(() => Forge.isBuild && ShopBuilders.isBuild);
 		Give(200, 200, 200);
 
 		// Forge: the window from the building, line 2 picked by its icon and paid; the icon fills, then empties at level 1.
-		Forge forge = Find<Forge>();
-		forge.ActivateUI();
-		Assert.True(Child(forge, "Cont").gameObject.activeSelf);
-		forge.OpenWindow();
+		OpenWindow(Find<Forge>());
 		ForgeWindow forgeWindow = ForgeWindow.forgeWindow;
 		Assert.True(forgeWindow.GetComponent<NGUIAnimWindow>().openState);
 		Transform icon = forgeWindow.containerButton.GetChild(1);
@@ -231,7 +236,7 @@ public class BattleTests : GameTest, IDisposable
 		Assert.True(forgeWindow.manaContainer.activeSelf);
 
 		// Workshop lines 2 (gate), 3 (fourth plot) and 4 (market) at once.
-		Find<ShopBuilders>().OpenWindow();
+		OpenWindow(Find<ShopBuilders>());
 		ShopBuildersWindow shopWindow = ShopBuildersWindow.shopBuildersWindow;
 		Base oldBase = GateUpdate.mainUpdate.basePlayer;
 		for (int line = 2; line <= 4; line++)
@@ -424,9 +429,9 @@ public class BattleTests : GameTest, IDisposable
 		// Sabotage on the own forge while it researches: a warning, and the research icon stops.
 		Server.State.ResearchMs = 1000000;
 		PlaceOfConstructionDOWN plot = WorkingMessage.server.placesPlayer[0, 1];
-		Raise(plot, plot.PayForge);
+		Raise(plot, "ForgeButton");
 		Await(() => Forge.isBuild);
-		Find<Forge>().OpenWindow();
+		OpenWindow(Find<Forge>());
 		Press(Child(ForgeWindow.forgeWindow, "ButtonPay").gameObject);
 		UISprite black = ForgeWindow.forgeWindow.containerButton.GetChild(0).Find("Black").GetComponent<UISprite>();
 		Await(() => black.fillAmount > 0f && black.fillAmount < 1f);
@@ -562,14 +567,30 @@ public class BattleTests : GameTest, IDisposable
 		lock (Server.State.Sync) return Server.State.Received.Count(r => r.StartsWith(login + ": ") && r.Contains("\"_op\":\"" + op + "\""));
 	}
 
-	/// <summary>A room on the plot, then the building its button pays for (two taps).</summary>
-	static void Raise(PlaceOfConstructionDOWN plot, Action pay)
+	/// <summary>A room on the plot by its "+", then the building of that button.</summary>
+	static void Raise(PlaceOfConstructionDOWN plot, string button)
 	{
-		plot.PayRoom();
+		ClickAt(Child(plot, "Plus/PlusButton").position);
+		ClickAt(Child(plot, "RoomContain/RoomButton").position);
 		Await(() => plot.PlaceLevelUp.activeSelf);
-		plot.ActivateConstruction();
-		pay();
-		pay();
+		ClickAt(Child(plot, "Plus/PlusButton").position);
+		Build(plot, button);
+	}
+
+	/// <summary>The building button of the opened plot: the cost on the first tap, the request on the second.</summary>
+	static void Build(PlaceOfConstructionDOWN plot, string button)
+	{
+		Transform t = Child(plot, "BuildContain/" + button);
+		ClickAt(t.position);
+		ClickAt(t.position);
+	}
+
+	/// <summary>A click on the building shows its button, a click on that opens its window.</summary>
+	static void OpenWindow(Component building)
+	{
+		ClickAt(building.transform.position);
+		Assert.True(Child(building, "Cont").gameObject.activeSelf);
+		ClickAt(Child(building, "Cont/ButtonOpen").position);
 	}
 
 	/// <summary>The side's only hero, once it had a frame.</summary>

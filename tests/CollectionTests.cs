@@ -276,12 +276,12 @@ public class CollectionTests : GameTest
 		AvatarObjectComponent[] tiles = store.GetComponentsInChildren<AvatarObjectComponent>();
 		AvatarObjectComponent third = tiles.Single(t => t.GetComponent<UISprite>().spriteName == "Avatar_big_3");
 		Assert.True(third.PayContainer.activeSelf);
-		third.ChangeAvatar();
+		Click(third);
 		Click(store.windowPayConfirm.transform.Find("ButtonConfirm"));
 		Until(() => third.SelectContainer.activeSelf);
 		Assert.Equal("180", menu.goldLabel.text);
 		Assert.Equal(new[] { 0, 3 }, account.Avatars);
-		third.ChangeAvatar();
+		Click(third);
 		Until(() => menu.buttonAvatar.normalSprite == "Avatar_big_3");
 		Assert.Equal(3, account.Avatar);
 
@@ -357,7 +357,7 @@ public class CollectionTests : GameTest
 		Click(store.transform.Find("TabPremium"));
 		Shortfall(() => Click(store.transform.Find("Premium/3")), "330 buttons are missing");
 		Click(store.transform.Find("TabAvatars"));
-		Shortfall(() => store.GetComponentsInChildren<AvatarObjectComponent>()[1].ChangeAvatar(), "10 buttons are missing");
+		Shortfall(() => Click(store.GetComponentsInChildren<AvatarObjectComponent>()[1]), "10 buttons are missing");
 
 		// A slot for sale the player cannot pay: prices in red, the window closes, nothing is asked.
 		Click(menu.MainMenu.transform.Find("ButtonLibrary"));

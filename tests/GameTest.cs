@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 using GameServer;
@@ -147,6 +149,74 @@ public abstract class GameTest : IDisposable
 		}
 
 		public void Dispose() { tcp.Close(); }
+	}
+
+	/// <summary>The second player: a bare TCP client speaking the zero-terminated JSON protocol to the server stand-in.</summary>
+	protected sealed class Rival : ProtocolClient
+	{
+		public readonly Account Account;
+		int room;
+
+		/// <summary>The room of the last initCombat.</summary>
+		public int Room { get { return room; } }
+		readonly List<JsonObject> inbox = new List<JsonObject>();
+
+		public Rival(Account account)
+		{
+			Account = account;
+			Send("login", "type", "login_password", "login", account.Login, "password_or_token", account.Password);
+			Assert.Equal(200, (int)Wait("login")["_status"]);
+		}
+
+		/// <summary>Sends a message with the current room and the given name/value pairs.</summary>
+		public void Send(string op, params object[] fields)
+		{
+			JsonObject m = new JsonObject { ["_op"] = op, ["room"] = room };
+			for (int i = 0; i < fields.Length; i += 2) m[(string)fields[i]] = JsonSerializer.SerializeToNode(fields[i + 1]);
+			Write(m);
+		}
+
+		/// <summary>Searches for a battle and waits until the game client's pre-battle shows this rival in the same room.</summary>
+		public void Search()
+		{
+			Send("playRequest", "type", "phone", "training", false, "level", 0);
+			Wait("initCombat");
+			Until(() => SavedVariables.variables.Room == room && PreBattleWindow.component.nameOpponent.text == Account.Login);
+		}
+
+		public void SelectHeroes()
+		{
+			Send("selected_heroes", "heroes", Account.Cards.Take(3).Select(c => c.InBagId).ToArray());
+		}
+
+		protected override void Received(JsonObject m)
+		{
+			if ((string)m["_op"] == "initCombat") room = (int)m["room"];
+			lock (inbox) inbox.Add(m);
+		}
+
+		/// <summary>Takes the first unread message of that op, or null.</summary>
+		public JsonObject Take(string op)
+		{
+			lock (inbox)
+			{
+				JsonObject m = inbox.FirstOrDefault(x => (string)x["_op"] == op);
+				inbox.Remove(m);
+				return m;
+			}
+		}
+
+		public bool Has(string op)
+		{
+			lock (inbox) return inbox.Any(x => (string)x["_op"] == op);
+		}
+
+		/// <summary>Runs the game's frames until a message of that op arrives, and takes it.</summary>
+		public JsonObject Wait(string op, float seconds = 60f)
+		{
+			Until(() => Has(op), seconds);
+			return Take(op);
+		}
 	}
 
 	sealed class LogWriter : TextWriter

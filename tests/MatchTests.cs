@@ -98,73 +98,6 @@ public class MatchTests : GameTest
 		finally { restore(Server.State); }
 	}
 
-	/// <summary>The second player: a bare TCP client speaking the zero-terminated JSON protocol to the server stand-in.</summary>
-	sealed class Rival : ProtocolClient
-	{
-		public readonly Account Account;
-		int room;
-
-		/// <summary>The room of the last initCombat.</summary>
-		public int Room { get { return room; } }
-		readonly List<JsonObject> inbox = new List<JsonObject>();
-
-		public Rival(Account account)
-		{
-			Account = account;
-			Send("login", "type", "login_password", "login", account.Login, "password_or_token", account.Password);
-			Assert.Equal(200, (int)Wait("login")["_status"]);
-		}
-
-		/// <summary>Sends a message with the current room and the given name/value pairs.</summary>
-		public void Send(string op, params object[] fields)
-		{
-			JsonObject m = new JsonObject { ["_op"] = op, ["room"] = room };
-			for (int i = 0; i < fields.Length; i += 2) m[(string)fields[i]] = JsonSerializer.SerializeToNode(fields[i + 1]);
-			Write(m);
-		}
-
-		/// <summary>Searches for a battle and waits until the game client's pre-battle shows this rival in the same room.</summary>
-		public void Search()
-		{
-			Send("playRequest", "type", "phone", "training", false, "level", 0);
-			Wait("initCombat");
-			Until(() => SavedVariables.variables.Room == room && PreBattleWindow.component.nameOpponent.text == Account.Login);
-		}
-
-		public void SelectHeroes()
-		{
-			Send("selected_heroes", "heroes", Account.Cards.Take(3).Select(c => c.InBagId).ToArray());
-		}
-
-		protected override void Received(JsonObject m)
-		{
-			if ((string)m["_op"] == "initCombat") room = (int)m["room"];
-			lock (inbox) inbox.Add(m);
-		}
-
-		/// <summary>Takes the first unread message of that op, or null.</summary>
-		public JsonObject Take(string op)
-		{
-			lock (inbox)
-			{
-				JsonObject m = inbox.FirstOrDefault(x => (string)x["_op"] == op);
-				inbox.Remove(m);
-				return m;
-			}
-		}
-
-		public bool Has(string op)
-		{
-			lock (inbox) return inbox.Any(x => (string)x["_op"] == op);
-		}
-
-		/// <summary>Runs the game's frames until a message of that op arrives, and takes it.</summary>
-		public JsonObject Wait(string op, float seconds = 60f)
-		{
-			Until(() => Has(op), seconds);
-			return Take(op);
-		}
-	}
 	#endregion
 
 	#region J13 J14 J15 J16: finding a battle, training, duel, hero selection
@@ -283,6 +216,7 @@ public class MatchTests : GameTest
 		rival.Wait("initCombat");
 		Until(() => PreBattleWindow.component.nameOpponent.text == rival.Account.Login);
 		Assert.Equal(Server.State.RoomOf(a.Login), Server.State.RoomOf(rival.Account.Login));
+		Assert.Equal("duel", PreBattleWindow.component.typeBattle.key);
 
 		// Leaving that pre-battle cancels it for the rival; then the rival accepts the game client's invite.
 		Click("WindowPreBattle/ButtonCancel");

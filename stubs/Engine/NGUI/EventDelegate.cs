@@ -1,24 +1,31 @@
 // Stand-in for NGUI's EventDelegate: a callback kept in the onClick / onChange / onFinished lists of widgets and tweens.
 using System.Collections.Generic;
+using UnityEngine;
 
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	Callback mCallback;
+	// A prefab's call: a method of its own component by name, so that a copy calls its copy's.
+	MonoBehaviour mTarget;
+	string mMethodName;
 
 	/// <summary>Removed from its list after the first run.</summary>
 	public bool oneShot = false;
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
+	public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
 
 	public bool isValid { get { return mCallback != null; } }
 
 	public bool Execute()
 	{
-		if (mCallback == null) return false;
-		mCallback();
+		if (mTarget != null) Lifecycle.CallByName(mTarget, mMethodName, null);
+		else if (mCallback == null) return false;
+		else mCallback();
 		return true;
 	}
 

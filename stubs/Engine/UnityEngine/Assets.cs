@@ -106,10 +106,14 @@ namespace UnityEngine
 			return asset;
 		}
 
-		// First line: the root's components ("-" for none); then "Child/Path: Type1 Type2".
+		// First line: the root's components ("-" for none); then "Child/Path: Type1 Type2". A line may
+		// also place its object ("at=x,y,z", local) and link its click ("click=RootType.Method": the
+		// object's UIButton onClick, or the UnityEvent field of its script, calls that method of the
+		// root's component).
 		static GameObject Prefab(string[] lines, string name)
 		{
 			GameObject rootObject = new GameObject(name, false);
+			List<(GameObject button, string call)> clicks = new List<(GameObject, string)>();
 			bool first = true;
 			foreach (string raw in lines)
 			{
@@ -137,10 +141,31 @@ namespace UnityEngine
 				foreach (string typeName in list.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					if (typeName == "-" || typeName == "Transform") continue;
+					if (typeName.StartsWith("at="))
+					{
+						float[] v = typeName.Substring(3).Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+						target.transform.localPosition = new Vector3(v[0], v[1], v[2]);
+						continue;
+					}
+					if (typeName.StartsWith("click=")) { clicks.Add((target, typeName.Substring(6))); continue; }
 					Type t = ComponentType(typeName);
 					if (t == null) Debug.LogError("Prefab '" + name + "': unknown component type " + typeName);
 					else if (target.GetComponents(t).All(c => c.GetType() != t)) target.AddComponent(t);
 				}
+			}
+			foreach (var (button, call) in clicks)
+			{
+				string[] parts = call.Split('.');
+				MonoBehaviour owner = rootObject.GetComponent(parts[0]) as MonoBehaviour;
+				UIButton ui = button.GetComponent<UIButton>();
+				if (ui != null) { ui.onClick.Add(new EventDelegate(owner, parts[1])); continue; }
+				foreach (Component c in button.components)
+					foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+						if (f.FieldType == typeof(Events.UnityEvent))
+						{
+							if (f.GetValue(c) == null) f.SetValue(c, new Events.UnityEvent());
+							((Events.UnityEvent)f.GetValue(c)).AddPersistent(owner, parts[1]);
+						}
 			}
 			return rootObject;
 		}
