@@ -191,6 +191,15 @@ public class CollectionTests : GameTest
 			root.GetComponentsInChildren<PreBattleCart>(true) }.Select(cards => cards.Count(c => c.name == "0")));
 		Assert.Equal((1200, null), (account.Silver, account.Card(1)));
 		Assert.Equal(new[] { 2, 3 }, account.Decks[0].Cards);
+		// The server sends the decks again, so the deck that held the card shows the other two.
+		Until(() => HeroesVariables.decksPlayer[0].cards.Length == 2);
+		PreBattleWindow preBattle = PreBattleWindow.component;
+		menu.PreBattleWindowObj.GetComponent<NGUIAnimWindow>().WindowActivate();
+		Frames(1);
+		Click(preBattle.containerButton.GetChild(0));
+		Frames(1);
+		Assert.Equal(new[] { "0", "2" }, preBattle.SlotMassive.Take(2).Select(s => s.Child.name));
+		Assert.Null(preBattle.SlotMassive[2].Child);
 	}
 
 	[Fact]

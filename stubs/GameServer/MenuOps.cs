@@ -218,10 +218,12 @@ namespace GameServer
 			var card = a.Card(I(m, "inBagId"));
 			if (card == null) { s.Send(Msg("sell_card", 400)); return; }
 			a.Cards.Remove(card);
-			foreach (var d in a.Decks) d.Cards.Remove(card.InBagId);
+			int decks = a.Decks.Count(d => d.Cards.Remove(card.InBagId));
 			int reward = Data.SellReward(card.Def.Unique);
 			a.Silver += reward;
 			s.Send(Msg("sell_card").With("inBagId", card.InBagId).With("reward", reward).With("user", UserJson(a)));
+			// The client keeps its decks until they are sent again.
+			if (decks > 0) s.Send(Msg("get_all_decks").With("decks", DecksJson(a)));
 		}
 
 		/// <summary>Three random cards; pack 2 holds at least one unique card, pack 3 at least one hero-rarity card.</summary>
