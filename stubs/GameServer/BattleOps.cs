@@ -40,7 +40,8 @@ namespace GameServer
 					if (ok)
 					{
 						side.Researching.RemoveAll(r => r.Shop ? old.Type == ShopBuilders : old.Type == Forge);
-						old.Type = -1; old.Level = 0;
+						// The room stays, ready for another building.
+						old.Type = x <= 3 ? RoomPlot : RoomGarret; old.Level = 1;
 						Both(v => Msg(op).With("x", x).With("y", y).With("isPlayer", v == i));
 					}
 					break;
