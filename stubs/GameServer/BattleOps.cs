@@ -17,7 +17,7 @@ namespace GameServer
 			switch (op)
 			{
 				case "matchAddHero":
-					var card = side.Cards.FirstOrDefault(c => c.InBagId == GameData.Int(m["heroInBag"], 0));
+					var card = side.Cards.FirstOrDefault(c => c.InBagId == GameData.Int(m["heroInBag"]));
 					ok = card != null && !card.Def.Spell && Pay(side, card.Def.Wood, card.Def.Cloth, card.Def.Mana);
 					if (ok) Spawn(i, card);
 					break;
@@ -47,7 +47,7 @@ namespace GameServer
 					break;
 				case "improvement":
 				case "construct_improvement":
-					ok = Improve(i, op == "construct_improvement", GameData.Int(m["type"], 0));
+					ok = Improve(i, op == "construct_improvement", GameData.Int(m["type"]));
 					break;
 				case "exchange": ok = Exchange(side, m); if (ok) Send(i, Msg(op)); break;
 				case "gateChange":
@@ -72,7 +72,7 @@ namespace GameServer
 			int hpBonus = 0, dmgBonus = 0;
 			for (int line = 1; line <= 6; line++)
 			{
-				int effect = GameData.Int(Data.Improvement("forge_improvements", line, side.Forge[line])?["effect"], 0);
+				int effect = GameData.Int(Data.Improvement("forge_improvements", line, side.Forge[line])?["effect"]);
 				if (line % 2 == 1) dmgBonus += effect; else hpBonus += effect;
 			}
 			var h = new Hero
@@ -90,7 +90,7 @@ namespace GameServer
 		{
 			var side = sides[i];
 			var enemy = sides[1 - i];
-			var card = side.Cards.FirstOrDefault(c => c.InBagId == GameData.Int(m["cardInBag"], 0));
+			var card = side.Cards.FirstOrDefault(c => c.InBagId == GameData.Int(m["cardInBag"]));
 			if (card == null || !card.Def.Spell) return false;
 			var now = DateTime.UtcNow;
 			string targetName = m["hero"] is JsonValue tv && tv.TryGetValue<string>(out string tn) ? tn : null;
@@ -100,7 +100,7 @@ namespace GameServer
 			if ((needsEnemy && (target == null || target.Side == i)) || (needsFriend && (target == null || target.Side != i))) return false;
 			// The client keeps one shield per hero.
 			if (needsFriend && target.ShieldUntil != default) return false;
-			int x = GameData.Int(m["x"], 0), y = GameData.Int(m["y"], 0);
+			int x = GameData.Int(m["x"]), y = GameData.Int(m["y"]);
 			var building = id == "11" ? CellAt(enemy, x, y) : null;
 			if (id == "11" && (building == null || building.Type < 0)) return false;
 			if (!Pay(side, 0, 0, card.Def.Mana)) return false;
@@ -185,7 +185,7 @@ namespace GameServer
 			if (line < 1 || line >= levels.Length || !side.Buildings(shop ? ShopBuilders : Forge).Any()) return false;
 			if (side.Researching.Any(r => r.Shop == shop && r.Line == line)) return false;
 			var next = Data.Improvement(section, line, levels[line] + 1);
-			if (next == null || !Pay(side, shop ? GameData.Int(next["wood"], 0) : 0, 0, shop ? 0 : GameData.Int(next["mana"], 0))) return false;
+			if (next == null || !Pay(side, shop ? GameData.Int(next["wood"]) : 0, 0, shop ? 0 : GameData.Int(next["mana"]))) return false;
 			var research = new Research { Shop = shop, Line = line, Level = levels[line] + 1, End = DateTime.UtcNow.AddMilliseconds(state.ResearchMs / state.BattleSpeed) };
 			side.Researching.Add(research);
 			Send(i, Msg(shop ? "construct_improvement" : "improvement").With("type", line).With("level", levels[line]).With("toEnd", (int)(state.ResearchMs / state.BattleSpeed)));
@@ -209,9 +209,9 @@ namespace GameServer
 		/// <summary>Market (workshop line 4): getCount of one resource for getCount plus the level's fee in percent of another.</summary>
 		private bool Exchange(Side side, JsonObject m)
 		{
-			int get = GameData.Int(m["getType"], 0), give = GameData.Int(m["sendType"], 0), count = GameData.Int(m["getCount"], 0);
+			int get = GameData.Int(m["getType"]), give = GameData.Int(m["sendType"]), count = GameData.Int(m["getCount"]);
 			if (side.Shop[4] < 1 || get == give || count <= 0 || get < 2 || get > 4 || give < 2 || give > 4) return false;
-			int fee = GameData.Int(Data.Improvement("shop_improvements", 4, side.Shop[4])?["effect"], 50);
+			int fee = GameData.Int(Data.Improvement("shop_improvements", 4, side.Shop[4])?["effect"]);
 			int cost = (count * (100 + fee) + 99) / 100;
 			ref double Res(int type) { if (type == 2) return ref side.Science; if (type == 3) return ref side.Wood; return ref side.Cloth; }
 			if (Res(give) < cost) return false;
@@ -235,7 +235,7 @@ namespace GameServer
 				if (!duel)
 				{
 					var level = state.Data.Levels().FirstOrDefault(l => l.level == a.Level);
-					a.Exp += win ? (level.win > 0 ? level.win : 20) : (level.loose > 0 ? level.loose : 5);
+					a.Exp += win ? level.win : level.loose;
 					state.UpdateLevel(a);
 					a.Silver += win ? 50 + 10 * a.Level : 15 + 5 * a.Level;
 					if (!training) a.Rating = Math.Max(0, a.Rating + (win ? 25 : -15));

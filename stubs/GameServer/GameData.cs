@@ -89,7 +89,7 @@ namespace GameServer
 			}
 		}
 
-		public static int Int(JsonNode node, int fallback)
+		public static int Int(JsonNode node, int fallback = 0)
 		{
 			if (node is JsonValue v)
 			{
@@ -102,34 +102,22 @@ namespace GameServer
 			return fallback;
 		}
 
-		/// <summary>Gold and silver of a priced entry, e.g. Price("buy_collections", "2").</summary>
-		public (int gold, int silver) Price(string section, string key, int gold, int silver)
-		{
-			JsonNode entry = Design[section]?[key];
-			return entry == null ? (gold, silver) : (Int(entry["gold"], gold), Int(entry["silver"], silver));
-		}
+		/// <summary>Gold and silver of a priced entry, e.g. of Design["buy_collections"]["2"].</summary>
+		public static (int gold, int silver) Price(JsonNode entry) => (Int(entry?["gold"]), Int(entry?["silver"]));
 
-		public int MaxHeroExp => Int(Design["max_hero_exp"], 100);
+		public int MaxHeroExp => Int(Design["max_hero_exp"]);
 
 		/// <summary>Upgrade price to level <paramref name="level"/> for a rarity (cards_levels).</summary>
-		public (int gold, int silver) CardLevelPrice(byte unique, int level)
-		{
-			JsonNode e = Design["cards_levels"]?[unique.ToString()]?[level.ToString()];
-			return e == null ? (5 * (level - 1) * (unique + 1), 500 * (level - 1) * (unique + 1)) : (Int(e["gold"], 0), Int(e["silver"], 0));
-		}
+		public (int gold, int silver) CardLevelPrice(byte unique, int level) => Price(Design["cards_levels"]?[unique.ToString()]?[level.ToString()]);
 
-		public int SellReward(byte unique)
-		{
-			string key = unique == 0 ? "normal" : unique == 1 ? "unique" : "hero";
-			return Int(Design["sell_cards"]?[key], unique == 0 ? 200 : unique == 1 ? 400 : 2000);
-		}
+		public int SellReward(byte unique) => Int(Design["sell_cards"]?[unique == 0 ? "normal" : unique == 1 ? "unique" : "hero"]);
 
 		/// <summary>The price list of extra card slots in key order (the first is the 4th slot).</summary>
 		public List<(int gold, int silver)> SlotPrices() => PriceList("cards_slots");
 
 		/// <summary>Player level that unlocks the extra slot number <paramref name="index"/> (cards_slots "id").</summary>
 		public int SlotUnlockLevel(int index) =>
-			Int((Design["cards_slots"] as JsonObject)?.OrderBy(kv => int.TryParse(kv.Key, out int k) ? k : 0).ElementAtOrDefault(index).Value?["id"], 1);
+			Int((Design["cards_slots"] as JsonObject)?.OrderBy(kv => int.TryParse(kv.Key, out int k) ? k : 0).ElementAtOrDefault(index).Value?["id"]);
 
 		public List<(int gold, int silver)> DeckPrices() => PriceList("decks_slots");
 
@@ -138,23 +126,15 @@ namespace GameServer
 			var list = new List<(int, int)>();
 			if (Design[section] is JsonObject o)
 				foreach (var kv in o.OrderBy(kv => int.TryParse(kv.Key, out int k) ? k : 0))
-					list.Add((Int(kv.Value?["gold"], 0), Int(kv.Value?["silver"], 0)));
+					list.Add(Price(kv.Value));
 			return list;
 		}
 
-		public int AvatarPrice => Int(Design["avatars"]?["gold"], 20);
+		public int AvatarPrice => Int(Design["avatars"]?["gold"]);
 
 		/// <summary>Player level table: (level, sum exp to reach it, exp to the next, win/lose exp reward).</summary>
-		public List<(int level, int sum, int toNext, int win, int loose)> Levels()
-		{
-			var list = new List<(int, int, int, int, int)>();
-			if (Design["levels"] is JsonArray a)
-				foreach (var l in a)
-					list.Add((Int(l["level"], list.Count + 1), Int(l["sum"], 0), Int(l["to_next"], 100), Int(l["add_rewards"]?["win"], 20), Int(l["add_rewards"]?["loose"], 5)));
-			if (list.Count == 0)
-				for (int i = 1; i <= 18; i++) list.Add((i, 50 * i * (i - 1), 100 * i, 20 + 2 * i, 5 + i));
-			return list;
-		}
+		public List<(int level, int sum, int toNext, int win, int loose)> Levels() => (Design["levels"] as JsonArray ?? new JsonArray())
+			.Select(l => (Int(l["level"]), Int(l["sum"]), Int(l["to_next"]), Int(l["add_rewards"]?["win"]), Int(l["add_rewards"]?["loose"]))).ToList();
 
 		/// <summary>One building level entry {level, wood, clothe, mana, effect}; level is 1-based.</summary>
 		public JsonNode Building(string kind, int level)

@@ -9,10 +9,8 @@ namespace GameServer
 {
 	public sealed partial class ServerState
 	{
-		private static readonly int[] PremiumDays = { 7, 14, 30, 60 };
-
 		private static string S(JsonObject m, string key) => m[key] is JsonValue v && v.TryGetValue<string>(out string s) ? s : null;
-		private static int I(JsonObject m, string key) => GameData.Int(m[key], 0);
+		private static int I(JsonObject m, string key) => GameData.Int(m[key]);
 		private static bool B(JsonObject m, string key) => m[key] is JsonValue v && v.TryGetValue<bool>(out bool b) && b;
 
 		internal void Handle(ClientSession s, JsonObject m)
@@ -69,9 +67,9 @@ namespace GameServer
 					break;
 				case "buy_collection": BuyCollection(s, m); break;
 				case "buy_premium":
-					int kind = I(m, "premium");
-					if (kind < 1 || kind > 4 || !Pay(a, true, Data.Price("buy_premium", kind.ToString(), new[] { 100, 190, 340, 510 }[kind - 1], 0))) { s.Send(Msg(op, 400)); break; }
-					AddPremium(a, PremiumDays[kind - 1]);
+					JsonNode premium = Data.Design["buy_premium"]?[I(m, "premium").ToString()];
+					if (premium == null || !Pay(a, true, GameData.Price(premium))) { s.Send(Msg(op, 400)); break; }
+					AddPremium(a, GameData.Int(premium["days"]));
 					s.Send(Msg(op).With("user", UserJson(a)));
 					break;
 				case "buy_buttons":
@@ -82,7 +80,7 @@ namespace GameServer
 				case "create_deck": CreateDeck(s, m); break;
 				case "update_deck":
 					var deck = a.Decks.FirstOrDefault(d => d.Id == I(m, "deck"));
-					var ids = (m["cards"] as JsonArray)?.Select(n => GameData.Int(n, 0)).ToList() ?? new List<int>();
+					var ids = (m["cards"] as JsonArray)?.Select(n => GameData.Int(n)).ToList() ?? new List<int>();
 					if (deck == null || ids.Count > 9 || ids.Any(id => a.Card(id) == null) || ids.Distinct().Count() != ids.Count) { s.Send(Msg(op, 400)); break; }
 					deck.Cards = ids;
 					s.Send(Msg(op).With("deck", deck.Id).With("cards", JArray(ids, id => id)));
@@ -231,7 +229,7 @@ namespace GameServer
 		{
 			var a = s.Account;
 			int pack = I(m, "collection");
-			if (pack < 1 || pack > 3 || !Pay(a, B(m, "is_gold"), Data.Price("buy_collections", pack.ToString(), 70, 10000)))
+			if (pack < 1 || pack > 3 || !Pay(a, B(m, "is_gold"), GameData.Price(Data.Design["buy_collections"]?[pack.ToString()])))
 			{
 				s.Send(Msg("buy_collection", 400));
 				return;

@@ -162,7 +162,7 @@ namespace GameServer
 		private void SelectHeroes(ClientSession s, JsonObject m)
 		{
 			var side = SideOf(s);
-			var ids = (m["heroes"] as JsonArray)?.Select(n => GameData.Int(n, 0)).Distinct().ToList();
+			var ids = (m["heroes"] as JsonArray)?.Select(n => GameData.Int(n)).Distinct().ToList();
 			var cards = ids?.Select(id => side.Account.Card(id)).Where(c => c != null).Take(side.Account.Slots).ToList();
 			if (phase != Phase.Select || side.Selected || cards == null || cards.Count == 0)
 			{
@@ -343,9 +343,9 @@ namespace GameServer
 			var target = heroes.Where(h => h.Alive && h.Side != i && Math.Abs(h.X - BaseX[i]) <= 20).OrderBy(h => Math.Abs(h.X - BaseX[i])).FirstOrDefault();
 			if (target == null) return;
 			var line = Data.Improvement("shop_improvements", 1, side.Shop[1]);
-			int reloadMs = 3000 - GameData.Int(line?["reloading"], 0);
+			int reloadMs = 3000 - GameData.Int(line?["reloading"]);
 			side.CrossbowReload = reloadMs / 1000.0;
-			HitHero(target, 20 + GameData.Int(line?["damage"], 0), DateTime.UtcNow);
+			HitHero(target, 20 + GameData.Int(line?["damage"]), DateTime.UtcNow);
 			Both(v => Msg("crossbow").With("heroCrossbow", target.Id.ToString()).With("isPlayer", v == i).With("toEnd", (int)(reloadMs / state.BattleSpeed)));
 		}
 
@@ -390,13 +390,13 @@ namespace GameServer
 		private (int wood, int cloth, int science) Income(Side s, DateTime now)
 		{
 			int Sum(int type, string kind) => s.Buildings(type).Where(c => c.FrozenUntil <= now)
-				.Sum(c => GameData.Int(Data.Building(kind, c.Level)?["effect"], 1));
+				.Sum(c => GameData.Int(Data.Building(kind, c.Level)?["effect"]));
 			int science = 1 + Sum(Lab, "laboratory");
-			science += science * s.Buildings(Library).Sum(c => GameData.Int(Data.Building("library", 1)?["effect"], 10)) / 100;
+			science += science * s.Buildings(Library).Sum(c => GameData.Int(Data.Building("library", 1)?["effect"])) / 100;
 			return (2 + Sum(Sawmill, "sawmill"), 2 + Sum(Weaving, "weaving"), science);
 		}
 
-		private int Cap(Side s) => 200 + s.Buildings(Warehouse).Sum(c => GameData.Int(Data.Building("warehouse", 1)?["effect"], 100));
+		private int Cap(Side s) => 200 + s.Buildings(Warehouse).Sum(c => GameData.Int(Data.Building("warehouse", 1)?["effect"]));
 
 		private bool Pay(Side s, int wood, int cloth, int science)
 		{
@@ -410,7 +410,7 @@ namespace GameServer
 		}
 
 		private bool Pay(Side s, JsonNode price) =>
-			price == null || Pay(s, GameData.Int(price["wood"], 0), GameData.Int(price["clothe"], 0), GameData.Int(price["mana"], 0));
+			price == null || Pay(s, GameData.Int(price["wood"]), GameData.Int(price["clothe"]), GameData.Int(price["mana"]));
 		#endregion
 	}
 }
