@@ -198,8 +198,8 @@ public class BattleTests : GameTest, IDisposable
 		Build(plot, "WeavingButton");
 		Await(() => WorkingMessage.server.buildingsPlayer[0, 0] != null);
 
-		// One forge only, on a back-row plot: the second plot's forge button only shows the notification.
-		PlaceOfConstructionDOWN plot1 = WorkingMessage.server.placesPlayer[1, 1], plot2 = WorkingMessage.server.placesPlayer[0, 2];
+		// One forge only: the second plot's forge button only shows the notification.
+		PlaceOfConstructionDOWN plot1 = WorkingMessage.server.placesPlayer[0, 1], plot2 = WorkingMessage.server.placesPlayer[0, 2];
 		Give(200, 200, 200);
 		Raise(plot1, "ForgeButton");
 		Await(() => Forge.isBuild);
