@@ -543,8 +543,8 @@ public class BattleTests : GameTest, IDisposable
 		Await(() => enemy.Income() > 0 && GUIPlayer.component.treeAddLabel.text != "+0");
 	}
 
-	/// <summary>Up to 300 simulated seconds: the server keeps real time.</summary>
-	static void Await(Func<bool> condition) { Until(condition, 300); }
+	/// <summary>Up to a minute of the wall clock: battles run on the server.</summary>
+	static void Await(Func<bool> condition) { Until(condition, 60); }
 
 	/// <summary>Sets the player's stock on the server; a frame shows it (plus a little income).</summary>
 	void Give(int wood, int cloth, int science)

@@ -73,9 +73,19 @@ public abstract class GameTest : IDisposable
 
 	protected static void Frames(int count) { EngineLoop.RunFrames(count); }
 
+	/// <summary>
+	/// Runs frames until the condition holds, for up to that many seconds of the wall clock: the
+	/// server keeps real time, while the frames run faster than it.
+	/// </summary>
 	protected static void Until(Func<bool> condition, float seconds = 20f)
 	{
-		Assert.True(EngineLoop.RunUntil(condition, seconds), "timed out; log:\n" + Log);
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition())
+		{
+			Assert.True(clock.Elapsed.TotalSeconds < seconds && !EngineLoop.QuitRequested, "timed out; log:\n" + Log);
+			Frames(1);
+			Thread.Sleep(1);
+		}
 	}
 
 	/// <summary>Loads the Menu scene as the start does and waits for the TCP connection.</summary>

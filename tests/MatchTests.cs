@@ -265,7 +265,7 @@ public class MatchTests : GameTest
 	public void PairedBattleEndsWithRewardsAcrossALevelAndReturnsToTheRefreshedMenu()
 	{
 		Account a = NewAccount("j21");
-		lock (Server.State.Sync) a.Exp = 99;
+		lock (Server.State.Sync) { a.Exp = 1499; a.Level = 5; }
 		Menu menu = LoggedIn(a);
 		using Rival rival = Paired(menu, "j21r");
 		ToBattle(rival);
@@ -293,16 +293,24 @@ public class MatchTests : GameTest
 		Assert.Equal(cards + 1, HeroesVariables.AvailableCarts.Count);
 		Assert.Equal(20, HeroesVariables.infoOfCart[HeroesVariables.getPosBagId[a.Decks[0].Cards[0]]].exp);
 
-		// 99 + 22 exp crosses into level 2: the bar fills, rolls over and stops inside level 2.
+		// 1499 + 30 exp crosses into level 6: the bar fills, rolls over and stops inside level 6.
 		Until(() => end.addExpLabel.enabled);
-		Assert.Equal("+22", end.addExpLabel.text);
-		Assert.Equal("2", end.levelLabel.text);
+		Assert.Equal("+30", end.addExpLabel.text);
+		Assert.Equal("6", end.levelLabel.text);
 		Assert.True(end.newLevel.enabled);
 		EngineLoop.RunFor(3f, false);
-		Assert.Equal(21f / 200f, end.XpRate.fillAmount, 2);
+		Assert.Equal(29f / 600f, end.XpRate.fillAmount, 2);
 
+		// Level six asks for a rating and reposts: each button opens its page.
+		Assert.True(end.windowLevelSix.openState);
+		string[] buttons = { "buttonStore", "ButtonFB", "ButtonTwitter", "ButtonVK" }, pages = { "market://details", "https://www.facebook.com/", "https://twitter.com/", "http://vk.com/" };
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			Click("Windows/WindowLevelSix/" + buttons[i]);
+			Assert.Contains("OpenURL: " + pages[i], Log);
+		}
 		menu = BackToMenu();
-		Assert.Equal(new[] { "2", a.Silver.ToString(), "25" }, new[] { menu.labelLevel.text, menu.silverLabel.text, menu.labelRating.text });
+		Assert.Equal(new[] { "6", a.Silver.ToString(), "25" }, new[] { menu.labelLevel.text, menu.silverLabel.text, menu.labelRating.text });
 		Assert.Equal(2, Sent(a, "old_messages").Count);
 	}
 
