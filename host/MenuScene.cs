@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using static SceneKit;
 
 public static class MenuScene
 {
@@ -24,20 +25,6 @@ public static class MenuScene
 		return Add<T>(Obj(name, parent, active));
 	}
 
-	static UILabel Label(string name, GameObject parent, string text = "")
-	{
-		UILabel label = Comp<UILabel>(name, parent);
-		label.text = text;
-		return label;
-	}
-
-	static UISprite Sprite(string name, GameObject parent, string spriteName = null)
-	{
-		UISprite sprite = Comp<UISprite>(name, parent);
-		sprite.spriteName = spriteName;
-		return sprite;
-	}
-
 	// A label whose text follows a localization key.
 	static UILocalize Localized(string name, GameObject parent, string key)
 	{
@@ -46,16 +33,6 @@ public static class MenuScene
 		UILocalize loc = Add<UILocalize>(go);
 		loc.key = key;
 		return loc;
-	}
-
-	static UIButton Button(string name, GameObject parent, EventDelegate.Callback onClick = null)
-	{
-		GameObject go = Obj(name, parent);
-		Add<UISprite>(go);
-		Add<BoxCollider>(go);
-		UIButton button = Add<UIButton>(go);
-		if (onClick != null) EventDelegate.Add(button.onClick, onClick);
-		return button;
 	}
 
 	static UIInput Input(string name, GameObject parent)

@@ -28,6 +28,38 @@ public static class SceneKit
 		return go.AddComponent<T>();
 	}
 
+	// A label with that text.
+	public static UILabel Label(string name, Transform parent, string text = "")
+	{
+		UILabel label = Add<UILabel>(Make(name, parent, true));
+		label.text = text;
+		return label;
+	}
+
+	public static UILabel Label(string name, GameObject parent, string text = "") { return Label(name, parent.transform, text); }
+
+	public static UISprite Sprite(string name, Transform parent, string spriteName = null)
+	{
+		UISprite sprite = Add<UISprite>(Make(name, parent, true));
+		sprite.spriteName = spriteName;
+		return sprite;
+	}
+
+	public static UISprite Sprite(string name, GameObject parent, string spriteName = null) { return Sprite(name, parent.transform, spriteName); }
+
+	// An NGUI button whose click runs the handler.
+	public static UIButton Button(string name, Transform parent, EventDelegate.Callback onClick = null)
+	{
+		GameObject go = Make(name, parent, true);
+		Add<UISprite>(go);
+		Add<BoxCollider>(go);
+		UIButton button = Add<UIButton>(go);
+		if (onClick != null) EventDelegate.Add(button.onClick, onClick);
+		return button;
+	}
+
+	public static UIButton Button(string name, GameObject parent, EventDelegate.Callback onClick = null) { return Button(name, parent.transform, onClick); }
+
 	// Child by path ("a/b"), or null.
 	public static GameObject Child(GameObject go, string path)
 	{

@@ -3,6 +3,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using static SceneKit;
 
 public static class WarScene
 {
@@ -191,7 +192,7 @@ public static class WarScene
 		p.miniMap = map.transform;
 		Sprite("SpriteHealthPlayer1", map.transform, "mapHealthPlayer");
 		Sprite("SpriteHealthEnemy", map.transform, "mapHealthEnemy");
-		GameObject button = Button("MiniMapButton", map.transform, () => p.training.MiniMapClick());
+		GameObject button = Button("MiniMapButton", map.transform, () => p.training.MiniMapClick()).gameObject;
 		button.SetActive(false);
 		p.training.miniMapButton = button;
 	}
@@ -217,7 +218,7 @@ public static class WarScene
 	// Gate button, crossbow reload dial, spell target hints, the price-rise overlay, buttons.
 	static void MakeBattleUI(Parts p, Transform hud)
 	{
-		GameObject gate = Button("GatePass", hud, () => GateUpdate.mainUpdate.ChangeGateState());
+		GameObject gate = Button("GatePass", hud, () => GateUpdate.mainUpdate.ChangeGateState()).gameObject;
 		gate.GetComponent<UISprite>().spriteName = "open";
 
 		GameObject dial = Go("RadialBow", hud, typeof(UISprite));
@@ -241,13 +242,13 @@ public static class WarScene
 		Sprite("Black", crisis, "black").enabled = false;
 
 		// Options: opens the settings; its key binding is off during the tutorial.
-		GameObject options = Button("ButtonOptions", hud, () => p.settingsWindow.WindowActivate());
+		GameObject options = Button("ButtonOptions", hud, () => p.settingsWindow.WindowActivate()).gameObject;
 		options.AddComponent<UIKeyBinding>();
 		p.training.optionsKey = options.GetComponent<UIKeyBinding>();
 		p.finish.menuButton = options;
 
 		// Opens the market once the builders' workshop has built it.
-		p.buttonMarket = Button("ButtonMarket", hud, () => p.marketWindow.WindowActivate());
+		p.buttonMarket = Button("ButtonMarket", hud, () => p.marketWindow.WindowActivate()).gameObject;
 		p.buttonMarket.SetActive(false);
 	}
 
@@ -258,7 +259,7 @@ public static class WarScene
 		BattleChatComponent chat = p.chatContainer.GetComponent<BattleChatComponent>();
 		Transform t = p.chatContainer.transform;
 
-		p.chatButton = Button("ButtonChat", t, () => chat.StateChat());
+		p.chatButton = Button("ButtonChat", t, () => chat.StateChat()).gameObject;
 		chat.tweenColorButton = p.chatButton.AddComponent<TweenColor>();
 		chat.tweenColorButton.enabled = false;
 
@@ -527,9 +528,9 @@ public static class WarScene
 		s.graphSettings = Off("Graphics", t);
 		s.generalSettings = Off("General", t);
 		s.languageSettings = Off("Language", t, typeof(UIGrid));
-		s.buttonBackSettings = Button("ButtonBack", t, () => s.ToStartState());
+		s.buttonBackSettings = Button("ButtonBack", t, () => s.ToStartState()).gameObject;
 		s.buttonBackSettings.SetActive(false);
-		s.buttonGraphicSettings = Button("ButtonGraphics", s.standartSettings.transform, () => s.SetGraphics());
+		s.buttonGraphicSettings = Button("ButtonGraphics", s.standartSettings.transform, () => s.SetGraphics()).gameObject;
 		Button("ButtonAudio", s.standartSettings.transform, () => s.SetAudio());
 		Button("ButtonGeneral", s.standartSettings.transform, () => s.SetGeneral());
 		Button("ButtonLanguage", s.standartSettings.transform, () => s.SetLanguageState());
@@ -552,7 +553,7 @@ public static class WarScene
 		s.checkWindow = Sprite("Check", Button("Windowed", graph, () => s.SetWindowed()).transform, "check");
 		s.resolutionsList = Go("Resolutions", graph, typeof(UIPopupList)).GetComponent<UIPopupList>();
 		s.ratioList = Go("Ratio", graph, typeof(UIPopupList)).GetComponent<UIPopupList>();
-		GameObject dust = Button("Dust", graph, () => s.ChangeDustParticle());
+		GameObject dust = Button("Dust", graph, () => s.ChangeDustParticle()).gameObject;
 		s.checkDustParticle = Sprite("Check", dust.transform, "check");
 
 		Transform general = s.generalSettings.transform;
@@ -755,35 +756,12 @@ public static class WarScene
 		return go;
 	}
 
-	static UILabel Label(string name, Transform parent, string text)
-	{
-		UILabel label = Go(name, parent, typeof(UILabel)).GetComponent<UILabel>();
-		label.text = text;
-		return label;
-	}
-
 	// A label whose text comes from the localization key.
 	static UILabel Localized(string name, Transform parent, string key)
 	{
 		UILabel label = Go(name, parent, typeof(UILabel), typeof(UILocalize)).GetComponent<UILabel>();
 		label.GetComponent<UILocalize>().key = key;
 		return label;
-	}
-
-	static UISprite Sprite(string name, Transform parent, string spriteName)
-	{
-		UISprite sprite = Go(name, parent, typeof(UISprite)).GetComponent<UISprite>();
-		sprite.spriteName = spriteName;
-		return sprite;
-	}
-
-	// An NGUI button whose click runs the handler.
-	static GameObject Button(string name, Transform parent, EventDelegate.Callback click)
-	{
-		GameObject go = Go(name, parent, typeof(UISprite), typeof(UIButton), typeof(BoxCollider));
-		go.GetComponent<UISprite>().spriteName = name;
-		EventDelegate.Add(go.GetComponent<UIButton>().onClick, click);
-		return go;
 	}
 
 	static NGUIAnimWindow Window(string name, Transform parent, bool open)
