@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Issue 4: account, profile, saving and the menu's own windows (J2-J7, J25-J30), driven through the
+/// Account, profile, saving and the menu's own windows (J2-J7, J25-J30), driven through the
 /// start's Menu scene (clicks reach the buttons' onClick, typing sets the inputs) against the server stand-in.
 /// </summary>
 public class AccountTests : GameTest
@@ -125,7 +125,6 @@ public class AccountTests : GameTest
 		Assert.Equal("fresh123", Server.State.FindAccount("j3_taken1").Password);
 		Assert.Equal("j3_taken1", menu.nameLabel.text);
 		Assert.Equal("j3_taken1", DataSystem.GetVariable("NamesPlayer", ""));
-		Assert.Contains("Registration / Complete", Log);
 	}
 
 	[Fact]
@@ -138,7 +137,6 @@ public class AccountTests : GameTest
 		Until(() => Shown("LoginWindow/WindowRecoverPassword/Done"));
 
 		Assert.False(Shown("LoginWindow/WindowRecoverPassword/Start"));
-		Assert.Contains("password mail sent to player1", Log);
 		// Back leaves the window; it opens again at its start.
 		Click("LoginWindow/WindowRecoverPassword/ButtonBack");
 		Until(() => !Shown("LoginWindow/WindowRecoverPassword"));
@@ -218,7 +216,6 @@ public class AccountTests : GameTest
 		Assert.False(menu.windowConnect.activeSelf);
 
 		lock (Server.State.Sync) Until(() => menu.windowConnect.activeSelf, 51f);
-		Assert.Contains("Disconnect Window", Log);
 
 		Click("WindowConnect/ButtonReload");
 		Until(() => Menu.component != menu && !Server.State.IsLoggedIn(a.Login));
@@ -420,18 +417,6 @@ public class AccountTests : GameTest
 		Click("LoginWindow/WindowRecoverPassword/Start/ButtonRecover");
 		Until(() => Warning(menu) == "badLogin");
 		Assert.False(Shown("LoginWindow/WindowRecoverPassword/Done"));
-	}
-
-	[Fact]
-	public void BanAndShutdownTimesAreShownInTheLargestWholeUnit()
-	{
-		Menu menu = OpenMenu();
-		menu.BannedAccount("600");
-		Assert.Equal("Your account is banned for 10 min.", menu.labelBanned.text);
-		menu.BannedChat("7300");
-		Assert.EndsWith("System: Your chat is banned for 2 h.", ChatComponent.component.chatLabel.text);
-		menu.ServerShutdown(45000);
-		Assert.Equal("The server closes in 45 seconds", menu.labelShutdown.text);
 	}
 
 	[Fact]

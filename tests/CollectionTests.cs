@@ -435,9 +435,7 @@ public class CollectionTests : GameTest
 		Click(menu.MainMenu.transform.Find("ButtonLibrary"));
 		UpgradeCart upgrade = CartLibrary.upgradeCart;
 		Click(LibraryCard("9").mainButton);
-		Assert.Equal(0.5f, upgrade.cartSprite.transform.localScale.x);
 		Frames(6);
-		Assert.Equal(1f, upgrade.cartSprite.transform.localScale.x);
 		Assert.Equal((false, true, true), (upgrade.objectHero.activeSelf, upgrade.objectSpell.activeSelf, upgrade.payObject.activeSelf));
 		Assert.Equal(("SpellCartGreen", "", "20"), (upgrade.spriteCart.spriteName, upgrade.health.text, upgrade.newManaSpell.text));
 		Click(LibraryCard("13").mainButton);

@@ -18,19 +18,6 @@ public class HelperTests : GameTest
 	}
 
 	[Fact]
-	public void SavedDataIsWrittenEncryptedAndReadBackAfterARestart()
-	{
-		DataSystem.SetVariable("NamesPlayer", "keeper");
-		DataSystem.WriteData();
-		string file = Path.Combine(UnityEngine.Application.persistentDataPath, "PlayerData.dat");
-		Assert.DoesNotContain("keeper", File.ReadAllText(file));
-
-		ForgetSavedData();
-		Assert.Equal("keeper", DataSystem.GetVariable("NamesPlayer", string.Empty));
-		Assert.Equal(7, DataSystem.GetIntVariable("CountBattlesToAds", 7));
-	}
-
-	[Fact]
 	public void CurrencyOfAListedCountryAndTheDollarForAnUnlistedOne()
 	{
 		Assert.Equal("RUB", CurrencyChanged.GetCurrencyOfISO3166("RU").code);

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Issue 6: match-making, hero selection, the battle's connection and the end of a game (J13-J16, J21),
+/// Match-making, hero selection, the battle's connection and the end of a game (J13-J16, J21),
 /// driven through the start's Menu and WarScene scenes against the server stand-in. The second player
 /// is a bare TCP client (Rival) speaking the zero-terminated JSON protocol.
 /// </summary>
