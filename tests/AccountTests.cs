@@ -13,21 +13,6 @@ using Xunit;
 public class AccountTests : GameTest
 {
 	#region Helpers
-
-	/// <summary>Clicks a shown button; a frame passes, as before the user's next click.</summary>
-	static void Click(string path)
-	{
-		Find(path).SendMessage("OnClick");
-		Frames(1);
-	}
-
-	static void Type(string path, string text) { Find(path).GetComponent<UIInput>().value = text; }
-
-	static Account NewAccount(string login)
-	{
-		return Server.State.AddAccount(login, "pw_" + login);
-	}
-
 	static int Count(string line)
 	{
 		lock (Server.State.Sync) return Server.State.Received.Count(r => r == line);
@@ -36,33 +21,6 @@ public class AccountTests : GameTest
 	static string Warning(Menu menu)
 	{
 		return menu.warningLocalize.GetComponent<UILabel>().enabled ? menu.warningLocalize.key : null;
-	}
-
-	/// <summary>Starts the menu and waits until the first keep-alive reply is read, as a user typing would.</summary>
-	static Menu OpenMenu()
-	{
-		Menu menu = StartMenu();
-		Until(() => (bool)SceneKit.Get(menu, "IsCheck"));
-		return menu;
-	}
-
-	/// <summary>Starts the menu, leaves the first-launch registration and sends the login form.</summary>
-	static Menu Login(string login, string password, bool remember = false)
-	{
-		Menu menu = OpenMenu();
-		if (Shown("LoginWindow/RegistrationStartContainer")) Click("LoginWindow/RegistrationStartContainer/ButtonBack");
-		Type("LoginWindow/LoginContainer/InputLogin", login);
-		Type("LoginWindow/LoginContainer/InputPassword", password);
-		if (remember) Click("LoginWindow/LoginContainer/ToggleSave");
-		Click("LoginWindow/LoginContainer/ButtonLogin");
-		return menu;
-	}
-
-	static Menu LoggedIn(Account account, bool remember = false)
-	{
-		Menu menu = Login(account.Login, account.Password, remember);
-		Until(() => menu.MainMenu.activeSelf);
-		return menu;
 	}
 	#endregion
 
@@ -79,15 +37,15 @@ public class AccountTests : GameTest
 		}
 		Menu menu = LoggedIn(a, remember: true);
 
-		Assert.Equal(new[] { "321", "4321", "3", "77", "j2_hero" }, new[] { menu.goldLabel.text, menu.silverLabel.text, menu.labelLevel.text, menu.labelRating.text, menu.nameLabel.text });
+		Assert.Equal(new[] { "321", "4321", "3", "77", a.Login }, new[] { menu.goldLabel.text, menu.silverLabel.text, menu.labelLevel.text, menu.labelRating.text, menu.nameLabel.text });
 		Assert.Equal("10/" + level3.toNext, menu.labelExp.text);
 		Assert.Equal(10f / level3.toNext, menu.barExp.fillAmount, 4);
 		Assert.Equal("Avatar_big_2", menu.buttonAvatar.GetComponent<UISprite>().spriteName);
 		Assert.Equal("2d 5h", menu.labelPremium.text);
 		Assert.True(menu.premiumInfoObject.activeSelf);
 		Assert.False(menu.LoginWindow.activeSelf);
-		Assert.True(Server.State.IsLoggedIn("j2_hero"));
-		Assert.Equal("j2_hero", DataSystem.GetVariable("NamesPlayer", ""));
+		Assert.True(Server.State.IsLoggedIn(a.Login));
+		Assert.Equal(a.Login, DataSystem.GetVariable("NamesPlayer", ""));
 		Assert.Equal(a.Password, DataSystem.GetVariable("PasswordPlayer", ""));
 	}
 
@@ -109,11 +67,11 @@ public class AccountTests : GameTest
 	[Fact]
 	public void RegistrationOfATakenLoginTakesTheSuggestionAndLogsTheNewAccountIn()
 	{
-		NewAccount("j3_taken");
+		string taken = NewAccount("j3_taken").Login;
 		Menu menu = OpenMenu();
-		Type("LoginWindow/RegistrationStartContainer/InputRegistrationLogin", "j3_taken");
+		Type("LoginWindow/RegistrationStartContainer/InputRegistrationLogin", taken);
 		Click("LoginWindow/RegistrationStartContainer/ButtonNext");
-		Assert.Equal("[u]j3_taken1[/u]", Find("LoginWindow/RegistrationStartContainer/LabelNameNewLogin").GetComponent<UILabel>().text);
+		Assert.Equal("[u]" + taken + "1[/u]", Find("LoginWindow/RegistrationStartContainer/LabelNameNewLogin").GetComponent<UILabel>().text);
 		Assert.False(menu.RegistrationDoneContainer.activeSelf);
 
 		Click("LoginWindow/RegistrationStartContainer/LabelNameNewLogin");
@@ -122,9 +80,9 @@ public class AccountTests : GameTest
 		Click("LoginWindow/RegistrationDoneContainer/ButtonRegistration");
 		Until(() => menu.MainMenu.activeSelf);
 
-		Assert.Equal("fresh123", Server.State.FindAccount("j3_taken1").Password);
-		Assert.Equal("j3_taken1", menu.nameLabel.text);
-		Assert.Equal("j3_taken1", DataSystem.GetVariable("NamesPlayer", ""));
+		Assert.Equal("fresh123", Server.State.FindAccount(taken + "1").Password);
+		Assert.Equal(taken + "1", menu.nameLabel.text);
+		Assert.Equal(taken + "1", DataSystem.GetVariable("NamesPlayer", ""));
 	}
 
 	[Fact]
@@ -285,7 +243,7 @@ public class AccountTests : GameTest
 			Type("MainMenu/Chat/InputChat", "j26 hello");
 			Click("MainMenu/Chat/ButtonSend");
 			Assert.Equal("j26 hello", (string)other.Wait("chat")["message"]);
-			Until(() => chat.text.EndsWith("\n[b]j26_chat:[/b] j26 hello"));
+			Until(() => chat.text.EndsWith("\n[b]" + a.Login + ":[/b] j26 hello"));
 			Click("MainMenu/Chat/ButtonSend");
 			Frames(10);
 			lock (Server.State.Sync) Assert.Single(Server.State.Chat, l => l.From == a.Login);
@@ -340,7 +298,8 @@ public class AccountTests : GameTest
 	[Fact]
 	public void SettingsApplyRelocalizeAndAreKeptAfterARestart()
 	{
-		Menu menu = LoggedIn(NewAccount("j29_settings"));
+		Account a = NewAccount("j29_settings");
+		Menu menu = LoggedIn(a);
 		SettingsModule settings = SettingsModule.ComponentWindow;
 		Click("MainMenu/ButtonSettings");
 		Click("WindowSettings/Standart/ButtonGraphics");
@@ -375,7 +334,7 @@ public class AccountTests : GameTest
 			ForgetSavedData();
 			typeof(Localization).GetField("mLanguage", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			SavedVariables.NewVariables();
-			Until(() => !Server.State.IsLoggedIn("j29_settings"));
+			Until(() => !Server.State.IsLoggedIn(a.Login));
 			OpenMenu();
 			settings = SettingsModule.ComponentWindow;
 			Assert.Equal("Русский", Localization.language);

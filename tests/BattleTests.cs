@@ -48,7 +48,7 @@ public class BattleTests : GameTest, IDisposable
 		GUIPlayer gui = GUIPlayer.component;
 		Give(200, 200, 200);
 		GiveEnemy(200, 200, 200);
-		Press(Card("0"));
+		Click(Card("0").transform);
 		GameObject witch = Appears("Player1");
 		Assert.Equal(1, Sent("matchAddHero"));
 		Await(() => gui.Tree < 200);
@@ -189,7 +189,7 @@ public class BattleTests : GameTest, IDisposable
 		ClickAt(demolish.position);
 		ClickAt(demolish.position);
 		Assert.True(gui.windowApplyDestroyBuild.openState);
-		Press(Child(gui.windowApplyDestroyBuild, "ButtonYes").gameObject);
+		Click(Child(gui.windowApplyDestroyBuild, "ButtonYes"));
 		Await(() => sawmill == null && plot.gameObject.activeSelf && gui.treeAddLabel.text == "+2");
 		Assert.True(GameObject.Find("Building00").activeSelf);
 		// The plot keeps its room: a weaving mill is built on it.
@@ -226,9 +226,9 @@ public class BattleTests : GameTest, IDisposable
 		ForgeWindow forgeWindow = ForgeWindow.forgeWindow;
 		Assert.True(forgeWindow.GetComponent<NGUIAnimWindow>().openState);
 		Transform icon = forgeWindow.containerButton.GetChild(1);
-		Press(icon.gameObject);
+		Click(icon);
 		Assert.Equal("50", forgeWindow.upgradeCostLabel.text);
-		Press(Child(forgeWindow, "ButtonPay").gameObject);
+		Click(Child(forgeWindow, "ButtonPay"));
 		UISprite black = icon.Find("Black").GetComponent<UISprite>();
 		Await(() => black.fillAmount > 0.5f && !forgeWindow.manaContainer.activeSelf);
 		Await(() => Text(icon, "level/Label") == "1" && black.fillAmount == 0f && gui.Mana < 160);
@@ -241,8 +241,8 @@ public class BattleTests : GameTest, IDisposable
 		Base oldBase = GateUpdate.mainUpdate.basePlayer;
 		for (int line = 2; line <= 4; line++)
 		{
-			Press(shopWindow.containerButton.GetChild(line - 1).gameObject);
-			Press(Child(shopWindow, "ButtonPay").gameObject);
+			Click(shopWindow.containerButton.GetChild(line - 1));
+			Click(Child(shopWindow, "ButtonPay"));
 		}
 		Await(() => WorkingMessage.server.placesPlayer[0, 3].gameObject.activeSelf && ShopBuildersWindow.isBuildMarket && oldBase == null);
 		Assert.Equal("BasePlayer1", GateUpdate.mainUpdate.basePlayer.name);
@@ -251,28 +251,28 @@ public class BattleTests : GameTest, IDisposable
 
 		// Market: half the wood for mana at 1.8 wood each.
 		Give(200, 200, 50);
-		Press(Ui("HUD/ButtonMarket"));
+		Click("HUD/ButtonMarket");
 		MarketComponent market = MarketComponent.component;
 		Assert.True(market.gameObject.activeSelf);
-		Press(Child(market, "Give/Tree").gameObject);
-		Press(Child(market, "Get/Mana").gameObject);
+		Click(Child(market, "Give/Tree"));
+		Click(Child(market, "Get/Mana"));
 		Child(market, "Slider").GetComponent<UISlider>().value = 0.5f;
 		int give = int.Parse(Text(market, "Give/Tree/Count")), get = int.Parse(Text(market, "Get/Mana/Count"));
 		Assert.Equal((int)(give / 1.8f), get);
 		int mana = gui.Mana, tree = gui.Tree;
-		Press(Child(market, "ButtonExchange").gameObject);
+		Click(Child(market, "ButtonExchange"));
 		Await(() => gui.Mana >= mana + get && gui.Tree <= tree - get);
 
 		// The gate: closed, a new hero waits at the base; opened, it walks out.
-		Press(Ui("HUD/GatePass"));
+		Click("HUD/GatePass");
 		Await(() => !GateUpdate.mainUpdate.basePlayer.Pass);
-		Assert.Equal("close", Ui("HUD/GatePass").GetComponent<UIButton>().normalSprite);
-		Press(Card("0"));
+		Assert.Equal("close", Find("HUD/GatePass").GetComponent<UIButton>().normalSprite);
+		Click(Card("0").transform);
 		GameObject hero = Appears("Player1");
 		EngineLoop.RunFor(1.5f, true);
 		Assert.InRange(hero.transform.position.x, -35f, -29.5f);
 		Assert.Equal("Stand", Clip(hero));
-		Press(Ui("HUD/GatePass"));
+		Click("HUD/GatePass");
 		Await(() => hero.transform.position.x > -25f);
 		Assert.True(GateUpdate.mainUpdate.basePlayer.Pass);
 	}
@@ -309,7 +309,7 @@ public class BattleTests : GameTest, IDisposable
 		float x = camera.position.x;
 
 		// Settings: the press mode's button is switched off in this build, the drag mode's is not.
-		Press(Ui("HUD/ButtonOptions"));
+		Click("HUD/ButtonOptions");
 		Settings("Standart/ButtonGeneral");
 		Settings("General/Dragging");
 		Settings("General/PressCurtain");
@@ -330,18 +330,18 @@ public class BattleTests : GameTest, IDisposable
 
 		// Chat: a line sent reaches both; the opponent's line while the chat is closed flashes the button.
 		BattleChatComponent chat = Find<BattleChatComponent>();
-		Press(Ui("HUD/BattleChat/ButtonChat"));
+		Click("HUD/BattleChat/ButtonChat");
 		Assert.True(chat.chatObject.activeSelf);
 		chat.inputMessage.value = "hello there";
-		Press(Ui("HUD/BattleChat/ChatWindow/ButtonSend"));
+		Click("HUD/BattleChat/ChatWindow/ButtonSend");
 		Assert.Equal(string.Empty, chat.inputMessage.value);
 		enemy.Wait("match_chat", m => (string)m["message"] == "hello there" && (string)m["from"] == login);
 		Await(() => chat.generalLabel.text == "[b]" + login + ":[/b] hello there");
-		Press(Ui("HUD/BattleChat/ButtonChat"));
+		Click("HUD/BattleChat/ButtonChat");
 		enemy.Send("match_chat", new JsonObject { ["message"] = "gg" });
 		Await(() => chat.generalLabel.text.EndsWith("\n[b]" + enemy.Login + ":[/b] gg"));
 		Assert.True(chat.tweenColorButton.enabled);
-		Press(Ui("HUD/BattleChat/ButtonChat"));
+		Click("HUD/BattleChat/ButtonChat");
 		Assert.False(chat.tweenColorButton.enabled);
 	}
 
@@ -409,7 +409,7 @@ public class BattleTests : GameTest, IDisposable
 		enemy.Send("spell", new JsonObject { ["cardInBag"] = PriceRise });
 		Transform card = Card("0").transform;
 		Await(() => Text(card, "Tree") == "30" && Text(card, "Cloth") == "15");
-		Assert.True(Ui("HUD/ObjectCrisis/Timer").activeSelf);
+		Assert.True(Find("HUD/ObjectCrisis/Timer").activeSelf);
 		Await(() => Text(card, "Tree") == "20" && Text(card, "Cloth") == "10");
 
 		// The opponent's gate upgrade rebuilds its base here.
@@ -426,7 +426,7 @@ public class BattleTests : GameTest, IDisposable
 		Raise(plot, "ForgeButton");
 		Await(() => Forge.isBuild);
 		OpenWindow(Find<Forge>());
-		Press(Child(ForgeWindow.forgeWindow, "ButtonPay").gameObject);
+		Click(Child(ForgeWindow.forgeWindow, "ButtonPay"));
 		UISprite black = ForgeWindow.forgeWindow.containerButton.GetChild(0).Find("Black").GetComponent<UISprite>();
 		Await(() => black.fillAmount > 0f && black.fillAmount < 1f);
 		enemy.Send("spell", new JsonObject { ["cardInBag"] = SabotageCard, ["x"] = 1, ["y"] = 0 });
@@ -516,8 +516,7 @@ public class BattleTests : GameTest, IDisposable
 		}
 		DataSystem.SetVariable("IsTraining", "True");
 		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Menu menu = StartMenu();
-		LogIn(menu, login, me.Password);
+		Menu menu = LoggedIn(me);
 
 		enemy = new Opponent(foe);
 		enemy.Wait("login");
@@ -556,10 +555,7 @@ public class BattleTests : GameTest, IDisposable
 		enemy.Send("build", new JsonObject { ["build"] = new JsonObject { ["x"] = x, ["y"] = 0, ["type"] = type } });
 	}
 
-	int Sent(string op)
-	{
-		lock (Server.State.Sync) return Server.State.Received.Count(r => r.StartsWith(login + ": ") && r.Contains("\"_op\":\"" + op + "\""));
-	}
+	int Sent(string op) { return Sent(login, op).Count; }
 
 	/// <summary>A room on the plot by its "+", then the building of that button.</summary>
 	static void Raise(PlaceOfConstructionDOWN plot, string button)
@@ -601,17 +597,13 @@ public class BattleTests : GameTest, IDisposable
 
 	static GameObject Card(string id) { return GUIPlayer.component.cartCont.Find(id + "Cart").gameObject; }
 
-	static GameObject Ui(string path) { return GameObject.Find("UI Root/" + path); }
-
 	static Transform Child(Component parent, string path) { return parent.transform.Find(path); }
 
 	static string Text(Component parent, string path) { return Child(parent, path).GetComponent<UILabel>().text; }
 
 	static bool Hint(string name) { return GameObject.Find(name).GetComponent<UILabel>().enabled; }
 
-	static void Press(GameObject button) { button.SendMessage("OnClick"); }
-
-	static void Settings(string button) { Press(Ui("Windows/WindowSettings/" + button)); }
+	static void Settings(string button) { Click("Windows/WindowSettings/" + button); }
 
 	static void Hold(bool down) { Input.SetMouseButton(0, down); }
 
@@ -643,7 +635,7 @@ public class BattleTests : GameTest, IDisposable
 	/// <summary>Presses a spell card, then clicks its target (none: the card sends at once).</summary>
 	static void Cast(string card, GameObject target)
 	{
-		Press(Card(card));
+		Click(Card(card).transform);
 		if (target != null) ClickOn(() => target.transform.position);
 	}
 

@@ -7,22 +7,16 @@ using Xunit;
 /// <summary>J8-J12, J22-J24: card library, decks, upgrades, sales, slots and the store, run through the Menu scene.</summary>
 public class CollectionTests : GameTest
 {
-	static int accounts;
 	static string player;
 
 	/// <summary>A fresh account, logged in through the login window until the menu opened.</summary>
-	static Account LogIn(Menu menu, Action<Account> setup = null)
+	static Menu LogIn(out Account account, Action<Account> setup = null)
 	{
-		string login = "col" + (++accounts);
-		Account account = Server.State.AddAccount(login, "pass" + accounts);
+		account = NewAccount("col");
 		lock (Server.State.Sync) setup?.Invoke(account);
-		player = login;
-		LogIn(menu, login, account.Password);
-		return account;
+		player = account.Login;
+		return LoggedIn(account);
 	}
-
-	/// <summary>A click as NGUI makes it: the button is current while its onClick runs.</summary>
-	static void Click(Component button) { button.SendMessage("OnClick"); }
 
 	static T Find<T>(Component parent, string path) where T : Component { return parent.transform.Find(path).GetComponent<T>(); }
 
@@ -47,7 +41,7 @@ public class CollectionTests : GameTest
 	static CartLibrary LibraryCard(string id) { return ShowWindowLibrary.component.gridCarts.GetComponentsInChildren<CartLibrary>().First(c => c.name == id); }
 
 	/// <summary>Requests of one op the logged-in player sent.</summary>
-	static int Sent(string op) { lock (Server.State.Sync) return Server.State.Received.Count(m => m.StartsWith(player + ": ") && m.Contains("\"_op\":\"" + op + "\"")); }
+	static int Sent(string op) { return Sent(player, op).Count; }
 
 	/// <summary>Replies of one op the game has read (it logs each incoming message on a line of its own).</summary>
 	static int Replies(string op) { return System.Text.RegularExpressions.Regex.Matches(Log, "\n\\{\"_op\":\"" + op + "\",\"_status\"").Count; }
@@ -65,8 +59,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void J8LibraryShowsEveryCardAndFiltersHideByRarityTypeAndDuplicates()
 	{
-		Menu menu = StartMenu();
-		LogIn(menu, a => a.Cards[1].Level = 2);
+		Menu menu = LogIn(out _, a => a.Cards[1].Level = 2);
 		Click(menu.MainMenu.transform.Find("ButtonLibrary"));
 		ShowWindowLibrary library = ShowWindowLibrary.component;
 		Assert.Equal(new[] { "0", "0", "13", "2", "4", "9" }, Shown(library.gridCarts));
@@ -93,8 +86,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void J9DeckIsBoughtFilledRenamedAndShownInThePreBattleWindow()
 	{
-		Menu menu = StartMenu();
-		Account account = LogIn(menu, a => a.Silver = 5000);
+		Menu menu = LogIn(out Account account, a => a.Silver = 5000);
 		Click(menu.MainMenu.transform.Find("ButtonLibrary"));
 		CreatePackWindow pack = CreatePackWindow.createPackComponent;
 		Click(pack.transform.Find("ButtonDecks"));
@@ -132,8 +124,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void J10CardIsUpgradedForSilverAndGoldAndRefusedWithoutExperienceOrMoney()
 	{
-		Menu menu = StartMenu();
-		Account account = LogIn(menu, a => { a.Gold = 12; a.Silver = 600; a.Cards[2].Exp = 250; a.Cards[3].Exp = 100; });
+		Menu menu = LogIn(out Account account, a => { a.Gold = 12; a.Silver = 600; a.Cards[2].Exp = 250; a.Cards[3].Exp = 100; });
 		Click(menu.MainMenu.transform.Find("ButtonLibrary"));
 		Click(LibraryCard("2").mainButton);
 		UpgradeCart upgrade = CartLibrary.upgradeCart;
@@ -171,8 +162,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void J11CardIsSoldForSilverAndLeavesEveryWindowAndItsDeck()
 	{
-		Menu menu = StartMenu();
-		Account account = LogIn(menu);
+		Menu menu = LogIn(out Account account);
 		Click(menu.MainMenu.transform.Find("ButtonLibrary"));
 		Click(LibraryCard("0").mainButton);
 		UpgradeCart upgrade = CartLibrary.upgradeCart;
@@ -210,10 +200,10 @@ public class CollectionTests : GameTest
 		try
 		{
 			lock (Server.State.Sync) rich.Slots = 3;
-			Menu menu = StartMenu();
 			Until(() => !Server.State.IsLoggedIn("richman"));
 			player = "richman";
-			LogIn(menu, "richman", "secret3");
+			Menu menu = Login("richman", "secret3");
+			Until(() => menu.MainMenu.activeSelf);
 			Click(menu.MainMenu.transform.Find("ButtonLibrary"));
 			SlotRoot[] slots = CreatePackWindow.createPackComponent.slotMassive;
 			Assert.Equal(new[] { "Slot", "SlotLocked", "SlotLocked", "Untagged" }, slots.Skip(2).Take(4).Select(s => s.tag));
@@ -244,8 +234,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void J22CurrencyPackPurchaseIsRefusedByBillingAndCreditsNothing()
 	{
-		Menu menu = StartMenu();
-		Account account = LogIn(menu, a => a.Gold = 30);
+		Menu menu = LogIn(out Account account, a => a.Gold = 30);
 		StoreWindow store = OpenStore(menu, "TabButtons");
 		ButtonsSection buttons = ButtonsSection.component;
 		Assert.Equal("30", buttons.labelCurrentGold.text);
@@ -262,8 +251,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void J23CardPackAvatarAndPremiumAreBoughtInTheStore()
 	{
-		Menu menu = StartMenu();
-		Account account = LogIn(menu, a => { a.Gold = 200; a.Silver = 12000; });
+		Menu menu = LogIn(out Account account, a => { a.Gold = 200; a.Silver = 12000; });
 		StoreWindow store = OpenStore(menu, "TabCollections");
 		CollectionsInfo info = menu.collectionsInfoComponent;
 		Click(store.transform.Find("Collections/Second"));
@@ -308,8 +296,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void J24PromoCodesGiveCardsGoldAndPremiumAndWarnWhenUsedOrUnknown()
 	{
-		Menu menu = StartMenu();
-		Account account = LogIn(menu);
+		Menu menu = LogIn(out Account account);
 		Click(menu.buttonPromo);
 		PromoWindow promo = menu.windowPromo.GetComponent<PromoWindow>();
 		UIInput input = Find<UIInput>(promo, "InputPromo");
@@ -348,8 +335,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void NothingIsBoughtWithoutTheMoneyOrWithAnUncheckedReceipt()
 	{
-		Menu menu = StartMenu();
-		Account account = LogIn(menu, a => { a.Gold = 10; a.Silver = 500; a.Level = 2; });
+		Menu menu = LogIn(out Account account, a => { a.Gold = 10; a.Silver = 500; a.Level = 2; });
 		StoreWindow store = OpenStore(menu, "TabCollections");
 		void Shortfall(Action buy, string text)
 		{
@@ -389,8 +375,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void DeckSlotsHoldOneCardAndDecksAreSavedOnlyWhenOwned()
 	{
-		Menu menu = StartMenu();
-		Account account = LogIn(menu);
+		Menu menu = LogIn(out Account account);
 		Click(menu.MainMenu.transform.Find("ButtonLibrary"));
 		CreatePackWindow pack = CreatePackWindow.createPackComponent;
 		Click(pack.transform.Find("ButtonDecks"));
@@ -430,8 +415,7 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void UpgradeWindowShowsTheSpellPanelAndNoPricesAtTheHighestLevel()
 	{
-		Menu menu = StartMenu();
-		LogIn(menu, a => { a.Cards[4].Exp = 100; a.Cards[5].Level = 10; a.Cards[5].Exp = 300; });
+		Menu menu = LogIn(out _, a => { a.Cards[4].Exp = 100; a.Cards[5].Level = 10; a.Cards[5].Exp = 300; });
 		Click(menu.MainMenu.transform.Find("ButtonLibrary"));
 		UpgradeCart upgrade = CartLibrary.upgradeCart;
 		Click(LibraryCard("9").mainButton);

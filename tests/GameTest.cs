@@ -24,6 +24,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	static readonly StringBuilder log = new StringBuilder();
+	static int accounts;
 	static readonly string dataPath = Path.Combine(Path.GetTempPath(), "cardgame-tests-" + Environment.ProcessId);
 	protected static readonly GameServerHost Server = StartServer();
 
@@ -106,17 +107,61 @@ public abstract class GameTest : IDisposable
 
 	protected static bool Shown(string path) { return GameObject.Find("UI Root/" + path) != null; }
 
-	/// <summary>
-	/// Logs in through the started menu's form once the first keep-alive reply is read (Connect would
-	/// take a pending one for the login reply), and waits until the menu opened.
-	/// </summary>
-	protected static void LogIn(Menu menu, string login, string password)
+	/// <summary>A fresh account on the server, numbered, so that a name can be used again.</summary>
+	protected static Account NewAccount(string name)
 	{
+		int n = Interlocked.Increment(ref accounts);
+		return Server.State.AddAccount(name + "_" + n, "pw_" + n);
+	}
+
+	/// <summary>Clicks a shown button; a frame passes, as before the user's next click.</summary>
+	protected static void Click(string path)
+	{
+		Find(path).SendMessage("OnClick");
+		Frames(1);
+	}
+
+	/// <summary>A click as NGUI makes it: the button is current while its onClick runs.</summary>
+	protected static void Click(Component button) { button.SendMessage("OnClick"); }
+
+	protected static void Type(string path, string text) { Find(path).GetComponent<UIInput>().value = text; }
+
+	/// <summary>What the player sent with this op, as the server received it.</summary>
+	protected static List<JsonObject> Sent(string login, string op)
+	{
+		lock (Server.State.Sync)
+			return Server.State.Received.Where(r => r.StartsWith(login + ": ")).Select(r => JsonNode.Parse(r.Substring(login.Length + 2)).AsObject())
+				.Where(m => (string)m["_op"] == op).ToList();
+	}
+
+	/// <summary>
+	/// Starts the menu and waits until the first keep-alive reply is read, as a user typing would
+	/// (Connect would take a pending one for the login reply).
+	/// </summary>
+	protected static Menu OpenMenu()
+	{
+		Menu menu = StartMenu();
 		Until(() => (bool)SceneKit.Get(menu, "IsCheck"));
-		menu.loginField.value = login;
-		menu.passwordField.value = password;
-		menu.ConnectToServer();
+		return menu;
+	}
+
+	/// <summary>Starts the menu, leaves the first-launch registration and sends the login form.</summary>
+	protected static Menu Login(string login, string password, bool remember = false)
+	{
+		Menu menu = OpenMenu();
+		if (Shown("LoginWindow/RegistrationStartContainer")) Click("LoginWindow/RegistrationStartContainer/ButtonBack");
+		Type("LoginWindow/LoginContainer/InputLogin", login);
+		Type("LoginWindow/LoginContainer/InputPassword", password);
+		if (remember) Click("LoginWindow/LoginContainer/ToggleSave");
+		Click("LoginWindow/LoginContainer/ButtonLogin");
+		return menu;
+	}
+
+	protected static Menu LoggedIn(Account account, bool remember = false)
+	{
+		Menu menu = Login(account.Login, account.Password, remember);
 		Until(() => menu.MainMenu.activeSelf);
+		return menu;
 	}
 
 	/// <summary>

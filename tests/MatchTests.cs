@@ -17,16 +17,6 @@ using Xunit;
 public class MatchTests : GameTest
 {
 	#region Helpers
-	static int accounts;
-
-	static Account NewAccount(string name)
-	{
-		int n = Interlocked.Increment(ref accounts);
-		return Server.State.AddAccount(name + "_" + n, "pw_" + n);
-	}
-
-
-	static void Click(string path) { Find(path).SendMessage("OnClick"); }
 
 	/// <summary>Types the login into the duel window and presses "invite".</summary>
 	static void Invite(string login)
@@ -37,21 +27,12 @@ public class MatchTests : GameTest
 
 	static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
-	/// <summary>What the game client sent with this op, as the server received it.</summary>
-	static List<JsonObject> Sent(Account a, string op)
-	{
-		lock (Server.State.Sync)
-			return Server.State.Received.Where(r => r.StartsWith(a.Login + ": ")).Select(r => JsonNode.Parse(r.Substring(a.Login.Length + 2)).AsObject())
-				.Where(m => (string)m["_op"] == op).ToList();
-	}
 
 	/// <summary>Starts the menu and logs in through its form, as a user would once the first keep-alive is back.</summary>
-	static Menu LoggedIn(Account a, bool tutorialDone = true)
+	static new Menu LoggedIn(Account a, bool tutorialDone = true)
 	{
 		if (tutorialDone) DataSystem.SetVariable("IsTraining", "True");
-		Menu menu = StartMenu();
-		LogIn(menu, a.Login, a.Password);
-		return menu;
+		return GameTest.LoggedIn(a);
 	}
 
 	/// <summary>The game client searches and a rival who searches too is paired with it.</summary>
@@ -108,7 +89,7 @@ public class MatchTests : GameTest
 		Menu menu = LoggedIn(a);
 		Click("MainMenu/ButtonMultiplayer");
 		Until(() => menu.findGameWindow.gameObject.activeSelf);
-		Assert.False((bool)Sent(a, "playRequest")[0]["training"]);
+		Assert.False((bool)Sent(a.Login, "playRequest")[0]["training"]);
 		EngineLoop.RunFor(3f, false);
 		Assert.True(int.Parse(menu.labelTimer.text) >= 2, menu.labelTimer.text);
 
@@ -154,7 +135,7 @@ public class MatchTests : GameTest
 		Until(() => training.spriteArrowPrebattle.enabled);
 		Assert.False(training.windowApplyTraining.gameObject.activeSelf);
 		Assert.True(training.blackBackground.enabled);
-		Assert.Equal(1, (int)Sent(a, "playRequest")[0]["level"]);
+		Assert.Equal(1, (int)Sent(a.Login, "playRequest")[0]["level"]);
 		Assert.Equal("learn", PreBattleWindow.component.typeBattle.key);
 		Until(() => PreBattleWindow.component.nameOpponent.text == "Bot");
 
@@ -244,17 +225,17 @@ public class MatchTests : GameTest
 			// Empty slots: the apply button sends nothing.
 			Click("WindowPreBattle/ButtonApply");
 			PickDeck();
-			Assert.Empty(Sent(a, "selected_heroes"));
+			Assert.Empty(Sent(a.Login, "selected_heroes"));
 
 			rival.SelectHeroes();
 			Until(() => PreBattleWindow.component.spriteReadyEnemy.spriteName == "icon_ready");
-			Until(() => Sent(a, "selected_heroes").Count == 1, 200f);
+			Until(() => Sent(a.Login, "selected_heroes").Count == 1, 200f);
 			int[] deck = a.Decks[0].Cards.ToArray();
-			Assert.Equal(deck, Sent(a, "selected_heroes")[0]["heroes"].AsArray().Select(n => (int)n));
+			Assert.Equal(deck, Sent(a.Login, "selected_heroes")[0]["heroes"].AsArray().Select(n => (int)n));
 			Until(() => Scene == "WarScene" && WorkingMessage.server != null);
 			Assert.Equal(deck, SavedVariables.variables.PlayerCart);
 			Assert.Equal(rival.Account.Cards.Take(3).Select(c => c.HeroId), SavedVariables.variables.OpponentCart.Select(h => h.id));
-			Until(() => Sent(a, "ready").Count == 1);
+			Until(() => Sent(a.Login, "ready").Count == 1);
 			Assert.True(GUIPlayer.component.waitingWindow.gameObject.activeSelf);
 		});
 	}
@@ -311,7 +292,7 @@ public class MatchTests : GameTest
 		}
 		menu = BackToMenu();
 		Assert.Equal(new[] { "6", a.Silver.ToString(), "25" }, new[] { menu.labelLevel.text, menu.silverLabel.text, menu.labelRating.text });
-		Assert.Equal(2, Sent(a, "old_messages").Count);
+		Assert.Equal(2, Sent(a.Login, "old_messages").Count);
 	}
 
 	[Fact]
@@ -377,12 +358,12 @@ public class MatchTests : GameTest
 		Assert.True(TrainingComponent.isTraining);
 		Click("MainMenu/ButtonTraining");
 		Until(() => PreBattleWindow.component.nameOpponent.text == "Bot");
-		Assert.Equal(2, (int)Sent(a, "playRequest")[0]["level"]);
+		Assert.Equal(2, (int)Sent(a.Login, "playRequest")[0]["level"]);
 		Assert.Equal("Train", PreBattleWindow.component.typeBattle.key);
 		Assert.False(TrainingComponent.component.spriteArrowPrebattle.enabled || TrainingComponent.component.blackBackground.enabled);
 		Click("WindowPreBattle/ButtonExit");
 		Assert.True(menu.MainMenu.activeSelf && !menu.PreBattleWindowObj.activeSelf);
-		Assert.Empty(Sent(a, "cancel_battle"));
+		Assert.Empty(Sent(a.Login, "cancel_battle"));
 	}
 
 	[Fact]
@@ -406,7 +387,7 @@ public class MatchTests : GameTest
 			Until(() => Shown("WindowAcceptInvite"));
 			Until(() => !Shown("WindowAcceptInvite"));
 			Assert.Equal(475, (int)rival.Wait("battle_with_login_response", 200f)["_status"]);
-			Assert.Empty(Sent(a, "battle_with_login_response"));
+			Assert.Empty(Sent(a.Login, "battle_with_login_response"));
 			Assert.Equal(0, Server.State.RoomOf(a.Login));
 		});
 	}
