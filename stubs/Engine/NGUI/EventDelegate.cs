@@ -1,4 +1,4 @@
-// Stand-in for NGUI's EventDelegate: a callback kept in the onClick / onChange / onFinished lists of widgets and tweens.
+// Stand-in for NGUI's EventDelegate: a callback kept in the onClick / onChange / onSubmit lists of widgets.
 using System.Collections.Generic;
 
 public class EventDelegate
@@ -7,13 +7,7 @@ public class EventDelegate
 
 	Callback mCallback;
 
-	/// <summary>Removed from its list after the first run.</summary>
-	public bool oneShot = false;
-
-	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
-
-	public bool isValid { get { return mCallback != null; } }
 
 	public bool Execute()
 	{
@@ -22,39 +16,20 @@ public class EventDelegate
 		return true;
 	}
 
-	/// <summary>Runs every delegate of the list, in order; one-shot delegates are removed after they ran.</summary>
+	/// <summary>Runs every delegate of the list, in order.</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
 		foreach (EventDelegate del in list.ToArray())
-		{
-			if (del == null) continue;
-			del.Execute();
-			if (del.oneShot) list.Remove(del);
-		}
+			if (del != null) del.Execute();
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
 		foreach (EventDelegate del in list)
 			if (del != null && del.mCallback == callback) return del;
 		EventDelegate added = new EventDelegate(callback);
-		added.oneShot = oneShot;
 		list.Add(added);
 		return added;
-	}
-
-	/// <summary>Replaces the whole list with this one callback.</summary>
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		list.Clear();
-		return Add(list, callback);
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		return list.RemoveAll(del => del != null && del.mCallback == callback) > 0;
 	}
 }

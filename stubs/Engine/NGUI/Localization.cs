@@ -106,11 +106,6 @@ public static class Localization
 		return key;
 	}
 
-	public static bool Exists(string key)
-	{
-		return key != null && mDictionary.ContainsKey(key);
-	}
-
 	#region CSV
 	// Rows of fields: commas separate fields, double quotes enclose fields that hold commas, quotes ("" inside) or line breaks.
 	static List<List<string>> ReadCSV(byte[] bytes)
@@ -167,17 +162,6 @@ public class UILocalize : MonoBehaviour
 
 	bool mStarted = false;
 
-	/// <summary>Sets the label's text (empty values are ignored).</summary>
-	public string value
-	{
-		set
-		{
-			if (string.IsNullOrEmpty(value)) return;
-			UILabel label = GetComponent<UILabel>();
-			if (label != null) label.text = value;
-		}
-	}
-
 	protected virtual void OnEnable()
 	{
 		mActive.Add(this);
@@ -195,9 +179,13 @@ public class UILocalize : MonoBehaviour
 		OnLocalize();
 	}
 
+	// Sets the label's text (empty texts are ignored).
 	public void OnLocalize()
 	{
-		if (!string.IsNullOrEmpty(key)) value = Localization.Get(key);
+		if (string.IsNullOrEmpty(key)) return;
+		string text = Localization.Get(key);
+		UILabel label = GetComponent<UILabel>();
+		if (!string.IsNullOrEmpty(text) && label != null) label.text = text;
 	}
 
 	internal static void LocalizeAll()

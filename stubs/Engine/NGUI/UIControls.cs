@@ -38,15 +38,10 @@ public class UIButton : UIButtonColor
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	[SerializeField] bool mIsEnabled = true;
 	[SerializeField] string mNormalSprite;
 
 	/// <summary>Whether the button reacts to clicks.</summary>
-	public bool isEnabled
-	{
-		get { return enabled && mIsEnabled; }
-		set { mIsEnabled = value; }
-	}
+	public bool isEnabled { get { return enabled; } }
 
 	/// <summary>Sprite shown in the normal state; setting it changes the UISprite on the same object.</summary>
 	public string normalSprite
@@ -150,9 +145,6 @@ public class UIPopupList : MonoBehaviour
 			finally { current = previous; }
 		}
 	}
-
-	public void AddItem(string text) { items.Add(text); }
-	public void Clear() { items.Clear(); }
 }
 
 /// <summary>A check box: a click flips value; onChange runs when value changes.</summary>

@@ -3,24 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>Lays its children out in cells, ordered by name.</summary>
+/// <summary>Lays its children out in one row of cells, ordered by name.</summary>
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	/// <summary>Cells per line; 0 puts every child on one line.</summary>
-	public int maxPerLine = 0;
-	/// <summary>Leave inactive children out of the layout.</summary>
-	public bool hideInactive = false;
-	/// <summary>Move children with a SpringPosition instead of placing them directly.</summary>
-	public bool animateSmoothly = false;
 	/// <summary>Set to lay the children out again at the next Update.</summary>
 	public bool repositionNow = false;
 
@@ -34,40 +20,15 @@ public class UIGrid : MonoBehaviour
 		if (repositionNow) Reposition();
 	}
 
-	/// <summary>The children taking part in the layout, sorted by name (the hierarchy order is left as it is).</summary>
-	public List<Transform> GetChildList()
-	{
-		List<Transform> children = new List<Transform>();
-		Transform t = transform;
-		for (int i = 0; i < t.childCount; i++)
-		{
-			Transform child = t.GetChild(i);
-			if (!hideInactive || child.gameObject.activeSelf) children.Add(child);
-		}
-		return children.OrderBy(c => c.name, System.StringComparer.Ordinal).ToList();
-	}
-
-	/// <summary>Places the children cell by cell: along x for Horizontal (y for Vertical), a new line every maxPerLine.</summary>
+	/// <summary>Places the children, sorted by name (the hierarchy order is left as it is), cell by cell along x.</summary>
 	public virtual void Reposition()
 	{
 		repositionNow = false;
-		int x = 0, y = 0;
-		foreach (Transform child in GetChildList())
-		{
-			float z = child.localPosition.z;
-			Vector3 pos = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, z)
-				: new Vector3(cellWidth * y, -cellHeight * x, z);
-
-			if (animateSmoothly) SpringPosition.Begin(child.gameObject, pos, 15f);
-			else child.localPosition = pos;
-
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
-		}
+		int x = 0;
+		List<Transform> children = new List<Transform>();
+		for (int i = 0; i < transform.childCount; i++) children.Add(transform.GetChild(i));
+		foreach (Transform child in children.OrderBy(c => c.name, System.StringComparer.Ordinal))
+			child.localPosition = new Vector3(cellWidth * x++, 0f, child.localPosition.z);
 	}
 }
 
@@ -78,11 +39,9 @@ public class UIScrollView : MonoBehaviour
 	{
 		Horizontal,
 		Vertical,
-		Unrestricted,
 	}
 
 	public Movement movement = Movement.Horizontal;
-	public float scrollWheelFactor = 0.25f;
 
 	UICenterOnChild mCenterOnChild;
 	Vector3 mStartPosition;
@@ -96,7 +55,6 @@ public class UIScrollView : MonoBehaviour
 			if (mCenterOnChild == null) mCenterOnChild = GetComponentInChildren<UICenterOnChild>();
 			return mCenterOnChild;
 		}
-		set { mCenterOnChild = value; }
 	}
 
 	/// <summary>Local position the view started at (the panel's centre).</summary>
@@ -118,11 +76,11 @@ public class UIScrollView : MonoBehaviour
 		_ = startPosition;
 	}
 
-	/// <summary>A mouse-wheel turn: moves the content by delta * scrollWheelFactor along the movement axis.</summary>
+	/// <summary>A mouse-wheel turn: moves the content by delta * 0.25 (NGUI's scrollWheelFactor) along the movement axis.</summary>
 	public void Scroll(float delta)
 	{
-		if (!enabled || !gameObject.activeInHierarchy || scrollWheelFactor == 0f) return;
-		float amount = delta * scrollWheelFactor;
+		if (!enabled || !gameObject.activeInHierarchy) return;
+		float amount = delta * 0.25f;
 		MoveRelative(movement == Movement.Vertical ? new Vector3(0f, amount, 0f) : new Vector3(amount, 0f, 0f));
 	}
 
@@ -134,12 +92,6 @@ public class UIScrollView : MonoBehaviour
 		else if (movement == Movement.Vertical) relative.x = 0f;
 		relative.z = 0f;
 		transform.localPosition = transform.localPosition + relative;
-	}
-
-	/// <summary>Moves the content back to where it started.</summary>
-	public void ResetPosition()
-	{
-		transform.localPosition = startPosition;
 	}
 }
 
@@ -164,39 +116,21 @@ public class UICenterOnChild : MonoBehaviour
 	}
 }
 
-/// <summary>Brings its object to target (local, or world when worldSpace) at the next Update, then disables itself.</summary>
+/// <summary>Brings its object to the local position target at the next Update, then disables itself.</summary>
 public class SpringPosition : MonoBehaviour
 {
-	public delegate void OnFinished();
-
 	public Vector3 target = Vector3.zero;
-	public float strength = 10f;
-	public bool worldSpace = false;
-	public OnFinished onFinished;
 
 	protected virtual void Update()
 	{
-		if (worldSpace) transform.position = target;
-		else transform.localPosition = target;
+		transform.localPosition = target;
 		enabled = false;
-		if (onFinished != null) onFinished();
-	}
-
-	public static SpringPosition Begin(GameObject go, Vector3 pos, float strength)
-	{
-		SpringPosition sp = go.GetComponent<SpringPosition>();
-		if (sp == null) sp = go.AddComponent<SpringPosition>();
-		sp.target = pos;
-		sp.strength = strength;
-		sp.onFinished = null;
-		sp.enabled = true;
-		return sp;
 	}
 }
 
 /// <summary>
-/// An item the player drags. The drag arrives as the UICamera messages OnDragStart, OnDrag(Vector2 delta) and
-/// OnDragEnd (nothing ray-casts here: a test or the start sends them); on release the item goes under the
+/// An item the player drags. The drag arrives as the UICamera messages OnDragStart and OnDragEnd (nothing
+/// ray-casts here: a test or the start sends them); on release the item goes under the
 /// UIDragDropContainer below UICamera.hoveredObject, or back to its parent.
 /// </summary>
 public class UIDragDropItem : MonoBehaviour
@@ -212,11 +146,6 @@ public class UIDragDropItem : MonoBehaviour
 		OnDragDropStart();
 	}
 
-	protected virtual void OnDrag(Vector2 delta)
-	{
-		if (mDragging && enabled) OnDragDropMove(delta);
-	}
-
 	protected virtual void OnDragEnd()
 	{
 		if (!mDragging) return;
@@ -229,12 +158,6 @@ public class UIDragDropItem : MonoBehaviour
 	{
 		mTrans = transform;
 		mParent = mTrans.parent;
-	}
-
-	/// <summary>The pointer moved by delta: the item follows.</summary>
-	protected virtual void OnDragDropMove(Vector2 delta)
-	{
-		transform.localPosition = transform.localPosition + new Vector3(delta.x, delta.y, 0f);
 	}
 
 	/// <summary>Dropped on surface (may be null): reparents to the container found there, else back to the old parent, and asks a grid parent to re-lay.</summary>

@@ -31,11 +31,7 @@ public class UIWidget : MonoBehaviour
 	}
 
 	/// <summary>Size in pixels, at least 2.</summary>
-	public int width
-	{
-		get { return mWidth; }
-		set { mWidth = value < 2 ? 2 : value; }
-	}
+	public int width { get { return mWidth; } }
 
 	public int height
 	{
@@ -92,33 +88,17 @@ public class UIAtlas : MonoBehaviour
 {
 }
 
-/// <summary>Groups widgets; holds its alpha, depth and render queue settings.</summary>
+/// <summary>Groups widgets; holds its render queue settings.</summary>
 public class UIPanel : MonoBehaviour
 {
 	public enum RenderQueue
 	{
 		Automatic,
 		StartAt,
-		Explicit,
 	}
 
 	public RenderQueue renderQueue = RenderQueue.Automatic;
 	public int startingRenderQueue = 3000;
-
-	[SerializeField] float mAlpha = 1f;
-	[SerializeField] int mDepth = 0;
-
-	public float alpha
-	{
-		get { return mAlpha; }
-		set { mAlpha = Mathf.Clamp01(value); }
-	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
-	}
 }
 
 /// <summary>Top of a UI hierarchy; every enabled root is in list.</summary>

@@ -1,12 +1,10 @@
 // Stand-in for the Appodeal ads plugin (AppodealAds.Unity.Api.Appodeal, AppodealAds.Unity.Common listener): no ad is shown; show() runs the video listener through to closed at once.
-using System.Collections.Generic;
 
 namespace AppodealAds.Unity.Common
 {
 	public interface INonSkippableVideoAdListener
 	{
 		void onNonSkippableVideoLoaded();
-		void onNonSkippableVideoFailedToLoad();
 		void onNonSkippableVideoShown();
 		void onNonSkippableVideoFinished();
 		void onNonSkippableVideoClosed();
@@ -21,20 +19,13 @@ namespace AppodealAds.Unity.Api
 	{
 		static INonSkippableVideoAdListener videoListener;
 
-		// What the game passed in (stand-in only, for inspection).
-		public static readonly List<string> DisabledNetworks = new List<string>();
-		public static string AppKey { get; private set; }
-		public static int AdTypes { get; private set; }
-
+		// No ad network is reached, so there is nothing to set up.
 		public static void disableNetwork(string network)
 		{
-			DisabledNetworks.Add(network);
 		}
 
 		public static void initialize(string appKey, int adTypes)
 		{
-			AppKey = appKey;
-			AdTypes = adTypes;
 		}
 
 		public static void setNonSkippableVideoCallbacks(INonSkippableVideoAdListener listener)

@@ -18,24 +18,22 @@ namespace OnePF
 	public class Purchase
 	{
 		public string OrderId { get; set; }
-		public string PackageName { get; set; }
+		public string PackageName { get; }
 		public string Sku { get; set; }
-		public long PurchaseTime { get; set; }
+		public long PurchaseTime { get; }
 		/// <summary>0 purchased, 1 cancelled, 2 refunded.</summary>
-		public int PurchaseState { get; set; }
-		public string DeveloperPayload { get; set; }
-		public string Token { get; set; }
+		public int PurchaseState { get; }
+		public string DeveloperPayload { get; }
+		public string Token { get; }
 		public string Signature { get; set; }
 	}
 
 	/// <summary>What the player owns: always nothing here.</summary>
 	public class Inventory
 	{
-		readonly List<Purchase> purchases = new List<Purchase>();
-
 		public List<Purchase> GetAllPurchases()
 		{
-			return new List<Purchase>(purchases);
+			return new List<Purchase>();
 		}
 	}
 
@@ -48,29 +46,13 @@ namespace OnePF
 		/// <summary>Error code sent with every failed purchase (billing unavailable).</summary>
 		public const int BILLING_UNAVAILABLE = 3;
 
-		static readonly Dictionary<string, Dictionary<string, string>> skuMap = new Dictionary<string, Dictionary<string, string>>();
-
-		/// <summary>The options given to init (stand-in only, for inspection).</summary>
-		public static Options InitOptions { get; private set; }
-
+		// No store is reached: the options and the sku map have no use here.
 		public static void init(Options options)
 		{
-			InitOptions = options;
 		}
 
-		/// <summary>Maps the game's sku to the store's sku for that store.</summary>
 		public static void mapSku(string sku, string storeName, string storeSku)
 		{
-			if (!skuMap.ContainsKey(storeName)) skuMap[storeName] = new Dictionary<string, string>();
-			skuMap[storeName][sku] = storeSku;
-		}
-
-		/// <summary>The store's sku mapped for the game's sku, or null (stand-in only, for inspection).</summary>
-		public static string GetStoreSku(string storeName, string sku)
-		{
-			Dictionary<string, string> map;
-			string storeSku;
-			return skuMap.TryGetValue(storeName, out map) && map.TryGetValue(sku, out storeSku) ? storeSku : null;
 		}
 
 		/// <summary>Never charges: purchaseFailedEvent follows.</summary>

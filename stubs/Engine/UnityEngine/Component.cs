@@ -20,22 +20,14 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { owner.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { owner.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { owner.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { owner.BroadcastMessage(methodName, parameter, options); }
 	}
 
 	public class Behaviour : Component
@@ -57,37 +49,21 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		#region Coroutines
-		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			object result = Lifecycle.CallByName(this, methodName, value);
-			if (result is IEnumerator e) return Coroutines.Start(this, e, methodName);
+			if (result is IEnumerator e) return Coroutines.Start(this, e);
 			Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 			return null;
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			if (routines == null) return;
-			foreach (Coroutine c in routines.ToArray()) if (c.Root == routine) c.Stop();
-		}
-		public void StopCoroutine(string methodName)
-		{
-			if (routines == null) return;
-			foreach (Coroutine c in routines.ToArray()) if (c.MethodName == methodName) c.Stop();
-		}
 		public void StopAllCoroutines()
 		{
 			if (routines == null) return;
 			foreach (Coroutine c in routines.ToArray()) c.Stop();
 		}
-		#endregion
-
-		#region Invoke
-		public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
-		public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
 		#endregion
 	}
 }

@@ -17,24 +17,20 @@ namespace UnityEngine
 	{
 		internal bool done;
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour Owner;
-		internal readonly IEnumerator Root;
-		internal readonly string MethodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
 		internal float resumeAt;
 		internal int lastFrame;
 		internal bool done;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator root)
 		{
-			Owner = owner; Root = root; MethodName = methodName;
+			Owner = owner;
 			stack.Push(root);
 		}
 
@@ -84,7 +80,7 @@ namespace UnityEngine
 
 	static class Coroutines
 	{
-		public static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+		public static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.gameObject.Live)
@@ -92,7 +88,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine(owner, routine, methodName);
+			Coroutine c = new Coroutine(owner, routine);
 			(owner.routines ??= new List<Coroutine>()).Add(c);
 			EngineLoop.coroutines.Add(c);
 			c.Step();

@@ -12,8 +12,7 @@ namespace UnityEngine
 
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<GameObject> objects = new List<GameObject>();
-		static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
-		static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
+		static readonly List<Object> destroyQueue = new List<Object>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static string pendingScene;
 		static readonly List<AsyncOperation> pendingOperations = new List<AsyncOperation>();
@@ -28,15 +27,7 @@ namespace UnityEngine
 		internal static void Unregister(GameObject go) { objects.Remove(go); }
 		internal static GameObject[] SceneObjects() { return objects.ToArray(); }
 
-		internal static void QueueDestroy(Object obj, float delay) { destroyQueue.Add((obj, time + delay)); }
-		#endregion
-
-		#region Invoke
-		internal static void AddInvoke(MonoBehaviour owner, string method, float delay) { invokes.Add((owner, method, time + delay)); }
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
+		internal static void QueueDestroy(Object obj) { destroyQueue.Add(obj); }
 		#endregion
 
 		#region Scenes
@@ -69,7 +60,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			frameCount++;
-			time += FrameDelta * Time.timeScale;
+			time += FrameDelta;
 			realTime += FrameDelta;
 			Input.NextFrame();
 
@@ -86,7 +77,6 @@ namespace UnityEngine
 			RunStarts();
 			foreach (MonoBehaviour b in Running())
 				if (b.started && b.enabled && !b.destroyed && b.gameObject.Live) Lifecycle.CallMessage(b, "Update");
-			RunInvokes();
 			Coroutines.Resume();
 			foreach (MonoBehaviour b in Running())
 				if (b.started && b.enabled && !b.destroyed && b.gameObject.Live) Lifecycle.CallMessage(b, "LateUpdate");
@@ -117,29 +107,18 @@ namespace UnityEngine
 					b.started = true;
 					any = true;
 					if (Lifecycle.CallMessage(b, "Start") is System.Collections.IEnumerator routine)
-						Coroutines.Start(b, routine, "Start");
+						Coroutines.Start(b, routine);
 				}
 				if (!any) return;
 			}
 		}
 
-		static void RunInvokes()
-		{
-			foreach (var i in invokes.ToArray())
-			{
-				if (i.at > time) continue;
-				invokes.Remove(i);
-				if (!i.owner.destroyed && i.owner.gameObject.Live) Lifecycle.CallByName(i.owner, i.method, null);
-			}
-		}
-
 		static void RunDestroys()
 		{
-			foreach (var d in destroyQueue.ToArray())
+			foreach (Object obj in destroyQueue.ToArray())
 			{
-				if (d.at > time) continue;
-				destroyQueue.Remove(d);
-				Lifecycle.DestroyNow(d.obj);
+				destroyQueue.Remove(obj);
+				Lifecycle.DestroyNow(obj);
 			}
 		}
 
@@ -185,14 +164,13 @@ namespace UnityEngine
 		}
 		#endregion
 
-		// For tests: destroys every object, clears pending loads, queues, input and the quit flag.
+		// For tests: destroys every object, clears pending loads, the destroy queue, input and the quit flag.
 		public static void Reset()
 		{
 			foreach (GameObject go in SceneObjects())
 				if (!go.destroyed && go.transform.parent == null) Lifecycle.DestroyNow(go);
 			objects.Clear();
 			destroyQueue.Clear();
-			invokes.Clear();
 			coroutines.Clear();
 			pendingScene = null;
 			pendingOperations.Clear();

@@ -12,12 +12,7 @@ namespace UnityEngine
 		internal bool activeSelfFlag = true, inScene, keepOnLoad;
 		readonly Transform ownTransform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool inScene)
 		{
 			this.name = name;
@@ -29,7 +24,6 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 		public Transform transform { get { return ownTransform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		#region Activation
@@ -75,19 +69,6 @@ namespace UnityEngine
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in components)
-				if (!c.destroyed && c is T t) list.Add(t);
-			return list.ToArray();
-		}
 		public Component[] GetComponents(Type type)
 		{
 			List<Component> list = new List<Component>();
@@ -123,13 +104,9 @@ namespace UnityEngine
 		#region Messages
 		public void SendMessage(string methodName) { Lifecycle.Send(this, methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { Lifecycle.Send(this, methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { Lifecycle.Send(this, methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Lifecycle.Send(this, methodName, value, options); }
 
-		public void BroadcastMessage(string methodName) { Lifecycle.Broadcast(this, methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { Lifecycle.Broadcast(this, methodName, parameter, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { Lifecycle.Broadcast(this, methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Lifecycle.Broadcast(this, methodName, parameter, options); }
 		#endregion
 
 		#region Find

@@ -239,7 +239,6 @@ namespace UnityEngine
 			if (c.destroyed) return;
 			Disable(c);
 			Coroutines.StopAll(c);
-			if (c is MonoBehaviour mb) EngineLoop.CancelInvoke(mb, null);
 			if (c.awakened && c is MonoBehaviour) CallMessage(c, "OnDestroy");
 			c.destroyed = true;
 		}

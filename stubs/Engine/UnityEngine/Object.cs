@@ -29,16 +29,12 @@ namespace UnityEngine
 
 		#region Instantiate
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, null, null, parent); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, position, rotation, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, null, null, parent); }
 		#endregion
 
 		#region Destroy
-		public static void Destroy(Object obj) { if (obj) EngineLoop.QueueDestroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { if (obj) EngineLoop.QueueDestroy(obj, t); }
+		public static void Destroy(Object obj) { if (obj) EngineLoop.QueueDestroy(obj); }
 		public static void DestroyImmediate(Object obj) { if (obj) Lifecycle.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -60,7 +56,6 @@ namespace UnityEngine
 			foreach (Object o in FindAll(typeof(T))) list.Add((T)o);
 			return list.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(FindAll(type)).ToArray(); }
 
 		static IEnumerable<Object> FindAll(Type type)
 		{

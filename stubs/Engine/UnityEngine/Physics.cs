@@ -13,22 +13,12 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 size = Vector3.one;
-		public Vector3 center;
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
 	}
 
 	public struct RaycastHit
 	{
 		internal Collider hitCollider;
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
-		public Collider collider { get { return hitCollider; } }
 		public Transform transform { get { return hitCollider == null ? null : hitCollider.transform; } }
 	}
 
@@ -57,8 +47,7 @@ namespace UnityEngine
 					float dist = along - (float)Math.Sqrt(r2 - off);
 					if (dist < 0f) dist = along + (float)Math.Sqrt(r2 - off) < 0f ? -1f : 0f;
 					if (dist < 0f || dist > maxDistance) continue;
-					Vector3 point = ray.origin + d * dist;
-					hits.Add(new RaycastHit { hitCollider = col, distance = dist, point = point, normal = (point - p).normalized });
+					hits.Add(new RaycastHit { hitCollider = col, distance = dist });
 				}
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));

@@ -8,17 +8,15 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get { return EngineLoop.time; } }
-		public static float deltaTime { get { return EngineLoop.FrameDelta * timeScale; } }
+		public static float deltaTime { get { return EngineLoop.FrameDelta; } }
 		public static float realtimeSinceStartup { get { return EngineLoop.realTime; } }
-		public static float timeScale { get; set; } = 1f;
 	}
 
-	public enum SystemLanguage { English, French, German, Russian, Spanish, Ukrainian, Unknown }
+	public enum SystemLanguage { English, Russian }
 
 	public static class Application
 	{
-		// Stand-in: settable so a test can pick the system language.
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
 
 		public static string persistentDataPath
 		{
@@ -38,23 +36,14 @@ namespace UnityEngine
 		[Obsolete("Use SceneManager.LoadScene")] public static void LoadLevel(string name) { EngineLoop.LoadNextFrame(name); }
 	}
 
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
-	}
-
-	public struct Resolution
-	{
-		public int width, height, refreshRate;
-		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
-	}
+	public struct Resolution { }
 
 	public static class Screen
 	{
-		public static int width { get; set; } = 1280;
-		public static int height { get; set; } = 720;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static int width { get; } = 1280;
+		public static int height { get; } = 720;
+		// -2: the system setting
+		public static int sleepTimeout { get; set; } = -2;
 	}
 
 	public static class QualitySettings
@@ -62,13 +51,12 @@ namespace UnityEngine
 		static int level = 3;
 		public static string[] names { get; } = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic", "High", "Ultra" };
 		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+		public static void SetQualityLevel(int index) { level = Mathf.Clamp(index, 0, names.Length - 1); }
 	}
 
 	public static class SystemInfo
 	{
-		public static int systemMemorySize { get; set; } = 4096;
+		public static int systemMemorySize { get; } = 4096;
 	}
 
 	public static class Cursor
@@ -79,11 +67,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Out.WriteLine(Text(message)); }
-		public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + Text(message)); }
 		public static void LogError(object message) { Console.Out.WriteLine("Error: " + Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception)
 		{
 			// the script's own frames, without the engine's reflection frames
