@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Card info panel. While it is open, cards stop scaling on hover and press (CartScaleComponent).
+/// Card info panel. While it is open, cards stop scaling on hover and press (CartScaleComponent);
+/// the end of a battle closes it.
 /// </summary>
 public class InfoComponent : ComponentObject
 {
@@ -19,29 +20,15 @@ public class InfoComponent : ComponentObject
 	void Awake()
 	{
 		ComponentInfo = this;
-		panelInfo.SetActive(false);
 	}
 
 	#endregion
 
 	#region Comunications
 
-	/// <summary>
-	/// Info button: opens the panel.
-	/// </summary>
-	public void ActivateInfoComponent()
-	{
-		isActive = true;
-		panelInfo.SetActive(true);
-	}
-
-	/// <summary>
-	/// Close button, and the end of a battle.
-	/// </summary>
 	public void DeactivateInfoComponent()
 	{
 		isActive = false;
-		panelInfo.SetActive(false);
 	}
 
 	#endregion

@@ -64,7 +64,6 @@ public class MoveCamera : ComponentObject
 	private void Awake()
 	{
 		moveCamera = this;
-		ChangeSpeedCamera(float.Parse(DataSystem.GetVariable("SpeedCamera", "0.5")));
 	}
 
 	private void Update()
