@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Lobby chat view on the menu camera: each message is one line of the label, oldest lines drop
-/// off past maxLines.
+/// off past MAX_LINES.
 /// </summary>
 public class ChatComponent : MonoBehaviour
 {
@@ -11,7 +11,7 @@ public class ChatComponent : MonoBehaviour
 
 	public UILabel chatLabel;
 
-	public int maxLines = 50;
+	private const int MAX_LINES = 50;
 
 	private List<string> lines = new List<string>();
 
@@ -23,7 +23,7 @@ public class ChatComponent : MonoBehaviour
 	public void NewMessage(string message)
 	{
 		lines.Add(message);
-		if (lines.Count > maxLines)
+		if (lines.Count > MAX_LINES)
 		{
 			lines.RemoveAt(0);
 		}

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Profile of the logged-in player (filled from the server's DataPlayer) and the player tables
-/// of the design document: experience per level and prices of extra decks.
+/// Profile of the logged-in player (filled from the server's DataPlayer) and the experience per
+/// level from the design document.
 /// </summary>
 public class GameVariables
 {
@@ -12,9 +12,6 @@ public class GameVariables
 	// Index = level - 1: sumExp is the experience at the start of the level, ToUpLevel the
 	// experience from there to the next level.
 	public static LevelPlayer[] levelsData;
-
-	// Prices of extra decks, in the order of the design keys "1", "2", ...
-	public static DeckPlayer[] decksData;
 
 	public static void NewVariables()
 	{
@@ -30,14 +27,9 @@ public class GameVariables
 		}
 	}
 
+	// The prices of extra decks: no script reads them, so they are not kept.
 	public static void UpdateDecksData(Dictionary<string, DataBasePlayer> decksSlots)
 	{
-		decksData = new DeckPlayer[decksSlots.Count];
-		for (int i = 0; i < decksData.Length; i++)
-		{
-			DataBasePlayer price = decksSlots[(i + 1).ToString()];
-			decksData[i] = new DeckPlayer(price.gold, price.silver);
-		}
 	}
 	#endregion
 

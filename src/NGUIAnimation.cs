@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// Frame animation of a curtain sprite. PlayAnim("Close") runs the frames
-/// framePrefix + 0001..frameCount forward, PlayAnim("Open") runs them back; endAnim reports the
+/// FRAME_PREFIX + 0001..FRAME_COUNT forward, PlayAnim("Open") runs them back; endAnim reports the
 /// name when the last frame is shown.
 /// </summary>
 public class NGUIAnimation : MonoBehaviour
@@ -14,11 +14,9 @@ public class NGUIAnimation : MonoBehaviour
 	public event StateAnim endAnim;
 	#endregion
 
-	public string framePrefix = "new_";
-
-	public int frameCount = 10;
-
-	public float framesPerSecond = 30f;
+	private const string FRAME_PREFIX = "new_";
+	private const int FRAME_COUNT = 10;
+	private const float FRAMES_PER_SECOND = 30f;
 
 	private UISprite sprite;
 
@@ -37,14 +35,14 @@ public class NGUIAnimation : MonoBehaviour
 	IEnumerator Play(string name)
 	{
 		bool isOpen = name.Contains("Open");
-		for (int i = 1; i <= frameCount; i++)
+		for (int i = 1; i <= FRAME_COUNT; i++)
 		{
-			int frame = isOpen ? frameCount + 1 - i : i;
+			int frame = isOpen ? FRAME_COUNT + 1 - i : i;
 			if (sprite != null)
 			{
-				sprite.spriteName = framePrefix + frame.ToString("0000");
+				sprite.spriteName = FRAME_PREFIX + frame.ToString("0000");
 			}
-			yield return new WaitForSeconds(1f / framesPerSecond);
+			yield return new WaitForSeconds(1f / FRAMES_PER_SECOND);
 		}
 		if (endAnim != null)
 		{

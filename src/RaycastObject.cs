@@ -8,8 +8,6 @@ public class RaycastObject : MonoBehaviour
 {
 	#region Public Variables
 
-	public float distance = 500f;
-
 	/// <summary>
 	/// Nearest object under the mouse, or null.
 	/// </summary>
@@ -30,6 +28,8 @@ public class RaycastObject : MonoBehaviour
 
 	#region Private variables
 
+	private const float DISTANCE = 500f;
+
 	private static Transform hitTransform;
 	private static RaycastHit[] hits = new RaycastHit[0];
 
@@ -39,9 +39,9 @@ public class RaycastObject : MonoBehaviour
 
 	private void Update()
 	{
-		hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition), distance);
+		hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition), DISTANCE);
 		hitTransform = null;
-		float nearest = distance;
+		float nearest = DISTANCE;
 		for (int i = 0; i < hits.Length; i++)
 		{
 			if (hits[i].distance <= nearest)

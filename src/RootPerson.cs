@@ -10,15 +10,9 @@ public class RootPerson : ComponentObject
 	#region Public Variables
 
 	/// <summary>
-	/// Sounds of each hero kind by card id; filled from the inspector clips of the first hero of
-	/// that kind.
+	/// Sounds of each hero kind by card id; the first hero of a kind adds its set.
 	/// </summary>
 	public static ClipHeroes[] clipContainer;
-
-	/// <summary>
-	/// Inspector clips of this hero kind.
-	/// </summary>
-	public ClipHeroes clipsHero = new ClipHeroes();
 
 	#endregion
 
@@ -87,7 +81,7 @@ public class RootPerson : ComponentObject
 		}
 		if (clipContainer[numberCart] == null)
 		{
-			clipContainer[numberCart] = clipsHero;
+			clipContainer[numberCart] = new ClipHeroes();
 		}
 		// Damage pop-ups are shared with the bases' prefabs and pooled once for every hero.
 		if (PrefabDamage == null)

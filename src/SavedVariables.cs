@@ -39,7 +39,8 @@ public class SavedVariables
 	// Bag ids of the heroes chosen for the battle.
 	public List<int> PlayerCart { get; set; }
 
-	public string NameOpponent { get; set; }
+	// Written at the battle start; nothing reads it.
+	public string NameOpponent { set { } }
 
 	public int AvatarOpponent { get; set; }
 
