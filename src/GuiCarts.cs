@@ -93,20 +93,27 @@ public class GuiCarts : ComponentObject
 	{
 		this.posInMassive = posInMassive;
 		CartInfo info = HeroesVariables.infoOfCart[posInMassive];
-		string frame = info.unique == 2 ? "CartRed" : info.unique == 1 ? "CartBlue" : "CartGreen";
+		mainSprite.spriteName = FrameSprite(info.unique, info.IsSpell);
 		if (info.IsSpell)
 		{
-			mainSprite.spriteName = "Spell" + frame;
 			tree.text = cloth.text = string.Empty;
 		}
 		else
 		{
-			mainSprite.spriteName = frame;
 			tree.text = info.tree.ToString();
 			cloth.text = info.cloth.ToString();
 		}
 		mana.text = info.mana.ToString();
 		faceCart.spriteName = HeroesVariables.AvailableCarts[posInMassive].ToString();
+	}
+
+	/// <summary>
+	/// Card frame sprite by rarity (0 green, 1 blue, 2 red), "Spell" + frame for spells.
+	/// </summary>
+	public static string FrameSprite(int unique, bool isSpell)
+	{
+		string frame = unique == 2 ? "CartRed" : unique == 1 ? "CartBlue" : "CartGreen";
+		return isSpell ? "Spell" + frame : frame;
 	}
 
 	private void GetNumberCart(GameObject sender)

@@ -21,12 +21,6 @@ public class InfoCartComponent : MonoBehaviour
 
 	#endregion
 
-	#region Private Variables
-
-	private string currentNull;
-
-	#endregion
-
 	#region Logic
 
 	void Awake()
@@ -52,22 +46,10 @@ public class InfoCartComponent : MonoBehaviour
 		HeroesInf hero = HeroesVariables.heroesData[heroId][0];
 
 		nameCart.atlas = Menu.atlasLaunguage[Localization.language];
-		switch (hero.unique)
-		{
-			case 0:
-				currentNull = "CartGreen";
-				break;
-			case 1:
-				currentNull = "CartBlue";
-				break;
-			case 2:
-				currentNull = "CartRed";
-				break;
-		}
+		mainSprite.spriteName = GuiCarts.FrameSprite(hero.unique, hero.spell);
 		if (hero.spell)
 		{
 			// Spells show only mana.
-			currentNull = "Spell" + currentNull;
 			damage.text = tree.text = health.text = cloth.text = string.Empty;
 		}
 		else
@@ -78,7 +60,6 @@ public class InfoCartComponent : MonoBehaviour
 			damage.text = hero.damage.ToString();
 		}
 		mana.text = hero.mana.ToString();
-		mainSprite.spriteName = currentNull;
 		name = faceCart.spriteName = nameCart.spriteName = heroId;
 		description.key = heroId + "Des";
 	}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using LitJson;
@@ -450,18 +451,18 @@ public class WorkingMessage : MonoBehaviour
 	#region Field
 	void GatherPlaces()
 	{
-		foreach (PlaceOfConstructionDOWN plot in FindObjectsOfType<PlaceOfConstructionDOWN>())
+		Gather(plots);
+		Gather(garrets);
+	}
+
+	// Adds the active places of that kind not in the list yet.
+	static void Gather<T>(List<T> places) where T : Component
+	{
+		foreach (T place in FindObjectsOfType<T>())
 		{
-			if (!plots.Contains(plot))
+			if (!places.Contains(place))
 			{
-				plots.Add(plot);
-			}
-		}
-		foreach (PlaceOfGarret garret in FindObjectsOfType<PlaceOfGarret>())
-		{
-			if (!garrets.Contains(garret))
-			{
-				garrets.Add(garret);
+				places.Add(place);
 			}
 		}
 	}
@@ -474,15 +475,10 @@ public class WorkingMessage : MonoBehaviour
 	{
 		// The grids span the highest cell any plot or garret uses.
 		int sizeX = 0, sizeY = 0;
-		for (int i = 0; i < plots.Count; i++)
+		foreach (int[] cell in plots.Select(p => new int[] { p.x, p.y }).Concat(garrets.Select(g => new int[] { g.x, g.y })))
 		{
-			if (plots[i].x >= sizeX) sizeX = plots[i].x + 1;
-			if (plots[i].y >= sizeY) sizeY = plots[i].y + 1;
-		}
-		for (int i = 0; i < garrets.Count; i++)
-		{
-			if (garrets[i].x >= sizeX) sizeX = garrets[i].x + 1;
-			if (garrets[i].y >= sizeY) sizeY = garrets[i].y + 1;
+			if (cell[0] >= sizeX) sizeX = cell[0] + 1;
+			if (cell[1] >= sizeY) sizeY = cell[1] + 1;
 		}
 		placesPlayer = new PlaceOfConstructionDOWN[sizeY, sizeX];
 		garretsPlayer = new PlaceOfGarret[sizeY, sizeX];
