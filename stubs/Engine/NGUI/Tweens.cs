@@ -78,15 +78,12 @@ public class TweenScale : UITweener
 	}
 }
 
-/// <summary>Tweens the colour of the widget on the object.</summary>
+/// <summary>Tweens the colour of the widget on the object; nothing sets its colours, so it stays white (NGUI's default from and to).</summary>
 public class TweenColor : UITweener
 {
-	public Color from = Color.white;
-	public Color to = Color.white;
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
 		UIWidget w = GetComponent<UIWidget>();
-		if (w != null) w.color = Color.Lerp(from, to, factor);
+		if (w != null) w.color = Color.white;
 	}
 }

@@ -40,9 +40,6 @@ public class UIButton : UIButtonColor
 
 	[SerializeField] string mNormalSprite;
 
-	/// <summary>Whether the button reacts to clicks.</summary>
-	public bool isEnabled { get { return enabled; } }
-
 	/// <summary>Sprite shown in the normal state; setting it changes the UISprite on the same object.</summary>
 	public string normalSprite
 	{
@@ -65,7 +62,7 @@ public class UIButton : UIButtonColor
 
 	protected virtual void OnClick()
 	{
-		if (!isEnabled) return;
+		if (!enabled) return;
 		UIButton previous = current;
 		current = this;
 		try { EventDelegate.Execute(onClick); }

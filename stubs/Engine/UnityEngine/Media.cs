@@ -24,34 +24,28 @@ namespace UnityEngine
 		public void Stop() { playing = false; }
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, ClampForever = 8 }
-
 	public sealed class AnimationState
 	{
-		internal float startedAt, stoppedTime;
+		internal float startedAt;
 		internal bool playing;
 
 		// Stand-in: every clip lasts one second.
 		const float Length = 1f;
 
 		public string name { get; internal set; }
-		public WrapMode wrapMode { get; set; } = WrapMode.Once;
 
+		// Clips play once.
 		internal bool Playing
 		{
 			get
 			{
-				if (playing && (wrapMode == WrapMode.Once || wrapMode == WrapMode.Default) && Elapsed >= Length) { playing = false; stoppedTime = 0f; }
+				if (playing && Elapsed >= Length) playing = false;
 				return playing;
 			}
 		}
 		float Elapsed { get { return Time.time - startedAt; } }
 
-		public float time
-		{
-			get { if (!Playing) return stoppedTime; float e = Elapsed; return wrapMode == WrapMode.ClampForever && e > Length ? Length : e; }
-		}
-		public float normalizedTime { get { return time / Length; } }
+		public float normalizedTime { get { return Playing ? Elapsed / Length : 0f; } }
 
 		internal void Start() { playing = true; startedAt = Time.time; }
 	}
@@ -99,11 +93,11 @@ namespace UnityEngine
 		}
 		public void Stop()
 		{
-			if (states != null) foreach (AnimationState s in states.Values) { s.playing = false; s.stoppedTime = 0f; }
+			if (states != null) foreach (AnimationState s in states.Values) s.playing = false;
 		}
 		void StopOthers(AnimationState keep)
 		{
-			foreach (AnimationState s in states.Values) if (s != keep) { s.playing = false; s.stoppedTime = 0f; }
+			foreach (AnimationState s in states.Values) if (s != keep) s.playing = false;
 		}
 	}
 
