@@ -10,7 +10,7 @@ public class RootPerson : ComponentObject
 	#region Public Variables
 
 	/// <summary>
-	/// Sounds of each hero kind by card id; the first hero of a kind adds its set.
+	/// Sounds of each hero kind by card id, one set per kind; no clips are assigned here.
 	/// </summary>
 	public static ClipHeroes[] clipContainer;
 
