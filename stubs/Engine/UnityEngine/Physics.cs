@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		// Stand-in: the collider is a sphere of this radius around transform.position.
 		public float radius = 1f;
 	}
@@ -38,7 +37,7 @@ namespace UnityEngine
 				if (!go.activeInHierarchy) continue;
 				foreach (Component c in go.components)
 				{
-					if (!(c is Collider col) || !col.enabled || col.destroyed) continue;
+					if (!(c is Collider col) || col.destroyed) continue;
 					Vector3 p = col.transform.position;
 					float along = Vector3.Dot(p - ray.origin, d);
 					float off = (p - (ray.origin + d * along)).sqrMagnitude;
