@@ -291,9 +291,7 @@ public static class MenuScene
 		#endregion
 
 		#region Card info panel
-		GameObject info = Obj("InfoComponent", root);
-		InfoComponent infoComponent = Add<InfoComponent>(info);
-		infoComponent.panelInfo = Obj("PanelInfo", info);
+		Add<InfoComponent>(Obj("InfoComponent", root));
 		#endregion
 
 		#region Pay slot window

@@ -343,8 +343,7 @@ public static class WarScene
 		p.gui.windowApplyDestroyBuild = destroy;
 
 		// Card info panel (cards stop scaling while it is open).
-		GameObject info = Go("InfoCard", windows, typeof(InfoComponent));
-		info.GetComponent<InfoComponent>().panelInfo = Go("Panel", info.transform, typeof(UISprite));
+		Go("InfoCard", windows, typeof(InfoComponent));
 
 		MakeEndWindow(p, windows);
 

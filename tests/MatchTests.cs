@@ -88,7 +88,7 @@ public class MatchTests : GameTest
 		Account a = NewAccount("j13");
 		Menu menu = LoggedIn(a);
 		Click("MainMenu/ButtonMultiplayer");
-		Until(() => menu.findGameWindow.gameObject.activeSelf);
+		Until(() => menu.findGameWindow.gameObject.activeSelf && Sent(a.Login, "playRequest").Count == 1);
 		Assert.False((bool)Sent(a.Login, "playRequest")[0]["training"]);
 		EngineLoop.RunFor(3f, false);
 		Assert.True(int.Parse(menu.labelTimer.text) >= 2, menu.labelTimer.text);
@@ -135,9 +135,9 @@ public class MatchTests : GameTest
 		Until(() => training.spriteArrowPrebattle.enabled);
 		Assert.False(training.windowApplyTraining.gameObject.activeSelf);
 		Assert.True(training.blackBackground.enabled);
-		Assert.Equal(1, (int)Sent(a.Login, "playRequest")[0]["level"]);
 		Assert.Equal("learn", PreBattleWindow.component.typeBattle.key);
 		Until(() => PreBattleWindow.component.nameOpponent.text == "Bot");
+		Assert.Equal(1, (int)Sent(a.Login, "playRequest")[0]["level"]);
 
 		PickDeck();
 		Until(() => training.arrowApply.enabled && training.labelTrainingApply.enabled);

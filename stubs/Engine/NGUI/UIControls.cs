@@ -38,15 +38,7 @@ public class UIButton : UIButtonColor
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	[SerializeField] bool mIsEnabled = true;
 	[SerializeField] string mNormalSprite;
-
-	/// <summary>Whether the button reacts to clicks.</summary>
-	public bool isEnabled
-	{
-		get { return enabled && mIsEnabled; }
-		set { mIsEnabled = value; }
-	}
 
 	/// <summary>Sprite shown in the normal state; setting it changes the UISprite on the same object.</summary>
 	public string normalSprite
@@ -70,7 +62,7 @@ public class UIButton : UIButtonColor
 
 	protected virtual void OnClick()
 	{
-		if (!isEnabled) return;
+		if (!enabled) return;
 		UIButton previous = current;
 		current = this;
 		try { EventDelegate.Execute(onClick); }
@@ -150,9 +142,6 @@ public class UIPopupList : MonoBehaviour
 			finally { current = previous; }
 		}
 	}
-
-	public void AddItem(string text) { items.Add(text); }
-	public void Clear() { items.Clear(); }
 }
 
 /// <summary>A check box: a click flips value; onChange runs when value changes.</summary>

@@ -156,7 +156,7 @@ namespace UnityEngine
 			foreach (var (button, call) in clicks)
 			{
 				string[] parts = call.Split('.');
-				MonoBehaviour owner = rootObject.GetComponent(parts[0]) as MonoBehaviour;
+				MonoBehaviour owner = rootObject.GetComponent(ComponentType(parts[0])) as MonoBehaviour;
 				UIButton ui = button.GetComponent<UIButton>();
 				if (ui != null) { ui.onClick.Add(new EventDelegate(owner, parts[1])); continue; }
 				foreach (Component c in button.components)
