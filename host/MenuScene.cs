@@ -590,6 +590,7 @@ public static class MenuScene
 		settings.windowTrainingError = Window("WindowTrainingError", settingsObject);
 		settings.windowNoneRecomended = Window("WindowNoneRecomended", settingsObject);
 		EventDelegate.Add(Button("ButtonSettings", main, settingsObject.GetComponent<NGUIAnimWindow>().WindowActivate).onClick, menu.OpenWindow);
+		EventDelegate.Add(Button("ButtonClose", settingsObject, settingsObject.GetComponent<NGUIAnimWindow>().WindowClose).onClick, menu.CloseWindow);
 		#endregion
 
 		#region News, feedback, promo, top, e-mail, duel windows

@@ -301,6 +301,11 @@ public class AccountTests : GameTest
 		Account a = NewAccount("j29_settings");
 		Menu menu = LoggedIn(a);
 		SettingsModule settings = SettingsModule.ComponentWindow;
+		// The settings window hides the main menu until it is closed.
+		Click("MainMenu/ButtonSettings");
+		Assert.False(menu.MainMenu.activeSelf);
+		Click("WindowSettings/ButtonClose");
+		Assert.True(menu.MainMenu.activeSelf && !settings.gameObject.activeSelf);
 		Click("MainMenu/ButtonSettings");
 		Click("WindowSettings/Standart/ButtonGraphics");
 		Click("WindowSettings/Graphics/Quality/ButtonHigher");

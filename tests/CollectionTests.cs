@@ -266,6 +266,8 @@ public class CollectionTests : GameTest
 		Assert.False(info.objectSecondPack.activeSelf);
 		string[] added = account.Cards.Skip(6).Select(c => c.HeroId).ToArray();
 		Assert.Equal(added, pack.componentCards.Select(c => c.name));
+		Click(pack.componentAnimCard.transform.Find("ButtonHide"));
+		Assert.False(pack.componentAnimCard.gameObject.activeSelf);
 		Assert.Equal(9, ShowWindowLibrary.component.gridCarts.transform.childCount);
 		Assert.Equal((2000, "2000"), (account.Silver, menu.silverLabel.text));
 
