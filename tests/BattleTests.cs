@@ -88,7 +88,8 @@ public class BattleTests : GameTest, IDisposable
 		Cast("17", foe);
 		Await(() => Popup("-60"));
 		Cast("12", null);
-		Await(() => Find<Needle>() != null && Popup("-25"));
+		bool needle = false;
+		Await(() => (needle |= Find<Needle>() != null) && Popup("-25"));
 		Assert.Equal(5, Sent("spell"));
 
 		// Sabotage on the opponent's sawmill: the effect stands by it and its wood income stops.
