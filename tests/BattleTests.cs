@@ -517,20 +517,19 @@ public class BattleTests : GameTest, IDisposable
 		}
 		DataSystem.SetVariable("IsTraining", "True");
 		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Menu menu = LoggedIn(me);
+		LoggedIn(me);
 
 		enemy = new Opponent(foe);
 		enemy.Wait("login");
 		enemy.Send("playRequest", new JsonObject { ["training"] = false });
 		enemy.Wait("playRequest");
-		menu.MultyBattle();
+		Click("MainMenu/ButtonMultiplayer");
 		enemy.Room = (int)enemy.Wait("initCombat")["room"];
 		Until(() => SavedVariables.variables.Room == enemy.Room);
 		enemy.Send("selected_heroes", new JsonObject { ["heroes"] = new JsonArray(Witch, PriceRise, SabotageCard) });
-		UIButton.current = ((Dictionary<UIButton, int>)SceneKit.Get(PreBattleWindow.component, "buttonsDeck")).First(kv => kv.Value == 0).Key;
-		PreBattleWindow.component.ActiveDeck();
+		Click("WindowPreBattle/Decks/Deck0");
 		Frames(2);
-		PreBattleWindow.component.StartBattle();
+		Click("WindowPreBattle/ButtonApply");
 		enemy.Wait("opponent_info");
 		enemy.Send("ready");
 		Await(() => SceneManager.GetActiveScene().name == "WarScene" && GUIPlayer.component != null && !GUIPlayer.component.StartCollider.activeSelf);
