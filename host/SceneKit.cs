@@ -17,12 +17,6 @@ public static class SceneKit
 		return go;
 	}
 
-	// Makes an object and adds one component to it.
-	public static T Make<T>(string name, Transform parent, bool active) where T : Component
-	{
-		return Add<T>(Make(name, parent, active));
-	}
-
 	public static T Add<T>(GameObject go) where T : Component
 	{
 		return go.AddComponent<T>();
@@ -59,13 +53,6 @@ public static class SceneKit
 	}
 
 	public static UIButton Button(string name, GameObject parent, EventDelegate.Callback onClick = null) { return Button(name, parent.transform, onClick); }
-
-	// Child by path ("a/b"), or null.
-	public static GameObject Child(GameObject go, string path)
-	{
-		Transform t = go.transform.Find(path);
-		return t == null ? null : t.gameObject;
-	}
 
 	// Sets a field of any visibility (a [SerializeField] private one too), as the scene file would.
 	public static void Set(object target, string field, object value)

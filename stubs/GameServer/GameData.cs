@@ -150,7 +150,5 @@ namespace GameServer
 			if (Design[section]?[line.ToString()] is JsonArray a && level >= 1 && level <= a.Count) return a[level - 1];
 			return null;
 		}
-
-		public int ImprovementLevels(string section, int line) => Design[section]?[line.ToString()] is JsonArray a ? a.Count : 0;
 	}
 }
