@@ -304,6 +304,7 @@ public static class MenuScene
 		paySlot.paySilver = Label("LabelPaySilver", paySlotObject);
 		Button("ButtonGold", paySlotObject, paySlot.PayForGold);
 		Button("ButtonSilver", paySlotObject, paySlot.PayForSilver);
+		CloseButton(paySlotWindow);
 		#endregion
 
 		#region Library (card collection, upgrade, deck editor)
@@ -461,7 +462,11 @@ public static class MenuScene
 		ConfirmPurchase confirm = Add<ConfirmPurchase>(store.windowPayConfirm.gameObject);
 		// Confirming runs the section's purchase and closes the question.
 		EventDelegate.Add(Button("ButtonConfirm", store.windowPayConfirm.gameObject, confirm.Confirm).onClick, store.windowPayConfirm.WindowClose);
+		CloseButton(store.windowPayConfirm, "ButtonNo");
+		CloseButton(store.windowPayButtons);
 		store.windowThanksPay = Window("WindowThanksPay", storeObject);
+		CloseButton(store.windowThanksPay, "ButtonOk");
+		CloseButton(storeObject.GetComponent<NGUIAnimWindow>());
 		menu.windowThanksPay = store.windowThanksPay;
 		Button("TabButtons", storeObject, store.SetButtonsState);
 		Button("TabCollections", storeObject, store.SetCollectionsState);
@@ -498,7 +503,6 @@ public static class MenuScene
 		collections.panelPay = Obj("PanelPay", collectionsObject, false);
 		for (int i = 0; i < 3; i++) collections.componentCards[i] = StoreCard("Card" + i, collections.panelPay);
 		collections.componentAnimCard = AnimCard(Comp<CollectionAnimComponent>("AnimCard", collections.panelPay));
-		Button("ButtonHide", collections.componentAnimCard.gameObject, collections.componentAnimCard.HideCartInfo);
 		collections.spriteCollection = Sprite("SpriteCollection", collections.panelPay);
 		Button("ButtonClose", collections.panelPay, collections.ClosePay);
 		collectionsInfo.objectCollections = Obj("PackInfo", collectionsObject, false);
@@ -589,6 +593,8 @@ public static class MenuScene
 		EventDelegate.Add(settings.AlertSlide.onChange, settings.SetAlertsLevel);
 		settings.windowTrainingError = Window("WindowTrainingError", settingsObject);
 		settings.windowNoneRecomended = Window("WindowNoneRecomended", settingsObject);
+		CloseButton(settings.windowTrainingError, "ButtonOk");
+		CloseButton(settings.windowNoneRecomended, "ButtonOk");
 		EventDelegate.Add(Button("ButtonSettings", main, settingsObject.GetComponent<NGUIAnimWindow>().WindowActivate).onClick, menu.OpenWindow);
 		EventDelegate.Add(Button("ButtonClose", settingsObject, settingsObject.GetComponent<NGUIAnimWindow>().WindowClose).onClick, menu.CloseWindow);
 		#endregion
@@ -604,7 +610,9 @@ public static class MenuScene
 		news.typeNews = Sprite("SpriteType", news.descriptionNews);
 		news.buttonBack = Button("ButtonBack", newsObject, news.StartState).gameObject;
 		news.buttonBack.SetActive(false);
-		Button("ButtonNews", main, Add<NGUIAnimWindow>(newsObject).WindowActivate);
+		NGUIAnimWindow newsWindow = Add<NGUIAnimWindow>(newsObject);
+		CloseButton(newsWindow);
+		Button("ButtonNews", main, newsWindow.WindowActivate);
 
 		GameObject feedbackObject = Obj("WindowFeedback", root, false);
 		menu.windowRecall = feedbackObject;
@@ -617,6 +625,7 @@ public static class MenuScene
 		EventDelegate.Add(Input("InputText", feedbackObject).onChange, feedback.SetTextFeedback);
 		EventDelegate.Add(Input("InputEmail", feedbackObject).onChange, feedback.SetEmail);
 		Button("ButtonSend", feedbackObject, feedback.SendFeedback);
+		CloseButton(feedbackObject.GetComponent<NGUIAnimWindow>());
 		Button("ButtonFeedback", main, feedbackObject.GetComponent<NGUIAnimWindow>().WindowActivate);
 
 		GameObject promoObject = Obj("WindowPromo", root, false);
@@ -630,11 +639,15 @@ public static class MenuScene
 		promo.labelGold = Label("LabelGold", promo.windowPromo.gameObject);
 		promo.goldSprite = Sprite("SpriteGold", promo.windowPromo.gameObject, "gold");
 		promo.labelPremium = Label("LabelPremium", promo.windowPromo.gameObject);
+		CloseButton(promo.windowPromo, "ButtonOk");
+		CloseButton(promoObject.GetComponent<NGUIAnimWindow>());
 		promo.panelPay = Obj("PanelCards", promoObject, false);
 		for (int i = 0; i < 3; i++)
 		{
 			promo.componentCards[i] = StoreCard("Card" + i, promo.panelPay);
-			AnimCard(Add<CollectionAnimComponent>(promo.componentCards[i].gameObject));
+			CollectionAnimComponent cardAnim = AnimCard(Add<CollectionAnimComponent>(promo.componentCards[i].gameObject));
+			Set(cardAnim, "IsInfoUpgrade", true);
+			Button("ButtonHide", promo.componentCards[i].gameObject, cardAnim.HideCartInfo);
 		}
 		Button("ButtonClose", promo.panelPay, promo.Close);
 		EventDelegate.Add(menu.buttonPromo.GetComponent<UIButton>().onClick, promoObject.GetComponent<NGUIAnimWindow>().WindowActivate);
@@ -643,7 +656,7 @@ public static class MenuScene
 		GameObject topObject = Obj("Top", root);
 		WindowTop top = Add<WindowTop>(topObject);
 		top.panelWithGrid = Obj("WindowTop", topObject, false);
-		Add<NGUIAnimWindow>(top.panelWithGrid);
+		CloseButton(Add<NGUIAnimWindow>(top.panelWithGrid));
 		menu.topWindowObject = top.panelWithGrid;
 		top.gridPlayers = Comp<UIGrid>("Grid", top.panelWithGrid).gameObject;
 		EventDelegate.Add(menu.buttonTop.GetComponent<UIButton>().onClick, top.panelWithGrid.GetComponent<NGUIAnimWindow>().WindowActivate);
@@ -658,6 +671,7 @@ public static class MenuScene
 		email.objectMailIsSet = Obj("MailIsSet", emailWindow.gameObject, false);
 		email.labelNotSet = Localized("LabelNotSet", emailWindow.gameObject, "emailNotSet").GetComponent<UILabel>();
 		email.labelNotSet.enabled = false;
+		CloseButton(emailWindow);
 
 		// The duel windows close themselves when they wake or start.
 		NGUIAnimWindow friendlyWindow = Window("WindowFriendlyBattle", root, true);
@@ -668,6 +682,7 @@ public static class MenuScene
 		friendly.objectAwait = Obj("Await", friendlyWindow.gameObject, false);
 		friendly.labelTime = Label("LabelTime", friendly.objectAwait);
 		friendly.labelMessage = Localized("LabelMessage", friendlyWindow.gameObject, "");
+		CloseButton(friendlyWindow);
 		Button("ButtonFriendlyBattle", main, friendlyWindow.WindowActivate);
 
 		NGUIAnimWindow acceptWindow = Window("WindowAcceptInvite", root, true);
@@ -683,6 +698,7 @@ public static class MenuScene
 		GameObject advertObject = Obj("Advertising", root);
 		AdvertisingComponent advert = Add<AdvertisingComponent>(advertObject);
 		advert.windowAdsPay = Window("WindowAdsPay", advertObject);
+		CloseButton(advert.windowAdsPay);
 
 		GameObject trainingObject = Obj("Training", root);
 		TrainingComponent training = Add<TrainingComponent>(trainingObject);
@@ -735,6 +751,9 @@ public static class MenuScene
 		menu.windowTryAgain = Window("WindowTryAgain", root);
 		Button("ButtonTryAgain", menu.windowTryAgain.gameObject, menu.TryAgain);
 		menu.windowNotAvailableFindBattle = Window("WindowNotAvailableFindBattle", root);
+		// The notices close by their OK button.
+		foreach (NGUIAnimWindow notice in new[] { menu.windowCancelOpponent, menu.windowServerShutdown, menu.windowStopFindBattle, menu.windowBanned, menu.windowNotAvailableFindBattle })
+			CloseButton(notice, "ButtonOk");
 
 		GameObject battleLoad = Obj("BattleLoadContainer", root, false);
 		menu.BattleLoadContainer = battleLoad;

@@ -54,6 +54,9 @@ public static class SceneKit
 
 	public static UIButton Button(string name, GameObject parent, EventDelegate.Callback onClick = null) { return Button(name, parent.transform, onClick); }
 
+	// The window's own close (or OK) button.
+	public static UIButton CloseButton(NGUIAnimWindow window, string name = "ButtonClose") { return Button(name, window.transform, window.WindowClose); }
+
 	// Sets a field of any visibility (a [SerializeField] private one too), as the scene file would.
 	public static void Set(object target, string field, object value)
 	{

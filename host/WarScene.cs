@@ -414,12 +414,14 @@ public static class WarScene
 
 		f.windowLoad = Window("WindowLoadMenu", windows, false);
 		f.windowEnemyGetOut = Window("WindowEnemyGetOut", windows, false);
+		CloseButton(f.windowEnemyGetOut, "ButtonOk");
 		f.windowLevelSix = Window("WindowLevelSix", windows, false);
 		WindowLevelSix six = f.windowLevelSix.gameObject.AddComponent<WindowLevelSix>();
 		Button("buttonStore", f.windowLevelSix.transform, () => six.StoreFeed());
 		Button("ButtonFB", f.windowLevelSix.transform, () => six.FeedFB());
 		Button("ButtonTwitter", f.windowLevelSix.transform, () => six.FeedTwitter());
 		Button("ButtonVK", f.windowLevelSix.transform, () => six.FeedVK());
+		CloseButton(f.windowLevelSix);
 	}
 
 	// Forge research window: six upgrade lines.
@@ -566,6 +568,8 @@ public static class WarScene
 
 		s.windowTrainingError = Window("WindowTrainingError", t, false);
 		s.windowNoneRecomended = Window("WindowNoneRecomended", t, false);
+		CloseButton(s.windowTrainingError, "ButtonOk");
+		CloseButton(s.windowNoneRecomended, "ButtonOk");
 		Button("ButtonClose", t, () => p.settingsWindow.WindowClose());
 	}
 

@@ -251,24 +251,30 @@ public class CollectionTests : GameTest
 	[Fact]
 	public void J23CardPackAvatarAndPremiumAreBoughtInTheStore()
 	{
-		Menu menu = LogIn(out Account account, a => { a.Gold = 200; a.Silver = 12000; });
+		Menu menu = LogIn(out Account account, a => { a.Gold = 200; a.Silver = 22000; });
 		StoreWindow store = OpenStore(menu, "TabCollections");
 		CollectionsInfo info = menu.collectionsInfoComponent;
-		Click(store.transform.Find("Collections/Second"));
-		Assert.True(info.objectSecondPack.activeSelf);
-		Assert.Equal(("70", "10000", "2"), (info.labelGold.text, info.labelSilver.text, info.buttonSilver.name));
-		Assert.Equal(8, info.grid1SecondPack.transform.childCount + info.grid2SecondPack.transform.childCount);
-		Click(info.buttonSilver);
-		Click(store.windowPayConfirm.transform.Find("ButtonConfirm"));
-		Assert.False(store.windowPayConfirm.openState);
 		CollectionsSection pack = CollectionsSection.MainComponent;
-		Until(() => pack.panelPay.activeSelf);
-		Assert.False(info.objectSecondPack.activeSelf);
-		string[] added = account.Cards.Skip(6).Select(c => c.HeroId).ToArray();
-		Assert.Equal(added, pack.componentCards.Select(c => c.name));
-		Click(pack.componentAnimCard.transform.Find("ButtonHide"));
-		Assert.False(pack.componentAnimCard.gameObject.activeSelf);
-		Assert.Equal(9, ShowWindowLibrary.component.gridCarts.transform.childCount);
+		int[] packIds = (int[])SceneKit.Get(info, "idSecondPack");
+		// Each pack bought shows its cards, all from the pack's preview, and the flying card.
+		for (int bought = 1; bought <= 2; bought++)
+		{
+			Click(store.transform.Find("Collections/Second"));
+			Assert.True(info.objectSecondPack.activeSelf);
+			Assert.Equal(("70", "10000", "2"), (info.labelGold.text, info.labelSilver.text, info.buttonSilver.name));
+			Assert.Equal(8, info.grid1SecondPack.transform.childCount + info.grid2SecondPack.transform.childCount);
+			Click(info.buttonSilver);
+			Click(store.windowPayConfirm.transform.Find("ButtonConfirm"));
+			Assert.False(store.windowPayConfirm.openState);
+			Until(() => pack.panelPay.activeSelf);
+			Assert.False(info.objectSecondPack.activeSelf);
+			Assert.True(pack.componentAnimCard.gameObject.activeInHierarchy);
+			string[] added = account.Cards.Skip(3 + 3 * bought).Select(c => c.HeroId).ToArray();
+			Assert.Equal(added, pack.componentCards.Select(c => c.name));
+			Assert.All(added, id => Assert.Contains(int.Parse(id), packIds));
+			Click(pack.panelPay.transform.Find("ButtonClose"));
+		}
+		Assert.Equal(12, ShowWindowLibrary.component.gridCarts.transform.childCount);
 		Assert.Equal((2000, "2000"), (account.Silver, menu.silverLabel.text));
 
 		Click(store.transform.Find("TabAvatars"));
@@ -315,6 +321,8 @@ public class CollectionTests : GameTest
 		Assert.True(promo.panelPay.activeSelf);
 		Assert.Equal(9, ShowWindowLibrary.component.gridCarts.transform.childCount);
 		Assert.Equal(account.Cards.Skip(6).Select(c => c.HeroId), promo.componentCards.Select(c => c.name));
+		Click(promo.componentCards[0].transform.Find("ButtonHide"));
+		Assert.Equal(new[] { false, true, true }, promo.componentCards.Select(c => c.gameObject.activeSelf));
 		Click(promo.transform.Find("PanelCards/ButtonClose"));
 
 		Redeem("gold100");
@@ -341,11 +349,11 @@ public class CollectionTests : GameTest
 		StoreWindow store = OpenStore(menu, "TabCollections");
 		void Shortfall(Action buy, string text)
 		{
-			store.windowPayButtons.WindowClose();
 			buy();
 			Assert.True(store.windowPayButtons.openState);
 			Assert.False(store.windowPayConfirm.openState);
 			Assert.Equal(text, store.labelWindowPay.text);
+			Click(store.windowPayButtons.transform.Find("ButtonClose"));
 		}
 		CollectionsInfo info = menu.collectionsInfoComponent;
 		Click(store.transform.Find("Collections/First"));

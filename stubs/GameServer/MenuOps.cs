@@ -224,23 +224,20 @@ namespace GameServer
 			if (decks > 0) s.Send(Msg("get_all_decks").With("decks", DecksJson(a)));
 		}
 
-		/// <summary>Three random cards; pack 2 holds at least one unique card, pack 3 at least one hero-rarity card.</summary>
+		/// <summary>Three random cards from the pack's own ids (buy_collections "cards", the ones its preview shows).</summary>
 		private void BuyCollection(ClientSession s, JsonObject m)
 		{
 			var a = s.Account;
 			int pack = I(m, "collection");
-			if (pack < 1 || pack > 3 || !Pay(a, B(m, "is_gold"), GameData.Price(Data.Design["buy_collections"]?[pack.ToString()])))
+			JsonNode entry = Data.Design["buy_collections"]?[pack.ToString()];
+			if (pack < 1 || pack > 3 || !Pay(a, B(m, "is_gold"), GameData.Price(entry)))
 			{
 				s.Send(Msg("buy_collection", 400));
 				return;
 			}
+			string[] pool = entry["cards"].AsArray().Select(id => GameData.Int(id).ToString()).ToArray();
 			var added = new List<OwnedCard>();
-			for (int i = 0; i < 3; i++)
-			{
-				byte rarity = i == 0 && pack > 1 ? (byte)(pack - 1) : (byte)(Random.Next(10) < 7 ? 0 : Random.Next(10) < 8 ? 1 : 2);
-				var pool = GameData.Cards.Where(c => c.Unique == rarity).ToArray();
-				added.Add(a.AddCard(pool[Random.Next(pool.Length)].Id));
-			}
+			for (int i = 0; i < 3; i++) added.Add(a.AddCard(pool[Random.Next(pool.Length)]));
 			s.Send(Msg("buy_collection").With("user", UserJson(a)).With("added_cards", JArray(added, OwnedJson)));
 		}
 
