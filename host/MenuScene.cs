@@ -363,11 +363,11 @@ public static class MenuScene
 		NGUIAnimWindow confirmSell = Window("WindowConfirmSell", upgradeObject);
 		upgrade.areYouSellCard = Label("LabelAreYouSell", confirmSell.gameObject);
 		EventDelegate.Add(Button("ButtonSell", confirmSell.gameObject, upgrade.SellCard).onClick, confirmSell.WindowClose);
-		Button("ButtonCancel", confirmSell.gameObject, confirmSell.WindowClose);
+		CloseButton(confirmSell, "ButtonCancel");
 		EventDelegate.Add(Button("ButtonStartSell", upgradeObject, upgrade.StartSell).onClick, confirmSell.WindowActivate);
 		upgrade.windowSellCard = Window("WindowSellCard", libraryWindow);
 		upgrade.labelSellCard = Label("LabelSellCard", upgrade.windowSellCard.gameObject);
-		Button("ButtonClose", upgrade.windowSellCard.gameObject, upgrade.windowSellCard.WindowClose);
+		CloseButton(upgrade.windowSellCard);
 		Button("ButtonClose", upgradeObject, upgrade.CloseUpgrade);
 
 		GameObject createPackObject = Obj("CreatePackWindow", libraryWindow);
@@ -596,7 +596,7 @@ public static class MenuScene
 		CloseButton(settings.windowTrainingError, "ButtonOk");
 		CloseButton(settings.windowNoneRecomended, "ButtonOk");
 		EventDelegate.Add(Button("ButtonSettings", main, settingsObject.GetComponent<NGUIAnimWindow>().WindowActivate).onClick, menu.OpenWindow);
-		EventDelegate.Add(Button("ButtonClose", settingsObject, settingsObject.GetComponent<NGUIAnimWindow>().WindowClose).onClick, menu.CloseWindow);
+		EventDelegate.Add(CloseButton(settingsObject.GetComponent<NGUIAnimWindow>()).onClick, menu.CloseWindow);
 		#endregion
 
 		#region News, feedback, promo, top, e-mail, duel windows

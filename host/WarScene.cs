@@ -339,7 +339,7 @@ public static class WarScene
 		NGUIAnimWindow destroy = Window("WindowDestroyBuild", windows, false);
 		DestroyWindow destroyWindow = destroy.gameObject.AddComponent<DestroyWindow>();
 		Button("ButtonYes", destroy.transform, () => { destroyWindow.Destroy(); destroy.WindowClose(); });
-		Button("ButtonNo", destroy.transform, () => destroy.WindowClose());
+		CloseButton(destroy, "ButtonNo");
 		p.gui.windowApplyDestroyBuild = destroy;
 
 		// Card info panel (cards stop scaling while it is open).
@@ -438,7 +438,7 @@ public static class WarScene
 		w.manaContainer = Go("ManaContainer", t, typeof(UISprite));
 		w.upgradeCostLabel = Label("Cost", w.manaContainer.transform, "0");
 		Button("ButtonPay", t, () => w.PayUpgrade());
-		Button("ButtonClose", t, () => p.forgeWindow.WindowClose());
+		CloseButton(p.forgeWindow);
 	}
 
 	// Builders' workshop research window: four lines (2 gate, 3 plot, 4 market).
@@ -457,7 +457,7 @@ public static class WarScene
 		w.upgradeCostLabel = Label("Cost", w.manaContainer.transform, "0");
 		w.buttonMarket = p.buttonMarket;
 		Button("ButtonPay", t, () => w.PayUpgrade());
-		Button("ButtonClose", t, () => p.shopWindow.WindowClose());
+		CloseButton(p.shopWindow);
 	}
 
 	// Upgrade icons of a research window ("Black" progress, "level"/label), one per line.
@@ -512,7 +512,7 @@ public static class WarScene
 		bar.value = 0f;
 		EventDelegate.Add(bar.onChange, () => m.SetCurrentValue());
 		Button("ButtonExchange", t, () => m.StartExchange());
-		Button("ButtonClose", t, () => p.marketWindow.WindowClose());
+		CloseButton(p.marketWindow);
 		// The market on the workshop's model, shown once it is built (a root left off).
 		p.market = Root("Market", typeof(BoxCollider));
 		p.market.transform.position = new Vector3(-BaseX + 10f, 0f, 8f);
@@ -570,7 +570,7 @@ public static class WarScene
 		s.windowNoneRecomended = Window("WindowNoneRecomended", t, false);
 		CloseButton(s.windowTrainingError, "ButtonOk");
 		CloseButton(s.windowNoneRecomended, "ButtonOk");
-		Button("ButtonClose", t, () => p.settingsWindow.WindowClose());
+		CloseButton(p.settingsWindow);
 	}
 
 	static UISlider Slider(string name, Transform parent, EventDelegate.Callback onChange)
