@@ -28,6 +28,11 @@ public class CardStoreComponent : MonoBehaviour
         SettingsModule.ComponentWindow.updateName += UpdateCartName;
     }
 
+    void OnDestroy()
+    {
+        SettingsModule.ComponentWindow.updateName -= UpdateCartName;
+    }
+
     public void PosInMassive(int pos)
     {
         posInMassive = pos;

@@ -33,6 +33,11 @@ public class CartGameEnd : ComponentObject
         mainTransform.localScale = Vector3.one * 0.4F;
     }
 
+    private void OnDestroy()
+    {
+        SettingsModule.ComponentWindow.updateName -= UpdateCartName;
+    }
+
     private void Update()
     {
         if(mainTransform.localScale.x != 1)

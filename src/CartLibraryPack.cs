@@ -21,6 +21,11 @@ public class CartLibraryPack : CardRoot
         component = CreatePackWindow.createPackComponent.ComponentFilter;
     }
 
+    void OnDestroy()
+    {
+        SettingsModule.ComponentWindow.updateName -= UpdateCartName;
+    }
+
     /// <summary>
     /// While dragging, the card snaps to any slot under the pointer, or to a child of a slot, and
     /// scales toward 0.66; away from slots it scales back toward 1 by 0.1 per frame.
@@ -93,13 +98,13 @@ public class CartLibraryPack : CardRoot
     public void OnRelease()
     {
         isPress = false;
-        // Assumes the pointer is over some object on release; mRayHitObject being null would throw
-        // here.
-        Transform current = UICamera.mRayHitObject.transform;
-        // Dropped on neither a slot nor a slot's child, the card goes back to the upper grid.
-        if (current != parentSlot && current.CompareTag("Slot") == false)
+        // Null when the pointer is over nothing on release.
+        Transform current = UICamera.mRayHitObject != null ? UICamera.mRayHitObject.transform : null;
+        // Dropped on nothing, or on neither a slot nor a slot's child, the card goes back to the
+        // upper grid.
+        if (current == null || current != parentSlot && current.CompareTag("Slot") == false)
         {
-            if (current.parent == null || current.parent.CompareTag("Slot") == false)
+            if (current == null || current.parent == null || current.parent.CompareTag("Slot") == false)
             {
                 mainTransform.parent = CreatePackWindow.createPackComponent.gridCartsUp.transform;
                 SendMessage("ChangeParent");

@@ -74,6 +74,8 @@ public class CartScaleComponent : MonoBehaviour
 
     private void OnDisable ()
     {
+        // A disabled object's coroutines stop, so no delayed reset is pending any more.
+        isCoroutine = false;
         if (mStarted && tweenTarget != null)
         {
             TweenScale ts = tweenTarget.GetComponent<TweenScale>();

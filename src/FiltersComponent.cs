@@ -440,7 +440,7 @@ public class FiltersComponent : ComponentObject
                 {
                     maxRepeateCard.Add(HeroesVariables.AvailableCarts[i], i);
                 }
-                else if (!maxRepeateCard.ContainsValue(i))
+                else if (!maxRepeateCard.ContainsValue(i) && !repeateCards.Contains(i))
                 {
                     int positionMaxCart = maxRepeateCard[HeroesVariables.AvailableCarts[i]];
                     if (HeroesVariables.infoOfCart[i].level > HeroesVariables.infoOfCart[positionMaxCart].level)
@@ -503,7 +503,7 @@ public class FiltersComponent : ComponentObject
             return;
         }
 		
-        if(!InRepeat && !repeateCardCurrent.Contains(i))
+        if(!InRepeat && repeateCardCurrent.Contains(i))
 		{
 			repeateCardCurrent.Remove(i);
 			cartHave.Remove(HeroesVariables.AvailableCarts[i]);
@@ -516,14 +516,14 @@ public class FiltersComponent : ComponentObject
 	/// </summary>
 	public void ActivateTrainingFilter()
 	{
-		// Set to true so the toggle below flips it to false, which hides spells.
-		IsSpell = true;
-		ChangeFilterSpell();
-		
 		if(transformCart == null)
 		{
 			return;
 		}
+		
+		// Set to true so the toggle below flips it to false, which hides spells.
+		IsSpell = true;
+		ChangeFilterSpell();
 		
 		for(int i = 0; i < transformCart.Count;i++)
 		{

@@ -16,6 +16,11 @@ public class PreBattleCart : CardRoot
 		scrollView = PreBattleWindow.component.ScrollView;
 		SettingsModule.ComponentWindow.updateName += UpdateCartName;
 	}
+
+	void OnDestroy()
+	{
+		SettingsModule.ComponentWindow.updateName -= UpdateCartName;
+	}
 	
 	/// <summary>
 	/// While dragged, the card shrinks toward downScale and snaps onto any slot it hovers (the slot
@@ -103,11 +108,12 @@ public class PreBattleCart : CardRoot
 	void OnRelease()
 	{
 		isPress = false;
-		Transform current = UICamera.mRayHitObject.transform;
+		// Null when the pointer is over nothing on release.
+		Transform current = UICamera.mRayHitObject != null ? UICamera.mRayHitObject.transform : null;
 		
-		if(current != parentSlot && !current.CompareTag("Slot"))
+		if(current == null || current != parentSlot && !current.CompareTag("Slot"))
 		{
-			if(current.parent == null || !current.parent.CompareTag("Slot"))
+			if(current == null || current.parent == null || !current.parent.CompareTag("Slot"))
 			{
 				mainTransform.parent = PreBattleWindow.component.TransformCart;
 				SendMessage("ChangeParent");

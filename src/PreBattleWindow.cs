@@ -484,7 +484,7 @@ public class PreBattleWindow : WindowCardsRoot
 			// pages are removed.
 			if(countPage > pagesActive.Count)
 			{
-				for(int i = 0; i < countPage - pagesActive.Count; i++)
+				for(int i = countPage - pagesActive.Count; i > 0; i--)
 				{
 					pagesActive.Add(NGUITools.AddChild(gridPage.gameObject, pageLoad));
 				}
@@ -493,7 +493,7 @@ public class PreBattleWindow : WindowCardsRoot
 			}
 			else if(countPage < pagesActive.Count)
 			{
-				for(int i = 0; i < pagesActive.Count - countPage; i++)
+				for(int i = pagesActive.Count - countPage; i > 0; i--)
 				{
 					NGUITools.Destroy(pagesActive[pagesActive.Count - 1]);
 					pagesActive.RemoveAt(pagesActive.Count - 1);

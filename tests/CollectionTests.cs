@@ -26,12 +26,12 @@ public class CollectionTests : GameTest
 			.Where(t => t.gameObject.activeSelf).Select(t => t.name).OrderBy(n => n).ToArray();
 	}
 
-	/// <summary>A drag as NGUI sends it: pressed on the card, released over the slot.</summary>
+	/// <summary>A drag as NGUI sends it: pressed on the card, released over the slot (null: over nothing).</summary>
 	static void Drag(Component card, Component slot)
 	{
 		UICamera.mRayHitObject = card.gameObject;
 		card.SendMessage("OnDragStart");
-		UICamera.mRayHitObject = slot.gameObject;
+		UICamera.mRayHitObject = slot != null ? slot.gameObject : null;
 		card.SendMessage("OnDragEnd");
 		Frames(1);
 	}
@@ -408,6 +408,10 @@ public class CollectionTests : GameTest
 		Click(decks.Find("ButtonSave"));
 		Until(() => HeroesVariables.decksPlayer[0].cards.Length == 2);
 		Assert.Equal(new[] { 2, 6 }, account.Decks[0].Cards);
+		// One dropped over nothing leaves its slot for the cards as well.
+		Drag(pack.slotMassive[1].Child, null);
+		Assert.Null(pack.slotMassive[1].Child);
+		Assert.Equal(new[] { "0", "0", "2", "4", "9" }, Shown(pack.gridCartsUp));
 
 		// A button without a deck empties the slots and saves nothing; a second deck without the money is refused.
 		Click(decks.Find("Decks/Deck3"));

@@ -226,11 +226,19 @@ public class MatchTests : GameTest
 			Click("WindowPreBattle/ButtonApply");
 			PickDeck();
 			Assert.Empty(Sent(a.Login, "selected_heroes"));
+			// A hero dragged out of its slot and dropped over nothing goes back to the cards.
+			Transform card = PreBattleWindow.component.SlotMassive[2].Child;
+			UICamera.mRayHitObject = card.gameObject;
+			card.SendMessage("OnDragStart");
+			UICamera.mRayHitObject = null;
+			card.SendMessage("OnDragEnd");
+			Frames(1);
+			Assert.Equal((null, PreBattleWindow.component.TransformCart), (PreBattleWindow.component.SlotMassive[2].Child, card.parent));
 
 			rival.SelectHeroes();
 			Until(() => PreBattleWindow.component.spriteReadyEnemy.spriteName == "icon_ready");
 			Until(() => Sent(a.Login, "selected_heroes").Count == 1, 200f);
-			int[] deck = a.Decks[0].Cards.ToArray();
+			int[] deck = a.Decks[0].Cards.Take(2).ToArray();
 			Assert.Equal(deck, Sent(a.Login, "selected_heroes")[0]["heroes"].AsArray().Select(n => (int)n));
 			Until(() => Scene == "WarScene" && WorkingMessage.server != null);
 			Assert.Equal(deck, SavedVariables.variables.PlayerCart);
