@@ -12,6 +12,11 @@ public class CartLibrary : CardRoot
         SettingsModule.ComponentWindow.updateName += UpdateCartName;
     }
 
+    void OnDestroy()
+    {
+        SettingsModule.ComponentWindow.updateName -= UpdateCartName;
+    }
+
     void UpdateCartName()
     {
         nameCart.atlas = Menu.atlasLaunguage[Localization.language];
