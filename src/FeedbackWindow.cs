@@ -57,15 +57,17 @@ public class FeedbackWindow : MonoBehaviour
         request.Method = "POST";
         request.ContentLength = bytesWrite.Length;
 
-        stream = request.GetRequestStream();
-        stream.Write(bytesWrite, 0, bytesWrite.Length);
-        stream.Close();
+        using (stream = request.GetRequestStream())
+            stream.Write(bytesWrite, 0, bytesWrite.Length);
         request.GetResponse().Close();
 
-        // inputField is only set once SetTextFeedback has run, so sending before any text was
-        // typed reaches a null field here.
-        inputField.value = string.Empty;
-        inputField.label.text = string.Empty;
+        // inputField is only set once SetTextFeedback has run; before any text was typed there
+        // is nothing to clear.
+        if (inputField != null)
+        {
+            inputField.value = string.Empty;
+            inputField.label.text = string.Empty;
+        }
 	}
 
 	private static string EscapeValue(string value)

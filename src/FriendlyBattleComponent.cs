@@ -54,6 +54,7 @@ public class FriendlyBattleComponent : ComponentObject
 				objectAwait.SetActive(false);
                 objectGeneral.SetActive(true);
 				labelMessage.key = "opponentNotReply";
+				labelMessage.OnLocalize();
 				// isHide stops a second hide coroutine from starting while one is still waiting.
 				if(!isHide)
 				{

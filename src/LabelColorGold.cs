@@ -66,4 +66,10 @@ public class LabelColorGold : MonoBehaviour
         // Also re-checks on enable, because the shown price may have changed while hidden.
         UpdateUserData();
     }
+
+    void OnDestroy()
+    {
+        // A destroyed label stops listening to the menu's updates.
+        if (Menu.component != null) Menu.component.updatePlayerInfo -= UpdateUserData;
+    }
 }

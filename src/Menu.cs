@@ -341,8 +341,12 @@ public class Menu : MonoBehaviour
             DontDestroyOnLoad(Instantiate(Resources.Load("Prefabs/EventManagerIAB") as GameObject));
 		}
 		component = this;
-		login = DataSystem.GetVariable("NamesPlayer", string.Empty);
-		password = DataSystem.GetVariable("PasswordPlayer", string.Empty);
+		// Back in the menu while logged in, the login in use stays, saved or not.
+		if (!SavedVariables.variables.IsConnect)
+		{
+			login = DataSystem.GetVariable("NamesPlayer", string.Empty);
+			password = DataSystem.GetVariable("PasswordPlayer", string.Empty);
+		}
 		IsLogin = SavedVariables.variables.IsConnect;
 		SavedVariables.variables.IsDuel = false;
 
@@ -376,6 +380,7 @@ public class Menu : MonoBehaviour
 		if (dataResult == "TechWork")
 		{
 			windowServerUnavailable.WindowActivate();
+			enabled = false;
 			return;
 		}
 
@@ -416,6 +421,16 @@ public class Menu : MonoBehaviour
 						dot = j+1;
 					}
 			}
+		}
+		// The list comes over plain HTTP: the login goes only to the list's own host or to loopback.
+		bool IsListedHost = IPAddress.IsLoopback(new IPAddress(Ip));
+		try { IsListedHost = IsListedHost || Array.IndexOf(Dns.GetHostAddresses("game.cardgame.example"), new IPAddress(Ip)) >= 0; }
+		catch { }
+		if (!IsListedHost)
+		{
+			windowTryAgain.WindowActivate();
+			enabled = false;
+			return;
 		}
 		objectLabelNewLogin = labelNameNewLogin.gameObject;
 
@@ -575,7 +590,7 @@ public class Menu : MonoBehaviour
 	{
 		DataSystem.WriteData();
 
-		if (IsConnect)
+		if (IsConnect && server.ClientServer != null && server.ClientServer.Connected)
 		{
 			server.ClientServer.GetStream().Close();
 			server.ClientServer.Close();
@@ -740,9 +755,8 @@ public class Menu : MonoBehaviour
 				server.ClientServer = new TcpClient();
 			}
 			server.SetDataServer(serverIp = IPAddress.Parse(IP).GetAddressBytes(), serverPort = PORT);
-			server.Connect(
-				DataSystem.GetVariable("NamesPlayer", string.Empty),
-				DataSystem.GetVariable("PasswordPlayer", string.Empty));
+			// The login in use, also when it was not saved.
+			server.Connect(login, password);
 		}
 		else
 		{

@@ -215,10 +215,10 @@ public class SettingsModule : ComponentObject
         givePlayer._op = "giveUp";
         MainCamera = Camera.main.gameObject;
 
-        // Hides the window after setup; IsStart stays true, so this disable does not write data.
+        // Hides the window after setup; IsStart is still true, so this disable does not write data.
         mainGameObject.SetActive(false);
 
-        IsStart = true;
+        IsStart = false;
     }
 
     public void ToStartState()

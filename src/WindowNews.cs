@@ -22,14 +22,14 @@ public class WindowNews : ComponentObject {
 		System.Net.WebClient Getter = new WebClient();
 		try
 		{
-			// A failed download or parse returns before anything below runs, so no entries are
-			// built.
+			// A failed download or parse hides the window and returns before anything below runs,
+			// so no entries are built.
 			byte[] jsons = Getter.DownloadData("http://game.news-host.example/static/news.json");
 			newsObject = JsonMapper.ToObject<WindowNews.DataNews[]>(Encoding.UTF8.GetString(jsons));
 		}
 		catch
 		{
-			
+			mainGameObject.SetActive(false);
 			return;
 		}
 		prefabNews = Resources.Load("Prefabs/ContainerNews") as GameObject;

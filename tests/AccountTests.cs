@@ -147,8 +147,13 @@ public class AccountTests : GameTest
 	[Fact]
 	public void ServerReconnectMovesTheLoggedInClientToTheGivenAddress()
 	{
+		// Logged in without saving, then back in the menu as after a battle.
 		Account a = NewAccount("j6_move");
-		Menu menu = LoggedIn(a, remember: true);
+		LoggedIn(a);
+		SavedVariables.variables.IsConnect = true;
+		SceneManager.LoadScene("Menu");
+		Menu menu = OpenMenu();
+		Until(() => menu.nameLabel.text == a.Login);
 		var old = menu.Server.ClientServer;
 		Server.State.PushReconnect(a.Login, "127.0.0.1", Server.TcpPort);
 		Until(() => menu.Server.ClientServer != old && Server.State.IsLoggedIn(a.Login));
@@ -178,6 +183,21 @@ public class AccountTests : GameTest
 		Click("WindowConnect/ButtonReload");
 		Until(() => Menu.component != menu && !Server.State.IsLoggedIn(a.Login));
 		Assert.True(Menu.component.LoginContainer.activeInHierarchy);
+	}
+
+	[Fact]
+	public void ALoginReplyPastTheWaitLeavesLaterMessagesRead()
+	{
+		Account a = NewAccount("j7_late");
+		Menu menu = OpenMenu();
+		Click("LoginWindow/RegistrationStartContainer/ButtonBack");
+		Type("LoginWindow/LoginContainer/InputLogin", a.Login);
+		Type("LoginWindow/LoginContainer/InputPassword", a.Password);
+		lock (Server.State.Sync) Click("LoginWindow/LoginContainer/ButtonLogin");
+		Assert.Equal("serverNoteRequest", Warning(menu));
+		Until(() => Server.State.IsLoggedIn(a.Login));
+		Server.State.PushServerShutdown(5 * 60 * 1000);
+		Until(() => menu.windowServerShutdown.openState);
 	}
 
 	[Fact]
@@ -279,6 +299,9 @@ public class AccountTests : GameTest
 		Account a = NewAccount("j28_feedback");
 		LoggedIn(a);
 		Click("MainMenu/ButtonFeedback");
+		// A send before any text is typed goes with the default text; a second send goes too.
+		Click("WindowFeedback/ButtonSend");
+		lock (Server.State.Sync) Assert.Equal("Сообщение", Server.State.Feedback.Last()["feedback"]);
 		Find("WindowFeedback/PopupTheme").GetComponent<UIPopupList>().value = "errorRequest";
 		Type("WindowFeedback/InputText", "Cards vanish & return");
 		Type("WindowFeedback/InputEmail", "j28@mail.example");
@@ -291,6 +314,7 @@ public class AccountTests : GameTest
 				new[] { form["feedback"], form["user"], form["subject"], form["email"] });
 		}
 		Assert.Equal("", Find("WindowFeedback/InputText").GetComponent<UIInput>().value);
+		Assert.DoesNotContain("Exception", Log);
 	}
 	#endregion
 
@@ -333,6 +357,10 @@ public class AccountTests : GameTest
 			Assert.Equal("Сменить игрока", settings.exitLocalize.GetComponent<UILabel>().text);
 			Click("WindowSettings/Standart/ButtonGraphics");
 			Assert.Equal("Ультра", settings.graphLocalize.GetComponent<UILabel>().text);
+			// Closing the window writes the settings out.
+			Click("WindowSettings/ButtonClose");
+			ForgetSavedData();
+			Assert.Equal("3", DataSystem.GetVariable("QualityLevel", ""));
 
 			Application.Quit();
 			EngineLoop.Reset();

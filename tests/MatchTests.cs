@@ -389,6 +389,11 @@ public class MatchTests : GameTest
 			Assert.Equal(475, (int)rival.Wait("battle_with_login_response", 200f)["_status"]);
 			Assert.Empty(Sent(a.Login, "battle_with_login_response"));
 			Assert.Equal(0, Server.State.RoomOf(a.Login));
+
+			// The game client's own invite left unanswered ends with the no-reply message.
+			Invite(rival.Account.Login);
+			Until(() => friendly.labelMessage.key == "opponentNotReply");
+			Assert.Equal("The opponent did not reply", friendly.labelMessage.GetComponent<UILabel>().text);
 		});
 	}
 

@@ -32,4 +32,18 @@ public class StartTests : GameTest
 		}
 		finally { Server.State.TechWork = false; }
 	}
+
+	[Fact]
+	public void WithoutTheNetworkTheStartOffersToTryAgainAndHidesTheNews()
+	{
+		IWebProxy proxy = WebRequest.DefaultWebProxy;
+		WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
+		try
+		{
+			Menu menu = StartMenu();
+			Assert.True(menu.windowTryAgain.openState);
+			Assert.False(Shown("WindowNews"));
+		}
+		finally { WebRequest.DefaultWebProxy = proxy; }
+	}
 }
