@@ -422,16 +422,6 @@ public class Menu : MonoBehaviour
 					}
 			}
 		}
-		// The list comes over plain HTTP: the login goes only to the list's own host or to loopback.
-		bool IsListedHost = IPAddress.IsLoopback(new IPAddress(Ip));
-		try { IsListedHost = IsListedHost || Array.IndexOf(Dns.GetHostAddresses("game.cardgame.example"), new IPAddress(Ip)) >= 0; }
-		catch { }
-		if (!IsListedHost)
-		{
-			windowTryAgain.WindowActivate();
-			enabled = false;
-			return;
-		}
 		objectLabelNewLogin = labelNameNewLogin.gameObject;
 
 		try
