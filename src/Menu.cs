@@ -341,8 +341,12 @@ public class Menu : MonoBehaviour
             DontDestroyOnLoad(Instantiate(Resources.Load("Prefabs/EventManagerIAB") as GameObject));
 		}
 		component = this;
-		login = DataSystem.GetVariable("NamesPlayer", string.Empty);
-		password = DataSystem.GetVariable("PasswordPlayer", string.Empty);
+		// Back in the menu while logged in, the login in use stays, saved or not.
+		if (!SavedVariables.variables.IsConnect)
+		{
+			login = DataSystem.GetVariable("NamesPlayer", string.Empty);
+			password = DataSystem.GetVariable("PasswordPlayer", string.Empty);
+		}
 		IsLogin = SavedVariables.variables.IsConnect;
 		SavedVariables.variables.IsDuel = false;
 
@@ -376,6 +380,7 @@ public class Menu : MonoBehaviour
 		if (dataResult == "TechWork")
 		{
 			windowServerUnavailable.WindowActivate();
+			enabled = false;
 			return;
 		}
 
@@ -575,7 +580,7 @@ public class Menu : MonoBehaviour
 	{
 		DataSystem.WriteData();
 
-		if (IsConnect)
+		if (IsConnect && server.ClientServer != null && server.ClientServer.Connected)
 		{
 			server.ClientServer.GetStream().Close();
 			server.ClientServer.Close();
@@ -740,9 +745,8 @@ public class Menu : MonoBehaviour
 				server.ClientServer = new TcpClient();
 			}
 			server.SetDataServer(serverIp = IPAddress.Parse(IP).GetAddressBytes(), serverPort = PORT);
-			server.Connect(
-				DataSystem.GetVariable("NamesPlayer", string.Empty),
-				DataSystem.GetVariable("PasswordPlayer", string.Empty));
+			// The login in use, also when it was not saved.
+			server.Connect(login, password);
 		}
 		else
 		{
