@@ -548,6 +548,7 @@ public class Menu : MonoBehaviour
 					windowConnect.SetActive(true);
 					AnalitycsSystemComponent.MainComponent.LogScreen("Disconnect Window");
 					TimeCheckServer = Time.realtimeSinceStartup + 1000;
+					return;
 				}
 				IsCheck = false;
 				server.OnesCommandSend("connect");

@@ -33,9 +33,13 @@ public class WindowTop : MonoBehaviour
 			{
 				objectsTop.Add(NGUITools.AddChild(gridPlayers,prefabPlayer).GetComponent<ComponentTopPlayer>());
 			}
+			objectsTop[i].gameObject.SetActive(true);
 			objectsTop[i].SetData(data[i],i);
 			
 		}
+		// Rows past a shorter list are hidden.
+		for (int i = data.Length; i < objectsTop.Count; i++)
+			objectsTop[i].gameObject.SetActive(false);
 
 		grid.Reposition();
 	}
