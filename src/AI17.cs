@@ -72,6 +72,7 @@ public class AI17 : RootSpell{
 			}
 			for (int i = 0; i < hits.Length; i++) {
 				hitTransform = hits [i].transform;
+				type = TypeEnemy.None;
 				hitTransform.SendMessage ("GetTypeObject", mainGameObject, SendMessageOptions.DontRequireReceiver);
 				// Unlike the shield card, only heroes with a different tag than this card qualify.
 				if(type.Equals(TypeEnemy.Hero) && !hitTransform.CompareTag(tag)){
@@ -113,6 +114,7 @@ public class AI17 : RootSpell{
 		enemy = WorkingMessage.server.HeroesScene [namePerson].transform;
 
 		particleTransform.position = enemy.position + Vector3.up * 0.2f;
+		planeLightTransform.position = enemy.position;
 		// Example: an enemy at x = 4 puts the plane at x = 4.6.
 		planeTransform.position = positionPlane + Vector3.right * enemy.position.x;
 

@@ -41,6 +41,7 @@ public class AI18 : RootSpell{
 			}
 			for (int i = 0; i < hits.Length; i++) {
 				hitTransform = hits [i].transform;
+				type = TypeEnemy.None;
 				hitTransform.SendMessage ("GetTypeObject", mainGameObject, SendMessageOptions.DontRequireReceiver);
 				// Only heroes with a different tag than this card are valid targets.
 				if(type.Equals(TypeEnemy.Hero) && !hitTransform.CompareTag(tag)){

@@ -53,6 +53,8 @@ public class AI19 : RootPerson
     {
       // Ray from half a unit above the hero along its facing, 8 units long.
       RaycastHit[] hits = Physics.RaycastAll(mainTransform.position + Vector3.up * 0.5f, mainTransform.forward, 8f);
+      // Hits come in no set order; nearest first, so the friends counted are those before the enemy.
+      System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
       int countFriend = 0;
       for(int i = 0; i < hits.Length; i++) 

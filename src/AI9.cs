@@ -35,6 +35,7 @@ public class AI9 : RootSpell
         for (int i = 0; i < hitInfo.Length; i++)
         {
             hitTransform = hitInfo[i].transform;
+            type = TypeEnemy.None;
             // The receiver is expected to reply through SetType, which fills type synchronously
             // before the check below.
             hitTransform.SendMessage("GetTypeObject", mainGameObject, SendMessageOptions.DontRequireReceiver);

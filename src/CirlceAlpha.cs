@@ -45,13 +45,15 @@ public class CirlceAlpha : ComponentObject
 		
 		yield return new WaitForSeconds(0.1f);
 		
-		// Fades from 1 down to 0.04; alpha is never set to 0, so the circle stays faintly visible.
+		// Fades from 1 down to 0.04, then to 0 so the circle is fully hidden.
 		for (float alpha = 1.0f; alpha > 0; alpha -= ColorMinus)
 		{
 			mainColor.a = alpha;
 			mainRenderer.material.color = mainColor;
 			yield return new WaitForSeconds(TimeForColor);
 		}
+		mainColor.a = 0f;
+		mainRenderer.material.color = mainColor;
 	}
 
 	#endregion

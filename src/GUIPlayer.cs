@@ -225,6 +225,7 @@ public class GUIPlayer : ComponentObject
                 windowConnect.WindowActivate();
                 AnalitycsSystemComponent.MainComponent.LogScreen("Disconnect Window");
                 TimeCheckServer = Time.realtimeSinceStartup + 1000;
+                return;
             }
             IsCheck = false;
             server.SendOnServer(connectMessage);

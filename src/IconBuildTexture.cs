@@ -14,19 +14,16 @@ public class IconBuildTexture : ComponentObject
 
     public TypeIcon typeIcon;
 
-    void Start()
-    {
-        StartCoroutine(UpdateComponent());
-    }
-
     /// <summary>
-    /// Checks immediately on enable; Start still begins the polling coroutine.
+    /// Checks immediately on enable and begins the polling coroutine; Start would not run again
+    /// after the object is re-enabled.
     /// </summary>
     void OnEnable()
     {
         CheckIcon();
-        // Stops running coroutines, including the polling one once Start has begun it.
+        // Stops a polling coroutine still running, so only one polls.
         StopAllCoroutines();
+        StartCoroutine(UpdateComponent());
     }
 
     //загружаем из ресурсов текутуры

@@ -100,16 +100,23 @@ public class TrainingContinueComponent : ComponentObject
     {
         if (IsTraining)
             return;
+        OpenBuildWindowClick.IsUse = true;
+        optionsKey.enabled = true;
         blackPlane.SetActive(false);
         arrowGateTraining.enabled = labelGateTraining.enabled = false;
         ChangeLayers(baseEnemy, defaultLayer);
-        baseComponent.HealthBarObject.depth = depthHealthBar;
-        baseComponent.HealthDynamicObject.depth = depthHealthBarClear;
+        // The depths were saved only if the minimap step ran.
+        if (LastShot)
+        {
+            baseComponent.HealthBarObject.depth = depthHealthBar;
+            baseComponent.HealthDynamicObject.depth = depthHealthBarClear;
+        }
         MoveCamera.moveCamera.ChangeMoved(true);
         GuiCarts.isKeyboardCall = true;
         GUIPlayer.component.eventStart -= StartState;
         GUIPlayer.component.eventCallPerson -= CallPerson;
         MoveCamera.moveCamera.eventMovedCamera -= ClickCurtains;
+        FinishGame.component.eventEndGame -= EndGame;
         componentPlace.isReturn = false;
         IsTraining = true;
     }
@@ -266,6 +273,7 @@ public class TrainingContinueComponent : ComponentObject
         GUIPlayer.component.eventStart -= StartState;
         GUIPlayer.component.eventCallPerson -= CallPerson;
         MoveCamera.moveCamera.eventMovedCamera -= ClickCurtains;
+        FinishGame.component.eventEndGame -= EndGame;
         componentPlace.isReturn = false;
         // Disabling the component stops Update and makes the pending GateStopTraining skip its
         // cleanup.
@@ -316,6 +324,12 @@ public class TrainingContinueComponent : ComponentObject
         yield return new WaitForSeconds(6f);
         if (enabled == true)
         {
+            if (DataSystem.GetVariable("IsFirstCompleteTraining", "True") == "True")
+            {
+                AnalitycsSystemComponent.MainComponent.LogEvent("Player Care", "First Training Complete", "Complete");
+                DataSystem.SetVariable("IsFirstCompleteTraining", "False");
+            }
+            OpenBuildWindowClick.IsUse = true;
             optionsKey.enabled = true;
             enabled = false;
             IsTraining = true;
@@ -329,6 +343,7 @@ public class TrainingContinueComponent : ComponentObject
             GUIPlayer.component.eventStart -= StartState;
             GUIPlayer.component.eventCallPerson -= CallPerson;
             MoveCamera.moveCamera.eventMovedCamera -= ClickCurtains;
+            FinishGame.component.eventEndGame -= EndGame;
             componentPlace.isReturn = false;
         }
     }

@@ -83,10 +83,11 @@ public class BattleTests : GameTest, IDisposable
 		Cast("14", witch);
 		Await(() => witch.transform.Find("Shield") != null);
 		Await(() => witch.transform.Find("Shield") == null);
-		// Lightning, then the needle, hit the foe.
+		// Lightning, then the needle, hit the foe; the lightning's circle lies at the foe's feet.
 		Give(200, 200, 200);
 		Cast("17", foe);
 		Await(() => Popup("-60"));
+		Assert.InRange((Find<CirlceAlpha>().transform.position - foe.transform.position).magnitude, 0f, 5f);
 		Cast("12", null);
 		bool needle = false;
 		Await(() => (needle |= Find<Needle>() != null) && Popup("-25"));
@@ -388,10 +389,15 @@ public class BattleTests : GameTest, IDisposable
 		Assert.True(camera.position.x > -35f);
 		Mouse(640);
 
-		// A box wants an enemy and a shield a friend: the wrong hero ends the choice unsent.
+		// A box, a lightning and a mole want an enemy, a shield a friend: the wrong hero ends the choice unsent,
+		// also with the ground (no type, no side) behind the friend on the ray.
 		enemy.Send("matchAddHero", new JsonObject { ["heroInBag"] = Witch });
 		Appears("Enemy");
-		Cast("9", Heroes("Player1").Single());
+		GameObject friend = Heroes("Player1").Single();
+		Transform ground = new GameObject("Ground").AddComponent<BoxCollider>().transform;
+		ground.position = friend.transform.position + Vector3.forward * 3f;
+		ground.parent = friend.transform;
+		foreach (string card in new[] { "9", "17", "18" }) Cast(card, friend);
 		Cast("14", Heroes("Enemy").Single());
 		Assert.False(Hint("SelectTarget") || Hint("SelectFriendly"));
 		Frames(30);
