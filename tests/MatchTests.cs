@@ -155,6 +155,24 @@ public class MatchTests : GameTest
 		Assert.True(tutorial.arrowIconTraining.enabled && !tutorial.arrowPlusTraining.enabled);
 		tutorial.sawmillButton.GetComponent<ButtonScene>().eventClick.Invoke();
 		Assert.True(tutorial.arrowInfoTraining.enabled);
+		// Info, a press, the card, a drag of the field, the minimap; with no click after it the training ends by itself.
+		tutorial.sawmillInfoButton.GetComponent<ButtonScene>().eventClick.Invoke();
+		Input.SetMouseButton(0, true);
+		Frames(1);
+		Input.SetMouseButton(0, false);
+		Frames(1);
+		Click(tutorial.cardButton);
+		Input.mousePosition = new Vector3(640f, 360f, 0f);
+		Input.SetMouseButton(0, true);
+		Frames(1);
+		Input.mousePosition = new Vector3(768f, 360f, 0f);
+		Frames(2);
+		Input.SetMouseButton(0, false);
+		Until(() => tutorial.miniMapButton.activeSelf);
+		Click("HUD/MiniMap/MiniMapButton");
+		EngineLoop.RunFor(6.5f, false);
+		Assert.False(tutorial.enabled || tutorial.blackPlane.activeSelf);
+		Assert.Contains("First Training Complete", Log);
 
 		// Losing the training ends the tutorial and asks for a replay next time.
 		Until(() => GUIPlayer.component.treeLabel.text != "0");
