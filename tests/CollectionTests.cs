@@ -26,16 +26,6 @@ public class CollectionTests : GameTest
 			.Where(t => t.gameObject.activeSelf).Select(t => t.name).OrderBy(n => n).ToArray();
 	}
 
-	/// <summary>A drag as NGUI sends it: pressed on the card, released over the slot (null: over nothing).</summary>
-	static void Drag(Component card, Component slot)
-	{
-		UICamera.mRayHitObject = card.gameObject;
-		card.SendMessage("OnDragStart");
-		UICamera.mRayHitObject = slot != null ? slot.gameObject : null;
-		card.SendMessage("OnDragEnd");
-		Frames(1);
-	}
-
 	static string Text(Component parent, string path) { return Find<UILabel>(parent, path).text; }
 
 	static CartLibrary LibraryCard(string id) { return ShowWindowLibrary.component.gridCarts.GetComponentsInChildren<CartLibrary>().First(c => c.name == id); }

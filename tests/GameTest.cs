@@ -126,6 +126,16 @@ public abstract class GameTest : IDisposable
 
 	protected static void Type(string path, string text) { Find(path).GetComponent<UIInput>().value = text; }
 
+	/// <summary>A drag as NGUI sends it: pressed on the card, released over the slot (null: over nothing).</summary>
+	protected static void Drag(Component card, Component slot)
+	{
+		UICamera.mRayHitObject = card.gameObject;
+		card.SendMessage("OnDragStart");
+		UICamera.mRayHitObject = slot != null ? slot.gameObject : null;
+		card.SendMessage("OnDragEnd");
+		Frames(1);
+	}
+
 	/// <summary>What the player sent with this op, as the server received it.</summary>
 	protected static List<JsonObject> Sent(string login, string op)
 	{

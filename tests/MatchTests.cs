@@ -246,11 +246,7 @@ public class MatchTests : GameTest
 			Assert.Empty(Sent(a.Login, "selected_heroes"));
 			// A hero dragged out of its slot and dropped over nothing goes back to the cards.
 			Transform card = PreBattleWindow.component.SlotMassive[2].Child;
-			UICamera.mRayHitObject = card.gameObject;
-			card.SendMessage("OnDragStart");
-			UICamera.mRayHitObject = null;
-			card.SendMessage("OnDragEnd");
-			Frames(1);
+			Drag(card, null);
 			Assert.Equal((null, PreBattleWindow.component.TransformCart), (PreBattleWindow.component.SlotMassive[2].Child, card.parent));
 
 			rival.SelectHeroes();
