@@ -40,9 +40,9 @@ public class InteractionNetwork
 
 	private bool IsStartBattle;
 
-	private string JsoneMessageWrite;
+	private string JsonMessageWrite;
 
-	private string JsoneMessageRead;
+	private string JsonMessageRead;
 
 	/// <summary>
 	/// Holds the bytes of a message that has not been finished yet. They persist between calls, so
@@ -50,7 +50,7 @@ public class InteractionNetwork
 	/// </summary>
 	private List<byte> allReadByte = new List<byte>();
 
-	private Menu MainCamera;
+	private Menu menu;
 
 	private ChatComponent componentChat;
 
@@ -61,8 +61,6 @@ public class InteractionNetwork
 	private Login login = new Login();
 
 	private ConnectMessage connection = new ConnectMessage();
-
-	private static Dictionary<string, int> dg;
 
 	public static allDataServer DataFromServer => dataFromServer;
 
@@ -93,7 +91,7 @@ public class InteractionNetwork
 	public InteractionNetwork()
 	{
 		GeneralServer = new TcpClient();
-		MainCamera = Camera.main.GetComponent<Menu>();
+		menu = Camera.main.GetComponent<Menu>();
 		componentChat = Camera.main.GetComponent<ChatComponent>();
 	}
 
@@ -127,9 +125,9 @@ public class InteractionNetwork
 	/// Sends the login and then blocks the calling thread, polling the socket until a full reply
 	/// arrives or the wait runs out.
 	/// </summary>
-	public bool Connect(string log, string password)
+	public bool Connect(string userLogin, string password)
 	{
-		connection.login = log;
+		connection.login = userLogin;
 		connection.password_or_token = password;
 		connection.type = "login_password";
 		if (!ConnectServer())
@@ -145,14 +143,14 @@ public class InteractionNetwork
 			SendOnServer(connection);
 			// ToOADate counts days, so scaling by 100000 gives units of 86400 / 100000 = 0.864 s.
 			// A waitServer of 5 is therefore about 4.3 seconds.
-			double num = DateTime.Now.ToOADate();
-			num *= 100000.0;
+			double startTime = DateTime.Now.ToOADate();
+			startTime *= 100000.0;
 			while (true)
 			{
-				if (DateTime.Now.ToOADate() * 100000.0 - num > (double)waitServer)
+				if (DateTime.Now.ToOADate() * 100000.0 - startTime > waitServer)
 				{
 					IsLogin = false;
-					MainCamera.SetRegistrWarning("serverNoteRequest");
+					menu.SetRegistrWarning("serverNoteRequest");
 					return false;
 				}
 				while (ClientServer.Available != 0)
@@ -162,9 +160,9 @@ public class InteractionNetwork
 					// holds only the JSON text.
 					if (dataRead[0] == 0)
 					{
-						JsoneMessageRead = Encoding.UTF8.GetString(allReadByte.ToArray());
+						JsonMessageRead = Encoding.UTF8.GetString(allReadByte.ToArray());
 						allReadByte.Clear();
-						loginMessage = JsonMapper.ToObject<LoginClass>(JsoneMessageRead);
+						loginMessage = JsonMapper.ToObject<LoginClass>(JsonMessageRead);
 						IsLogin = false;
 						if (loginMessage != null)
 						{
@@ -177,43 +175,43 @@ public class InteractionNetwork
 							}
 							if (loginMessage._status == 495)
 							{
-								MainCamera.SetRegistrWarning("userLogined");
+								menu.SetRegistrWarning("userLogined");
 							}
 							else if (loginMessage._status == 496)
 							{
-								MainCamera.SetRegistrWarning("badLogin");
+								menu.SetRegistrWarning("badLogin");
 							}
 							else if (loginMessage._status == 497)
 							{
-								MainCamera.SetRegistrWarning("lengthPassword");
+								menu.SetRegistrWarning("lengthPassword");
 							}
 							else if (loginMessage._status == 498)
 							{
-								MainCamera.SetRegistrWarning("loginUsed");
+								menu.SetRegistrWarning("loginUsed");
 							}
 							else if (loginMessage._status == 499)
 							{
-								MainCamera.SetRegistrWarning("loginLength");
+								menu.SetRegistrWarning("loginLength");
 							}
 							else if (loginMessage._status == 481)
 							{
-								MainCamera.SetRegistrWarning("incorrectLogin");
+								menu.SetRegistrWarning("incorrectLogin");
 							}
 							else if (loginMessage._status == 483)
 							{
-								MainCamera.SetRegistrWarning("highLengthLogin");
+								menu.SetRegistrWarning("highLengthLogin");
 							}
 							else if (loginMessage._status == 480)
 							{
-								MainCamera.SetRegistrWarning("incorrectPassword");
+								menu.SetRegistrWarning("incorrectPassword");
 							}
 							else if (loginMessage._status == 482)
 							{
-								MainCamera.SetRegistrWarning("highLengthPassword");
+								menu.SetRegistrWarning("highLengthPassword");
 							}
 							else if (loginMessage._status == 478)
 							{
-								MainCamera.BannedAccount(loginMessage.time);
+								menu.BannedAccount(loginMessage.time);
 							}
 						}
 						return false;
@@ -223,7 +221,7 @@ public class InteractionNetwork
 			}
 		}
 		// Reached only if the socket is not connected after ConnectServer returned true.
-		JsoneMessageRead = string.Empty;
+		JsonMessageRead = string.Empty;
 		return false;
 	}
 
@@ -243,10 +241,10 @@ public class InteractionNetwork
 			stream.Read(dataRead, 0, dataRead.Length);
 			if (dataRead[0] == 0)
 			{
-				JsoneMessageRead = Encoding.UTF8.GetString(allReadByte.ToArray());
+				JsonMessageRead = Encoding.UTF8.GetString(allReadByte.ToArray());
 				allReadByte.Clear();
-				Debug.Log(JsoneMessageRead);
-				dataFromServer = JsonMapper.ToObject<allDataServer>(JsoneMessageRead);
+				Debug.Log(JsonMessageRead);
+				dataFromServer = JsonMapper.ToObject<allDataServer>(JsonMessageRead);
 				if (dataFromServer._status == 200)
 				{
 					switch (dataFromServer._op)
@@ -255,7 +253,7 @@ public class InteractionNetwork
 						VersionClient();
 						break;
 					case "hello":
-						MainCamera.BagThisPlayer();
+						menu.BagThisPlayer();
 						// The connected client is stored globally once the server greets it.
 						SavedVariables.variables.Server = GeneralServer;
 						break;
@@ -263,27 +261,27 @@ public class InteractionNetwork
 						GetAllDeck();
 						break;
 					case "registration":
-						MainCamera.RegistrationComplete();
+						menu.RegistrationComplete();
 						break;
 					case "buySlot":
-						MainCamera.UpdateInfoSlot();
+						menu.UpdateInfoSlot();
 						break;
 					case "updateHero":
-						MainCamera.UpdateInfoCart();
+						menu.UpdateInfoCart();
 						break;
 					case "server_shutdown":
-						MainCamera.ServerShutdown(dataFromServer.delay);
+						menu.ServerShutdown(dataFromServer.delay);
 						break;
 					case "playRequest":
 						// The same op covers training and multiplayer searches; the training flag
 						// picks the screen.
 						if (!dataFromServer.training)
 						{
-							MainCamera.ConfirmFindBattle();
+							menu.ConfirmFindBattle();
 						}
 						else
 						{
-							MainCamera.ConfirmFindBattleTrain();
+							menu.ConfirmFindBattleTrain();
 						}
 						break;
 					case "initCombat":
@@ -302,7 +300,7 @@ public class InteractionNetwork
 						StartBattle();
 						break;
 					case "cancel_battle":
-						MainCamera.OpponentCancelBattle();
+						menu.OpponentCancelBattle();
 						break;
 					case "create_deck":
 						CreateDeck();
@@ -320,13 +318,13 @@ public class InteractionNetwork
 						OldMessages();
 						break;
 					case "connect":
-						MainCamera.CheckServer = true;
+						menu.CheckServer = true;
 						break;
 					case "changeAvatar":
-						MainCamera.UpdateAvatar(dataFromServer.avatar);
+						menu.UpdateAvatar(dataFromServer.avatar);
 						break;
 					case "cancelPlayRequest":
-						MainCamera.StopFindBattle();
+						menu.StopFindBattle();
 						break;
 					case "buyAvatar":
 						BuyAvatar();
@@ -344,7 +342,7 @@ public class InteractionNetwork
 						PromoActivate();
 						break;
 					case "reconnect":
-						MainCamera.ReconnectToNewServer(dataFromServer.ip, dataFromServer.port);
+						menu.ReconnectToNewServer(dataFromServer.ip, dataFromServer.port);
 						break;
 					case "battle_with_login":
 						FriendlyBattleComponent.component.OpponentInvited(dataFromServer.wait);
@@ -371,46 +369,46 @@ public class InteractionNetwork
 				}
 				else if (dataFromServer._op.Equals("playRequest"))
 				{
-					MainCamera.FindBattleNotAvailable();
+					menu.FindBattleNotAvailable();
 				}
 				else if (dataFromServer._status == 496)
 				{
-					MainCamera.SetRegistrWarning("badLogin");
+					menu.SetRegistrWarning("badLogin");
 				}
 				else if (dataFromServer._status == 497)
 				{
-					MainCamera.SetRegistrWarning("lengthPassword");
+					menu.SetRegistrWarning("lengthPassword");
 				}
 				else if (dataFromServer._status == 498)
 				{
 					if (dataFromServer._op == "check_login")
 					{
-						MainCamera.CheckedLogin(dataFromServer.login);
+						menu.CheckedLogin(dataFromServer.login);
 					}
 					else
 					{
-						MainCamera.SetRegistrWarning("loginUsed");
+						menu.SetRegistrWarning("loginUsed");
 					}
 				}
 				else if (dataFromServer._status == 499)
 				{
-					MainCamera.SetRegistrWarning("loginLength");
+					menu.SetRegistrWarning("loginLength");
 				}
 				else if (dataFromServer._status == 481)
 				{
-					MainCamera.SetRegistrWarning("incorrectLogin");
+					menu.SetRegistrWarning("incorrectLogin");
 				}
 				else if (dataFromServer._status == 483)
 				{
-					MainCamera.SetRegistrWarning("highLengthLogin");
+					menu.SetRegistrWarning("highLengthLogin");
 				}
 				else if (dataFromServer._status == 480)
 				{
-					MainCamera.SetRegistrWarning("incorrectPassword");
+					menu.SetRegistrWarning("incorrectPassword");
 				}
 				else if (dataFromServer._status == 482)
 				{
-					MainCamera.SetRegistrWarning("highLengthPassword");
+					menu.SetRegistrWarning("highLengthPassword");
 				}
 				else if (dataFromServer._status == 485)
 				{
@@ -422,15 +420,15 @@ public class InteractionNetwork
 				}
 				else if (dataFromServer._op == "initCombat")
 				{
-					MainCamera.SingleBattleError();
+					menu.SingleBattleError();
 				}
 				else if (dataFromServer._status == 478)
 				{
-					MainCamera.BannedAccount(dataFromServer.time);
+					menu.BannedAccount(dataFromServer.time);
 				}
 				else if (dataFromServer._status == 479)
 				{
-					MainCamera.BannedChat(dataFromServer.time);
+					menu.BannedChat(dataFromServer.time);
 				}
 				else if (dataFromServer._status == 474)
 				{
@@ -464,13 +462,13 @@ public class InteractionNetwork
 	/// </summary>
 	public bool IsValidLogin()
 	{
-		double num = DateTime.Now.ToOADate();
-		num *= 100000.0;
+		double startTime = DateTime.Now.ToOADate();
+		startTime *= 100000.0;
 		while (true)
 		{
-			if (DateTime.Now.ToOADate() * 100000.0 - num > (double)waitServer)
+			if (DateTime.Now.ToOADate() * 100000.0 - startTime > waitServer)
 			{
-				MainCamera.SetRegistrWarning("serverNoteRequest");
+				menu.SetRegistrWarning("serverNoteRequest");
 				break;
 			}
 			while (ClientServer.Available != 0)
@@ -478,55 +476,55 @@ public class InteractionNetwork
 				stream.Read(dataRead, 0, dataRead.Length);
 				if (dataRead[0] == 0)
 				{
-					JsoneMessageRead = Encoding.UTF8.GetString(allReadByte.ToArray());
+					JsonMessageRead = Encoding.UTF8.GetString(allReadByte.ToArray());
 					allReadByte.Clear();
-					dataFromServer = JsonMapper.ToObject<allDataServer>(JsoneMessageRead);
+					dataFromServer = JsonMapper.ToObject<allDataServer>(JsonMessageRead);
 					// On success the new-login label is hidden. Failures show a warning and return
 					// false.
 					if (dataFromServer._status == 200)
 					{
-						MainCamera.labelNewLogin.enabled = false;
-						MainCamera.objectLabelNewLogin.SetActive(value: false);
+						menu.labelNewLogin.enabled = false;
+						menu.objectLabelNewLogin.SetActive(value: false);
 						return true;
 					}
 					if (dataFromServer._status == 496)
 					{
-						MainCamera.SetRegistrWarning("badLogin");
+						menu.SetRegistrWarning("badLogin");
 					}
 					else if (dataFromServer._status == 497)
 					{
-						MainCamera.SetRegistrWarning("lengthPassword");
+						menu.SetRegistrWarning("lengthPassword");
 					}
 					else if (dataFromServer._status == 498)
 					{
 						if (dataFromServer._op == "check_login")
 						{
-							MainCamera.CheckedLogin(dataFromServer.login);
+							menu.CheckedLogin(dataFromServer.login);
 						}
 						else
 						{
-							MainCamera.SetRegistrWarning("loginUsed");
+							menu.SetRegistrWarning("loginUsed");
 						}
 					}
 					else if (dataFromServer._status == 499)
 					{
-						MainCamera.SetRegistrWarning("loginLength");
+						menu.SetRegistrWarning("loginLength");
 					}
 					else if (dataFromServer._status == 481)
 					{
-						MainCamera.SetRegistrWarning("incorrectLogin");
+						menu.SetRegistrWarning("incorrectLogin");
 					}
 					else if (dataFromServer._status == 483)
 					{
-						MainCamera.SetRegistrWarning("highLengthLogin");
+						menu.SetRegistrWarning("highLengthLogin");
 					}
 					else if (dataFromServer._status == 480)
 					{
-						MainCamera.SetRegistrWarning("incorrectPassword");
+						menu.SetRegistrWarning("incorrectPassword");
 					}
 					else if (dataFromServer._status == 482)
 					{
-						MainCamera.SetRegistrWarning("highLengthPassword");
+						menu.SetRegistrWarning("highLengthPassword");
 					}
 					return false;
 				}
@@ -540,7 +538,7 @@ public class InteractionNetwork
 	{
 		if (CURRENT_VERSION != dataFromServer.version)
 		{
-			MainCamera.VersionValidate();
+			menu.VersionValidate();
 		}
 	}
 
@@ -558,7 +556,7 @@ public class InteractionNetwork
 		PreBattleWindow.component.spriteAvatarEnemy.spriteName = "Avatar_small_" + SavedVariables.variables.AvatarOpponent;
 		if (!dataFromServer.training)
 		{
-			MainCamera.MultyBattleActive();
+			menu.MultyBattleActive();
 		}
 		messageReady.heroes.Clear();
 		// The room is written both to the outgoing ready message and to SavedVariables, so later
@@ -600,7 +598,7 @@ public class InteractionNetwork
 	private void CreateDeck()
 	{
 		HeroesVariables.decksPlayer = dataFromServer.decks;
-		MainCamera.UpdateUserInfo();
+		menu.UpdateUserInfo();
 		if (DeckComponent.componentDeck != null)
 		{
 			DeckComponent.componentDeck.UpdateData();
@@ -669,7 +667,7 @@ public class InteractionNetwork
 
 	private void BuyAvatar()
 	{
-		MainCamera.UpdateUserInfo();
+		menu.UpdateUserInfo();
 		AnalitycsSystemComponent.MainComponent.LogEvent("Purchase of money", "Avatars", string.Empty);
 	}
 
@@ -686,13 +684,13 @@ public class InteractionNetwork
 			// empties PlayerCart.
 			SavedVariables.variables.PlayerCart = messageReady.heroes;
 			SavedVariables.variables.OpponentCart = dataFromServer.opponentHeroes;
-			MainCamera.StartBattle();
+			menu.StartBattle();
 		}
 	}
 
 	private void CollectionCarts()
 	{
-		MainCamera.UpdateUserInfo();
+		menu.UpdateUserInfo();
 		// Each received card is registered through HeroesVariables, and the returned ids are what
 		// the windows receive.
 		int[] newCards = new int[dataFromServer.added_cards.Length];
@@ -709,7 +707,7 @@ public class InteractionNetwork
 	private void PremiumActivate()
 	{
 		PremiumSection.component.windowThanksPay.WindowActivate();
-		MainCamera.UpdateUserInfo();
+		menu.UpdateUserInfo();
 	}
 
 	private void PromoActivate()
@@ -718,21 +716,21 @@ public class InteractionNetwork
 		// grant.
 		if (dataFromServer.heroesPromo != null && dataFromServer.heroesPromo.Length != 0)
 		{
-			int[] array = new int[dataFromServer.heroesPromo.Length];
+			int[] newCards = new int[dataFromServer.heroesPromo.Length];
 			for (int i = 0; i < dataFromServer.heroesPromo.Length; i++)
 			{
-				array[i] = HeroesVariables.AddCart(dataFromServer.heroesPromo[i]);
+				newCards[i] = HeroesVariables.AddCart(dataFromServer.heroesPromo[i]);
 			}
-			PreBattleWindow.component.AddNewCards(array);
-			CreatePackWindow.createPackComponent.AddNewCards(array);
-			ShowWindowLibrary.component.AddNewCards(array);
-			PromoWindow.MainComponent.AddCards(array);
+			PreBattleWindow.component.AddNewCards(newCards);
+			CreatePackWindow.createPackComponent.AddNewCards(newCards);
+			ShowWindowLibrary.component.AddNewCards(newCards);
+			PromoWindow.MainComponent.AddCards(newCards);
 		}
 		else
 		{
 			PromoWindow.MainComponent.UserChange(dataFromServer.gold, dataFromServer.silver, dataFromServer.premium);
 		}
-		MainCamera.UpdateUserInfo();
+		menu.UpdateUserInfo();
 	}
 
 	public void SellCard()
@@ -765,7 +763,7 @@ public class InteractionNetwork
 	{
 		if (!dataFromServer.start)
 		{
-			MainCamera.UpdateUserInfo();
+			menu.UpdateUserInfo();
 		}
 		ButtonsSection.component.PaySystem.SendDataToAnalytics();
 		ButtonsSection.component.PaySystem.ConsumePurchase();
@@ -789,13 +787,13 @@ public class InteractionNetwork
 	public void SendOnServer(object message)
 	{
 		// The server splits messages on a zero byte, so every request ends with "\0".
-		JsoneMessageWrite = JsonMapper.ToJson(message) + "\0";
+		JsonMessageWrite = JsonMapper.ToJson(message) + "\0";
 		// Login and registration messages carry password_or_token and are not written to the log.
 		if (!(message is ConnectMessage) && !(message is RegistrMessage))
 		{
-			Debug.Log(JsoneMessageWrite);
+			Debug.Log(JsonMessageWrite);
 		}
-		dataWrite = Encoding.UTF8.GetBytes(JsoneMessageWrite);
+		dataWrite = Encoding.UTF8.GetBytes(JsonMessageWrite);
 		stream.Write(dataWrite, 0, dataWrite.Length);
 	}
 }
