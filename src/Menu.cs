@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 public class Menu : MonoBehaviour
 {
 	#region Constants
-	private const byte COUNT_LAUNGUAGE = 2;
+	private const byte COUNT_LANGUAGE = 2;
 	#endregion
 	#region Events
 	public delegate void DefaultEvent();
@@ -142,8 +142,8 @@ public class Menu : MonoBehaviour
     {
         set { IsCheck = value; }
     }
-    public UnityEngine.GameObject backgroundNormal;
-    public UnityEngine.GameObject backgroundMobile;
+    public GameObject backgroundNormal;
+    public GameObject backgroundMobile;
     public InteractionNetwork Server
     {
         get
@@ -247,13 +247,13 @@ public class Menu : MonoBehaviour
 
     private CheckLoginMessage messageCheck = new CheckLoginMessage();
 
-    private AudioClip[] musicClip = new AudioClip[COUNT_LAUNGUAGE];
+    private AudioClip[] musicClip = new AudioClip[COUNT_LANGUAGE];
 
     private NGUIAnimWindow windowPreBattleAnim;
     private UILabel labelWarn;
     private UISprite spriteAvatar;
 
-    [System.NonSerialized]
+    [NonSerialized]
     public GameObject objectLabelNewLogin;
 
     public GameObject LoginWindow;
@@ -314,8 +314,8 @@ public class Menu : MonoBehaviour
 
     public UIButton buttonAvatar;
 
-    public string[] nameAtlas = new string[COUNT_LAUNGUAGE];
-    public UIAtlas[] atlasesLaunguage = new UIAtlas[COUNT_LAUNGUAGE];
+    public string[] nameAtlas = new string[COUNT_LANGUAGE];
+    public UIAtlas[] atlasesLaunguage = new UIAtlas[COUNT_LANGUAGE];
     public static Dictionary<string, UIAtlas> atlasLaunguage = new Dictionary<string, UIAtlas>();
 
     private float timeWaitServer = 25f;
@@ -386,7 +386,7 @@ public class Menu : MonoBehaviour
 
 		int dot = 0,
 			portNumber = 300,
-			mass = 0;
+			octet = 0;
 
 		bool IsPort = false;
 
@@ -410,14 +410,14 @@ public class Menu : MonoBehaviour
 					dot = j+1;
 					if (dataResult[j] == '.')
 					{
-						Ip[mass] = byte.Parse(dataResult.Substring(dot, j - dot));
-						++mass;
+						Ip[octet] = byte.Parse(dataResult.Substring(dot, j - dot));
+						++octet;
 						dot = j+1;
 					}
 					if (j == dataResult.Length - 1)
 					{
-						Ip[mass] = byte.Parse(dataResult.Substring(dot, j - dot +1));
-						++mass;
+						Ip[octet] = byte.Parse(dataResult.Substring(dot, j - dot +1));
+						++octet;
 						dot = j+1;
 					}
 			}
@@ -449,7 +449,7 @@ public class Menu : MonoBehaviour
 		spriteAvatar = buttonAvatar.GetComponent<UISprite>();
 
 		atlasLaunguage = new Dictionary<string, UIAtlas>();
-		for (byte i = 0; i < COUNT_LAUNGUAGE; ++i)
+		for (byte i = 0; i < COUNT_LANGUAGE; ++i)
 		{
 			atlasLaunguage.Add(nameAtlas[i], atlasesLaunguage[i]);
 		}
@@ -885,7 +885,7 @@ public class Menu : MonoBehaviour
 	{
 		if (!IsStartSearch)
 		{
-			server.FindParty(true, TrainingComponent.isTraining ? (byte)2 : (byte)1);
+			server.FindParty(true, TrainingComponent.isTraining ? 2 : 1);
 
 			MainMenu.SetActive(false);
 			CurtainsState("Close");
