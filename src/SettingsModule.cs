@@ -75,7 +75,7 @@ public class SettingsModule : ComponentObject
     private int recomendedLevel = 1;
     private string[] nameLevelGraph = {"LowGraph", "MedGraph", "HighGraph", "UltraGraph"};
 
-    private SendedMessage givePlayer = new SendedMessage();
+    private SendedMessage giveUpMessage = new SendedMessage();
 
     private static List<AudioSource> effectsSources = new List<AudioSource>();
     private static List<AudioSource> alertSources = new List<AudioSource>();
@@ -138,9 +138,9 @@ public class SettingsModule : ComponentObject
         typeCamera = DataSystem.GetVariable("TypeMoveCamera", "DraggingCamera");
 
         IsDustParticle = DataSystem.GetVariable("DustParticle", "False") == "True";
-        if (this.dustParticle != null)
+        if (dustParticle != null)
         {
-            this.dustParticle.SetActive(IsDustParticle);
+            dustParticle.SetActive(IsDustParticle);
         }
         checkDustParticle.enabled = IsDustParticle;
 
@@ -212,7 +212,7 @@ public class SettingsModule : ComponentObject
         EffectSlide.value = NGUITools.soundVolume = levelEffects;
         AlertSlide.value = levelAlerts;
 
-        givePlayer._op = "giveUp";
+        giveUpMessage._op = "giveUp";
         MainCamera = Camera.main.gameObject;
 
         // Hides the window after setup; IsStart is still true, so this disable does not write data.
@@ -424,9 +424,9 @@ public class SettingsModule : ComponentObject
     public void ChangeDustParticle()
     {
         IsDustParticle = !IsDustParticle;
-        if (this.dustParticle != null)
+        if (dustParticle != null)
         {
-            this.dustParticle.SetActive(IsDustParticle);
+            dustParticle.SetActive(IsDustParticle);
         }
         checkDustParticle.enabled = IsDustParticle;
         DataSystem.SetVariable("DustParticle", IsDustParticle.ToString());
@@ -448,7 +448,7 @@ public class SettingsModule : ComponentObject
         {
             // In battle, sends a give-up message through the main camera and closes this window
             // instead.
-            MainCamera.SendMessage("SendOnServer", givePlayer);
+            MainCamera.SendMessage("SendOnServer", giveUpMessage);
             SendMessage("WindowClose");
         }
     }
