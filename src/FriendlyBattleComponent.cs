@@ -10,7 +10,7 @@ public class FriendlyBattleComponent : ComponentObject
 {
 	public static FriendlyBattleComponent component;
 	
-	private UILabel labelMessa;
+	private UILabel messageLabel;
 	public GameObject objectGeneral;
 	public GameObject objectAwait;
 	public UILabel labelTime;
@@ -31,8 +31,8 @@ public class FriendlyBattleComponent : ComponentObject
 	{
 		component = this;
 		windowComponent = GetComponent<NGUIAnimWindow>();
-		labelMessa = labelMessage.GetComponent<UILabel>();
-		labelMessa.enabled = false;
+		messageLabel = labelMessage.GetComponent<UILabel>();
+		messageLabel.enabled = false;
 		mainGameObject.SetActive(false);
 	}
 	
@@ -42,14 +42,14 @@ public class FriendlyBattleComponent : ComponentObject
 		{
 			// Seconds left come from real time, so the countdown keeps running while
 			// Time.timeScale is changed.
-			int timerGo = (int)(timeWait - (Time.realtimeSinceStartup - fixedTime));
-			if(timerGo > 0)
+			int secondsLeft = (int)(timeWait - (Time.realtimeSinceStartup - fixedTime));
+			if(secondsLeft > 0)
 			{
-				labelTime.text = timerGo.ToString();
+				labelTime.text = secondsLeft.ToString();
 			}
 			// When time runs out, the window returns to the input view and shows the no-reply
 			// message.
-			if(timerGo <= 0)
+			if(secondsLeft <= 0)
 			{
 				objectAwait.SetActive(false);
                 objectGeneral.SetActive(true);
@@ -60,7 +60,7 @@ public class FriendlyBattleComponent : ComponentObject
 				{
 					StartCoroutine(HideMessage());
 				}
-				labelMessa.enabled = true;
+				messageLabel.enabled = true;
 			}
 		}
 	}
@@ -88,7 +88,7 @@ public class FriendlyBattleComponent : ComponentObject
     public void MessageException(string key)
     {
         labelMessage.key = key;
-        labelMessa.enabled = true;
+        messageLabel.enabled = true;
         if (!isHide)
         {
             StartCoroutine(HideMessage());
@@ -102,8 +102,8 @@ public class FriendlyBattleComponent : ComponentObject
         // value that is not a number makes int.Parse throw.
         timeWait = int.Parse(wait) / 1000;
         fixedTime = Time.realtimeSinceStartup;
-        int timerGo = (int)(timeWait - (Time.realtimeSinceStartup - fixedTime));
-        labelTime.text = timerGo.ToString();
+        int secondsLeft = (int)(timeWait - (Time.realtimeSinceStartup - fixedTime));
+        labelTime.text = secondsLeft.ToString();
 		objectGeneral.SetActive(false);
 		objectAwait.SetActive(true);
 	}
@@ -134,7 +134,7 @@ public class FriendlyBattleComponent : ComponentObject
 				objectAwait.SetActive(false);
 			}
 			labelMessage.key = "opponentRefused";
-			labelMessa.enabled = true;
+			messageLabel.enabled = true;
 			if (!isHide)
 			{
 				StartCoroutine(HideMessage());
@@ -151,7 +151,7 @@ public class FriendlyBattleComponent : ComponentObject
 	{
 		isHide = true;
 		yield return new WaitForSeconds(5);
-		labelMessa.enabled = false;
+		messageLabel.enabled = false;
 		isHide = false;
 	}
 }
