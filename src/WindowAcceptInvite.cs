@@ -20,19 +20,19 @@ public class WindowAcceptInvite : ComponentObject
         component = this;
         windowAcceptInvite = GetComponent<NGUIAnimWindow>();
         windowAcceptInvite.WindowClose();
-        this.enabled = false;
+        enabled = false;
     }
 
     void Update()
     {
         // Seconds left, truncated; counted from real time so it ignores the time scale.
-        int secondTime = (int)(timeToStart - (Time.realtimeSinceStartup - fixedTime));
-        labelTimeToStart.text = Localization.Get("left") + " " + secondTime + " " + Localization.Get("seconds");
+        int secondsLeft = (int)(timeToStart - (Time.realtimeSinceStartup - fixedTime));
+        labelTimeToStart.text = Localization.Get("left") + " " + secondsLeft + " " + Localization.Get("seconds");
         // On timeout the window only closes; no reply is sent to the server.
-        if (secondTime <= 0)
+        if (secondsLeft <= 0)
         {
             windowAcceptInvite.WindowClose();
-            this.enabled = false;
+            enabled = false;
         }
     }
 
@@ -57,6 +57,6 @@ public class WindowAcceptInvite : ComponentObject
 
         windowAcceptInvite.WindowActivate();
         labelNameOpponent.text = Localization.Get("player") + " " + nameOpponent + " " + Localization.Get("inviteToDuel");
-        this.enabled = true;
+        enabled = true;
     }
 }
