@@ -25,28 +25,28 @@ public class ChangeRatioComponent : MonoBehaviour
     /// </summary>
     private void UpdateRatio(float newRatio)
     {
-        Vector3 To = Vector3.zero;
+        Vector3 scale = Vector3.zero;
         if(newRatio >= 1.2f && newRatio < 1.3f)
         {
-            To =  Vector3.one * 0.63f;
+            scale =  Vector3.one * 0.63f;
         }
         else if(newRatio >= 1.3f && newRatio < 1.49f)
         {
-            To = Vector3.one * 0.71f;      
+            scale = Vector3.one * 0.71f;      
         }
         else if(newRatio >= 1.49f && newRatio < 1.59)
         {
-            To = Vector3.one * 0.8f;
+            scale = Vector3.one * 0.8f;
         }
         else if(newRatio >= 1.59f && newRatio < 1.69f)
         {
-            To =  Vector3.one * 0.87f;
+            scale =  Vector3.one * 0.87f;
         }
         else
         {
-            To = Vector3.one * 0.95f;
+            scale = Vector3.one * 0.95f;
         }
-        convTransform.localScale = miniMapTransform.localScale = chatTransform.localScale = To; 
+        convTransform.localScale = miniMapTransform.localScale = chatTransform.localScale = scale; 
         // Panel offsets grow with the ratio relative to 1.7. With ratio 1.7 and a map width of
         // 180, chat sits 100 units to the right and conv sits 90 units to the left.
         chatTransform.localPosition = miniMapTransform.localPosition + Vector3.right * (widgetMap.width / 1.8f * (newRatio / 1.7f));
