@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// Keys and values sit in parallel lists because Unity cannot serialize Dictionary. keys[i] pairs
 /// with values[i], and lookups are linear.
 /// </summary>
-[System.Serializable]
+[Serializable]
 public class SerializedDictionary<Key, Value>
 {
 	[SerializeField]
@@ -73,10 +73,10 @@ public class SerializedDictionary<Key, Value>
 	}
 }
 
-[System.Serializable]
+[Serializable]
 public class GlyphDictionary : SerializedDictionary<int, TGlyph>  
 {}
 
-[System.Serializable]
+[Serializable]
 public class KerningDictionary : SerializedDictionary<int, float>
 {}

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-[System.Serializable]
+[Serializable]
 public class TGlyph
 {
 	public Rect rect;
@@ -24,9 +24,9 @@ public class TGlyph
 	/// Returns 0 when there is no kerning table or no entry for previousChar.
 	/// </summary>
 	public float GetKerning (int previousChar){
-		float a = 0.0f;
-		if(kerning == null) return a;
-		kerning.TryGetValue(previousChar, out a);
-		return a;
+		float amount = 0.0f;
+		if(kerning == null) return amount;
+		kerning.TryGetValue(previousChar, out amount);
+		return amount;
 	}
 }
