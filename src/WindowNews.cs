@@ -19,13 +19,13 @@ public class WindowNews : ComponentObject {
 	
 	// Use this for initialization
 	void Start () {
-		System.Net.WebClient Getter = new WebClient();
+		WebClient client = new WebClient();
 		try
 		{
 			// A failed download or parse hides the window and returns before anything below runs,
 			// so no entries are built.
-			byte[] jsons = Getter.DownloadData("http://game.news-host.example/static/news.json");
-			newsObject = JsonMapper.ToObject<WindowNews.DataNews[]>(Encoding.UTF8.GetString(jsons));
+			byte[] newsJson = client.DownloadData("http://game.news-host.example/static/news.json");
+			newsObject = JsonMapper.ToObject<DataNews[]>(Encoding.UTF8.GetString(newsJson));
 		}
 		catch
 		{
