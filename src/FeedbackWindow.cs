@@ -8,9 +8,9 @@ public class FeedbackWindow : MonoBehaviour
 	byte[] bytesWrite;
 	System.IO.Stream stream;
 	
-	string defaultTheme = "errorRequest",
-	defaultText = "Сообщение",
-	defaultEmail = "test@test.example";
+	string theme = "errorRequest",
+	feedbackText = "Сообщение",
+	email = "test@test.example";
 	
 	string URI = "http://203.0.113.10/local/data/clients/feedback.php",
     Parameters = string.Empty;
@@ -19,14 +19,14 @@ public class FeedbackWindow : MonoBehaviour
 	
 	void Start()
     {
-        themeLoc.key = defaultTheme;
+        themeLoc.key = theme;
         themeLoc.OnLocalize();
 	}
 
     public void ChangeTheme()
     {
-        defaultTheme = UIPopupList.current.value;
-        themeLoc.key = defaultTheme;
+        theme = UIPopupList.current.value;
+        themeLoc.key = theme;
         themeLoc.OnLocalize();
     }
 	
@@ -36,19 +36,19 @@ public class FeedbackWindow : MonoBehaviour
         {
             inputField = UIInput.current;
         }
-		defaultText = inputField.value;
+		feedbackText = inputField.value;
 	}
 	
 	public void SetEmail()
 	{
-		defaultEmail = UIInput.current.value;
+		email = UIInput.current.value;
 	}
 	
 	public void SendFeedback()
 	{
 		// Each free text value is URL escaped so '&' or '=' typed by the user cannot split the
 		// form fields; null or empty values become empty fields.
-		Parameters = "feedback=" + EscapeValue(defaultText) + "&user=" + GameVariables.variables.uID + "&subject=" + EscapeValue(defaultTheme) + "&email=" + EscapeValue(defaultEmail);
+		Parameters = "feedback=" + EscapeValue(feedbackText) + "&user=" + GameVariables.variables.uID + "&subject=" + EscapeValue(theme) + "&email=" + EscapeValue(email);
 
 		bytesWrite = System.Text.Encoding.UTF8.GetBytes(Parameters);
         // A new request per send; the response is read and closed so the post completes.
