@@ -9,8 +9,7 @@ public class WindowAvatar : MonoBehaviour
     public void ChangeAvatar()
     {
         // The avatar number is the pressed button's name, so button names must be integers.
-        int numAvatar = int.Parse(UIButton.current.name);
-        message.avatar = numAvatar;
+        message.avatar = int.Parse(UIButton.current.name);
         Menu.component.SendOnServer(message);
     }
 }
