@@ -24,18 +24,18 @@ public class AvatarSection:ComponentObject
         // Menu.component must already exist when this Awake runs.
         Menu.component.updatePlayerInfo += UpdateDataPlayer;
         
-        Transform currentParent;
+        Transform avatarTile;
         for (int i = 0; i < COUNT_AVATARS; i++)
         {
             if (i % 2 == 0)
             {
-                currentParent = NGUITools.AddChild(transformGridUp.gameObject,avatarObject).transform;
+                avatarTile = NGUITools.AddChild(transformGridUp.gameObject,avatarObject).transform;
             }
             else
             {
-                currentParent = NGUITools.AddChild(transformGridDown.gameObject,avatarObject).transform;
+                avatarTile = NGUITools.AddChild(transformGridDown.gameObject,avatarObject).transform;
             }
-            avatarsComponent[i] = currentParent.GetComponent<AvatarObjectComponent>();
+            avatarsComponent[i] = avatarTile.GetComponent<AvatarObjectComponent>();
             // availableAvatars is still empty here, so every tile starts locked; UpdateDataPlayer
             // below unlocks the owned ones.
             avatarsComponent[i].UpdateAvatar(i, !availableAvatars.Contains(i));
