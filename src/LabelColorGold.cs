@@ -36,10 +36,10 @@ public class LabelColorGold : MonoBehaviour
     {
         if (mainLabel == null) return;
         // Label text must be a plain integer; anything else makes int.Parse throw.
-        int result = int.Parse(mainLabel.text);
+        int price = int.Parse(mainLabel.text);
         if (IsGold)
         {
-            if (result <= GameVariables.variables.Gold)
+            if (price <= GameVariables.variables.Gold)
             {
                 mainLabel.color = Color.white;
             }
@@ -50,7 +50,7 @@ public class LabelColorGold : MonoBehaviour
         }
         else
         {
-            if (result <= GameVariables.variables.Silver)
+            if (price <= GameVariables.variables.Silver)
             {
                 mainLabel.color = Color.white;
             }
