@@ -77,9 +77,9 @@ public class Menu : MonoBehaviour
 		goldLabel.text = GameVariables.variables.Gold.ToString();
 		labelLevel.text = GameVariables.variables.Level.ToString();
 		labelRating.text = GameVariables.variables.Rating.ToString();
-		string spriteN = "Avatar_big_" + GameVariables.variables.Avatar;
-		spriteAvatar.spriteName = spriteN;
-		buttonAvatar.normalSprite = spriteN;
+		string avatarSprite = "Avatar_big_" + GameVariables.variables.Avatar;
+		spriteAvatar.spriteName = avatarSprite;
+		buttonAvatar.normalSprite = avatarSprite;
 	}
 
 	private void ResetInformation()
@@ -115,9 +115,9 @@ public class Menu : MonoBehaviour
     public void UpdateAvatar(int number)
     {
         GameVariables.variables.Avatar = number;
-        string spriteN = "Avatar_big_" + GameVariables.variables.Avatar;
-        spriteAvatar.spriteName = spriteN;
-        buttonAvatar.normalSprite = spriteN;
+        string avatarSprite = "Avatar_big_" + GameVariables.variables.Avatar;
+        spriteAvatar.spriteName = avatarSprite;
+        buttonAvatar.normalSprite = avatarSprite;
     }
 
     public void UpdateUserInfo()
