@@ -18,12 +18,12 @@ public class AI0 : RootPerson{
 
 	private void Awake () {
 		// The prefab is static, so it is loaded once and shared by every instance.
-		if (AI0.particlePrefab == null) {
-			AI0.particlePrefab = (GameObject)Resources.Load ("Effects/Witch/ParticleWitch");
+		if (particlePrefab == null) {
+			particlePrefab = (GameObject)Resources.Load ("Effects/Witch/ParticleWitch");
 		}
 
 		for (int i = 0; i < particles.Length; i++) {
-			particles[i] = ((GameObject)Instantiate (AI0.particlePrefab)).GetComponent<ParticleSystem>();
+			particles[i] = Instantiate (particlePrefab).GetComponent<ParticleSystem>();
 			particlesTransform[i] = particles[i].transform;
 			// Parking at 100 units up keeps idle effects out of view instead of disabling them.
 			particlesTransform[i].position = Vector3.up * 100f;
@@ -32,7 +32,7 @@ public class AI0 : RootPerson{
 
 	protected override void SpellFunc()
 	{
-		base.mainAnimation.CrossFade (Skill);
+		mainAnimation.CrossFade (Skill);
 		// Targets are picked once per skill cycle; IsPlay holds them until the animation passes
 		// 80%.
 		if (!IsPlay) {
@@ -64,7 +64,7 @@ public class AI0 : RootPerson{
 			particlesTransform [i].position = Vector3.up * 100f;
 		}
 
-		if (IsPlay && base.mainAnimation [Skill].normalizedTime > 0.8f) {
+		if (IsPlay && mainAnimation [Skill].normalizedTime > 0.8f) {
 			IsPlay = false;
 		}
 	}

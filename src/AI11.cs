@@ -20,15 +20,15 @@ public class AI11 : RootSpell{
 
 	private void Start()
 	{
-		if (AI11.SabotageObject == null) 
+		if (SabotageObject == null) 
 		{
-			AI11.SabotageObject = (GameObject)Resources.Load("Effects/Sabotage/Sabotage");
+			SabotageObject = (GameObject)Resources.Load("Effects/Sabotage/Sabotage");
 		}
  
 		mainCamera = Camera.main.gameObject;
 		selectBuild = GameObject.Find ("SelectTargetBuild").GetComponent<UILabel>();
 
-		ObjectPool.CreatePool (AI11.SabotageObject, 5);
+		ObjectPool.CreatePool (SabotageObject, 5);
 	}
 
 	private void Update()
@@ -90,20 +90,20 @@ public class AI11 : RootSpell{
 		// The server data indexes the grid as [y, x]; the Player1 side targets enemy buildings,
 		// the other side its own after a notification.
 		if (CompareTag ("Player1")) {
-			enemyBuild = WorkingMessage.server.buildingsEnemy[(int)WorkingMessage.server.getMessage.data.y,
-				                       					      (int)WorkingMessage.server.getMessage.data.x].transform;
+			enemyBuild = WorkingMessage.server.buildingsEnemy[WorkingMessage.server.getMessage.data.y,
+				                       					      WorkingMessage.server.getMessage.data.x].transform;
 		} else {
 			GUIPlayer.component.NotificationAdd("enemySabotage", TypeMaterialAlert.Sabotage, 0.5f);
 
-			enemyBuild = WorkingMessage.server.buildingsPlayer[(int)WorkingMessage.server.getMessage.data.y,
-				         						               (int)WorkingMessage.server.getMessage.data.x].transform;
+			enemyBuild = WorkingMessage.server.buildingsPlayer[WorkingMessage.server.getMessage.data.y,
+				         						               WorkingMessage.server.getMessage.data.x].transform;
 		}
 
 		enemyBuild.SendMessage ("SabotageUsage", timeForSabotage, SendMessageOptions.DontRequireReceiver);
 
 		// Example: a building at (10, 0, 5) gets the effect at (11, 0, 2.6).
-		ObjectPool.Spawn (AI11.SabotageObject, 
+		ObjectPool.Spawn (SabotageObject, 
 						  enemyBuild.position + Vector3.right - Vector3.forward * 2.4f,
-						  AI11.SabotageObject.transform.rotation);
+						  SabotageObject.transform.rotation);
 	}
 }

@@ -23,11 +23,11 @@ public class AI12 : RootSpell{
 									-6.31f);
 		direction = CompareTag ("Player1") ? 20f : -20f;
 
-		if (AI12.needle == null) {
-			AI12.needle = (GameObject)Resources.Load ("Effects/Needle/Needle");
+		if (needle == null) {
+			needle = (GameObject)Resources.Load ("Effects/Needle/Needle");
 		}
 
-		ObjectPool.CreatePool (AI12.needle, 5);
+		ObjectPool.CreatePool (needle, 5);
 	}
 
 	override public void Activation()
@@ -42,7 +42,7 @@ public class AI12 : RootSpell{
 
 	override public void UseSpell(string nameHero)
 	{
-		ObjectPool.Spawn (AI12.needle, posNeedle, AI12.needle.transform.rotation)
+		ObjectPool.Spawn (needle, posNeedle, needle.transform.rotation)
 		          .SendMessage ("Direction", direction);
 	}
 }

@@ -17,33 +17,33 @@ public class AI13 : RootSpell{
 
 	private float xPos = 35f;
 
-	private static Texture[] framesAnim =  new Texture[AI13.COUNT_SPRITES];
+	private static Texture[] framesAnim =  new Texture[COUNT_SPRITES];
 
 	private void Start()
 	{
 		mainCamera = Camera.main.gameObject;
 
-		if (AI13.plane == null) {
-			AI13.plane = (GameObject)Resources.Load ("Effects/HealthBase/HealthPlane");
+		if (plane == null) {
+			plane = (GameObject)Resources.Load ("Effects/HealthBase/HealthPlane");
 		}
 		// xPos becomes -35 for Player1 and 35 otherwise.
 		xPos *= CompareTag ("Player1") ? -1 : 1;
-		planeAnimation = Instantiate (AI13.plane, 
+		planeAnimation = Instantiate (plane, 
 					                             new Vector3 (xPos,
 					                   						  3.9f,
 					                    					  -10.3f),
-					                             AI13.plane.transform.rotation)as GameObject;
+					                             plane.transform.rotation);
 
 
 		planeRenderer = planeAnimation.GetComponent<Renderer> ();
 		sourceHealth = planeRenderer.GetComponent<AudioSource> ();
 		// Frames are static; a filled first slot means they were already loaded by another
 		// instance.
-		if (AI13.framesAnim [0] == null) {
-			for (int i = 0; i < AI13.COUNT_SPRITES; i++)
+		if (framesAnim [0] == null) {
+			for (int i = 0; i < COUNT_SPRITES; i++)
 			{
 				// Resource names run from 1 to 23 while the array runs from 0 to 22.
-				AI13.framesAnim [i] = (Texture)Resources.Load ("Effects/HealthBase/tower_health_up_" + (i + 1));
+				framesAnim [i] = (Texture)Resources.Load ("Effects/HealthBase/tower_health_up_" + (i + 1));
 			}
 		}
 	}
@@ -67,9 +67,9 @@ public class AI13 : RootSpell{
 	private IEnumerator StartAnimation()
 	{
 		int frame = 0;
-		while (frame < AI13.COUNT_SPRITES) 
+		while (frame < COUNT_SPRITES) 
 		{		
-			planeRenderer.material.mainTexture = AI13.framesAnim[frame];
+			planeRenderer.material.mainTexture = framesAnim[frame];
 			// At 0.02 s per frame the 23 frames take about 0.46 s, leaving the last frame shown.
 			yield return new WaitForSeconds(0.02f);
 			frame++;

@@ -28,7 +28,7 @@ public class AI14 : RootSpell{
 	{
 		shield = (GameObject)Resources.Load ("CartModels/ForSpell/Shield");
 
-		target = ((GameObject)Instantiate((GameObject)Resources.Load ("Prefabs/Target/TargetPrefab"))).transform;
+		target = Instantiate((GameObject)Resources.Load ("Prefabs/Target/TargetPrefab")).transform;
 		selectLabel = GameObject.Find ("SelectFriendly").GetComponent<UILabel>();
 		ObjectPool.CreatePool (shield, 5);
 	}

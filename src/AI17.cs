@@ -23,7 +23,7 @@ public class AI17 : RootSpell{
 	private Renderer planeRenderer;
 
 	private AudioSource sourceLight;
-	private Texture[] frames = new Texture[AI17.COUNT_FRAMES];
+	private Texture[] frames = new Texture[COUNT_FRAMES];
 
 	private Vector3 positionPlane;
 	private Vector3 startPosition;
@@ -38,16 +38,16 @@ public class AI17 : RootSpell{
 	{
 		cameraTransform = Camera.main.transform;
 
-		target = ((GameObject)Instantiate((GameObject)Resources.Load ("Prefabs/Target/TargetPrefab"))).transform;
-		particleTransform = ((GameObject)Instantiate((GameObject)Resources.Load ("Effects/Lighting/LightParticle"))).transform;
-		planeTransform = ((GameObject)Instantiate((GameObject)Resources.Load ("Effects/Lighting/LightPlane"))).transform;
-		planeLightTransform = ((GameObject)Instantiate((GameObject)Resources.Load ("Effects/Lighting/LightPlaneDown"))).transform;
+		target = Instantiate((GameObject)Resources.Load ("Prefabs/Target/TargetPrefab")).transform;
+		particleTransform = Instantiate((GameObject)Resources.Load ("Effects/Lighting/LightParticle")).transform;
+		planeTransform = Instantiate((GameObject)Resources.Load ("Effects/Lighting/LightPlane")).transform;
+		planeLightTransform = Instantiate((GameObject)Resources.Load ("Effects/Lighting/LightPlaneDown")).transform;
 		alphaAnimate = planeLightTransform.GetComponent<CirlceAlpha> ();
 		sourceLight = planeTransform.GetComponent<AudioSource> ();
 
 		// Only the x of the plane is fixed at 0.6; y and z come from the prefab and stay the same
 		// at each strike.
-		this.positionPlane = new Vector3 (0.6f,
+		positionPlane = new Vector3 (0.6f,
 			planeTransform.position.y,
 			planeTransform.position.z);
 
@@ -56,7 +56,7 @@ public class AI17 : RootSpell{
 		planeRenderer = planeTransform.GetComponent<Renderer> ();
 		particleLight = particleTransform.GetComponent<ParticleSystem> ();
 		selectLabel = GameObject.Find ("SelectTarget").GetComponent<UILabel>();
-		for (byte i = 0; i < AI17.COUNT_FRAMES; i++) {
+		for (byte i = 0; i < COUNT_FRAMES; i++) {
 			// Frame names are "light_0" plus 0 to 8.
 			frames [i] = (Texture)Resources.Load ("Effects/Lighting/light_0" + i);
 		}
@@ -133,7 +133,7 @@ public class AI17 : RootSpell{
 	{
 		int frame = 0;
 
-		while (frame < AI17.COUNT_FRAMES) 
+		while (frame < COUNT_FRAMES) 
 		{		
 			planeRenderer.material.mainTexture = frames[frame];
 			// Shake up to 0.425 units in x and y only; z is zeroed so the camera's depth is kept.

@@ -26,7 +26,7 @@ public class AI18 : RootSpell{
 	private void Start()
 	{
 		molePrefab = (GameObject)Resources.Load ("CartModels/ForSpell/Mole");
-		target = ((GameObject)Instantiate((GameObject)Resources.Load ("Prefabs/Target/TargetPrefab"))).transform;
+		target = Instantiate((GameObject)Resources.Load ("Prefabs/Target/TargetPrefab")).transform;
 
 		selectLabel = GameObject.Find ("SelectTarget").GetComponent<UILabel>();
 	}
@@ -83,13 +83,13 @@ public class AI18 : RootSpell{
 		enemy = WorkingMessage.server.HeroesScene [namePerson].transform;
 
 		// A fresh mole is made per use and parented to the hero, so it moves with it.
-		Transform parentObject = ((GameObject)Instantiate(this.molePrefab, 
+		Transform mole = Instantiate(molePrefab, 
 		                                                  Vector3.zero, 
-		                                                  this.molePrefab.transform.rotation)).transform;
-		parentObject.parent = enemy;
-		parentObject.localPosition = Vector3.up * 0.5f;
+		                                                  molePrefab.transform.rotation).transform;
+		mole.parent = enemy;
+		mole.localPosition = Vector3.up * 0.5f;
 
 		// The server duration is in milliseconds; 3000 becomes 3 seconds.
-		parentObject.SendMessage ("SetTimeAndStart", WorkingMessage.server.getMessage.data.duration / 1000f);
+		mole.SendMessage ("SetTimeAndStart", WorkingMessage.server.getMessage.data.duration / 1000f);
 	}
 }

@@ -14,10 +14,10 @@ public class AI19 : RootPerson
 
     private void Awake() 
     {
-      if (AI19.clipSpell1 == null) 
+      if (clipSpell1 == null) 
       {
-        AI19.clipSpell1 = (AudioClip)Resources.Load("Music/Persons/Luk/" + spellAnim1);
-        AI19.clipSpell2 = (AudioClip)Resources.Load("Music/Persons/Luk/" + spellAnim2);        
+        clipSpell1 = (AudioClip)Resources.Load("Music/Persons/Luk/" + spellAnim1);
+        clipSpell2 = (AudioClip)Resources.Load("Music/Persons/Luk/" + spellAnim2);        
       }
     }
 
@@ -29,10 +29,10 @@ public class AI19 : RootPerson
     	if (Kicks > 0.5f && One) {
     		switch (randKick) {
     		case 0:
-    			mainSource.clip = RootPerson.clipContainer [numberCart].ClipKick;
+    			mainSource.clip = clipContainer [numberCart].ClipKick;
     			break;
     		case 1:
-    			mainSource.clip = RootPerson.clipContainer [numberCart].ClipKick2;
+    			mainSource.clip = clipContainer [numberCart].ClipKick2;
     			break;
     		}
 
@@ -76,7 +76,7 @@ public class AI19 : RootPerson
 
           if(!mainSource.isPlaying)
           {
-            mainSource.clip = AI19.clipSpell1;
+            mainSource.clip = clipSpell1;
             mainSource.Play();
           }
 
@@ -85,7 +85,7 @@ public class AI19 : RootPerson
           mainAnimation.CrossFade(spellAnim2);
           if (!mainSource.isPlaying) 
           {
-             mainSource.clip = AI19.clipSpell2;
+             mainSource.clip = clipSpell2;
              mainSource.Play();
           }         
       }

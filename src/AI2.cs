@@ -13,15 +13,15 @@ public class AI2 : RootPerson{
 	private static GameObject snecPlane;
 	private static AudioClip clipEffect;
 
-	private Transform[] effectsPrefab = new Transform[AI2.COUNT_EFFECT];
-	private Transform[] particleTransform = new Transform[AI2.COUNT_EFFECT];
-	private Transform[] planeLightSnec = new Transform[AI2.COUNT_EFFECT];
+	private Transform[] effectsPrefab = new Transform[COUNT_EFFECT];
+	private Transform[] particleTransform = new Transform[COUNT_EFFECT];
+	private Transform[] planeLightSnec = new Transform[COUNT_EFFECT];
 	private Transform enemy;
 
-	private CirlceAlpha[] alphaAnimate = new CirlceAlpha[AI2.COUNT_EFFECT];
+	private CirlceAlpha[] alphaAnimate = new CirlceAlpha[COUNT_EFFECT];
 
-	private ParticleSystem[] particleSystems = new ParticleSystem[AI2.COUNT_EFFECT];
-	private Renderer[] effectRenderer = new Renderer[AI2.COUNT_EFFECT];
+	private ParticleSystem[] particleSystems = new ParticleSystem[COUNT_EFFECT];
+	private Renderer[] effectRenderer = new Renderer[COUNT_EFFECT];
 
 	private RaycastHit[] hits;
 
@@ -38,30 +38,30 @@ public class AI2 : RootPerson{
 
 	private void Awake () {
 
-		if (AI2.effectPrefab == null) {
-			AI2.effectPrefab = (GameObject)Resources.Load ("Effects/Snec/SnecEffectPrefab");
-			AI2.particlePrefab = (GameObject)Resources.Load ("Effects/Snec/ParticleRipper");
-			AI2.snecPlane = (GameObject)Resources.Load ("Effects/Snec/SnecPlane");
-			for (int i = 0; i < AI2.framesEffect.Length; i++) {
-				AI2.framesEffect [i] = (Texture)Resources.Load ("Effects/Snec/Nc_part_0" + i);
+		if (effectPrefab == null) {
+			effectPrefab = (GameObject)Resources.Load ("Effects/Snec/SnecEffectPrefab");
+			particlePrefab = (GameObject)Resources.Load ("Effects/Snec/ParticleRipper");
+			snecPlane = (GameObject)Resources.Load ("Effects/Snec/SnecPlane");
+			for (int i = 0; i < framesEffect.Length; i++) {
+				framesEffect [i] = (Texture)Resources.Load ("Effects/Snec/Nc_part_0" + i);
 			}
-			AI2.clipEffect = (AudioClip)Resources.Load ("Music/Persons/Snec/SnecEffect");
+			clipEffect = (AudioClip)Resources.Load ("Music/Persons/Snec/SnecEffect");
 		}
 
 		// Each instance gets its own five sets of effect objects, parented to the hero.
-		for (int i = 0; i < AI2.COUNT_EFFECT; i++) {
-			effectsPrefab[i] = ((GameObject)Instantiate (
-															AI2.effectPrefab, 
+		for (int i = 0; i < COUNT_EFFECT; i++) {
+			effectsPrefab[i] = Instantiate (
+															effectPrefab, 
 															Vector3.one * 100f, 
-															AI2.effectPrefab.transform.rotation))
+															effectPrefab.transform.rotation)
 								.transform;
 			effectRenderer[i] = effectsPrefab[i].GetComponent<Renderer>();
-			particleTransform [i] = ((GameObject)Instantiate (AI2.particlePrefab)).transform;
+			particleTransform [i] = Instantiate (particlePrefab).transform;
 			particleSystems [i] = particleTransform[i].GetComponent<ParticleSystem>();
 			particleSystems[i].Stop();
-			planeLightSnec[i] = ((GameObject)Instantiate(AI2.snecPlane, 
+			planeLightSnec[i] = Instantiate(snecPlane, 
 			            									 Vector3.up * 100f,
-			            									 AI2.snecPlane.transform.rotation))
+			            									 snecPlane.transform.rotation)
 								     .transform;
 			alphaAnimate[i] = planeLightSnec[i].GetComponent<CirlceAlpha>();
 			Transform parentObject = mainTransform;
@@ -73,7 +73,7 @@ public class AI2 : RootPerson{
 
 	override protected void SpellFunc()
 	{
-		base.mainAnimation.CrossFade (Skill);
+		mainAnimation.CrossFade (Skill);
 		// startEffect stops a second coroutine while one is running.
 		if (!startEffect) {
 			coroutineHand = StartCoroutine (HandAnimate ());
@@ -82,12 +82,12 @@ public class AI2 : RootPerson{
 
 	private IEnumerator HandAnimate()
 	{
-		this.startEffect = true;
+		startEffect = true;
 		// Runs every 0.15 s until BackedFunc stops it when leaving the spell state.
 		while (true) 
 		{
-			this.hits = Physics.RaycastAll (currentRay, 12f);
-			countEnemy = AI2.COUNT_EFFECT;
+			hits = Physics.RaycastAll (currentRay, 12f);
+			countEnemy = COUNT_EFFECT;
 			currentEffect = 0;
 			for (int i = 0; i < hits.Length; i++) {
 				// Bases extend countEnemy so they do not take up one of the five slots.
@@ -101,39 +101,39 @@ public class AI2 : RootPerson{
 						// test below.
 						enemy.SendMessage("GetRationHealthObject", mainGameObject );
 						// Only enemies alive and under half health get the effect.
-						if(this.ratio < 0.5f && this.ratio > 0f){
+						if(ratio < 0.5f && ratio > 0f){
 							effectsPrefab [currentEffect].position = enemy.position + Vector3.up * 0.9f - Vector3.forward;
 							particleTransform [currentEffect].position = enemy.position + Vector3.up * 0.4f;
-							this.planeLightSnec[currentEffect].position = enemy.position;
-							this.effectRenderer[currentEffect].material.mainTexture = framesEffect[currentFrame];
+							planeLightSnec[currentEffect].position = enemy.position;
+							effectRenderer[currentEffect].material.mainTexture = framesEffect[currentFrame];
 							if(currentFrame == 0){
-								this.alphaAnimate[currentEffect].StartAnimation();
+								alphaAnimate[currentEffect].StartAnimation();
 							}
 							// currentFrame is shared by all marked enemies, so it advances once
 							// per enemy per tick.
 							currentFrame++;
 							// After frame 8 it wraps to 0 and the sound plays.
-							if(currentFrame == AI2.framesEffect.Length){
+							if(currentFrame == framesEffect.Length){
 								currentFrame = 0;
-								mainSource.clip = AI2.clipEffect;
+								mainSource.clip = clipEffect;
 								mainSource.Play();
 							}
 							// With nine frames this fires when currentFrame reaches 5.
-							if(AI2.framesEffect.Length - 4 == currentFrame){
+							if(framesEffect.Length - 4 == currentFrame){
 								// Particles face 0 degrees for Player1 and 180 otherwise.
 								particleSystems[currentEffect].startRotation = CompareTag("Player1") ? 0 : 180;
 								particleSystems[currentEffect].Stop();
 								particleSystems[currentEffect].Play();
 							}
 							currentEffect++;
-						}else if(this.ratio <= 0f){
+						}else if(ratio <= 0f){
 							effectsPrefab[currentEffect].position = Vector3.up * 100f;
 							currentEffect++;
 						}
 					}
 				}
 			}
-			for (int i = currentEffect; i < AI2.COUNT_EFFECT; i++) {
+			for (int i = currentEffect; i < COUNT_EFFECT; i++) {
 				effectsPrefab [i].position = Vector3.up * 100f;
 			}
 			yield return new WaitForSeconds(0.15f);
@@ -150,7 +150,7 @@ public class AI2 : RootPerson{
 	{
 		base.Direction(Angle);
 
-		for (int i = 0; i < AI2.COUNT_EFFECT; i++) {
+		for (int i = 0; i < COUNT_EFFECT; i++) {
 			// Effects are turned against the hero angle to keep a fixed world facing.
 			effectsPrefab [i].localEulerAngles = Vector3.up * -Angle;
 		}
@@ -159,12 +159,12 @@ public class AI2 : RootPerson{
 	override protected void BackedFunc()
 	{
 		// Runs only once after leaving the spell, since startEffect is then cleared.
-		if (heroState != HeroState.spell && this.startEffect) {
+		if (heroState != HeroState.spell && startEffect) {
 			for (int i = 0; i < effectsPrefab.Length; i++) {
 				effectsPrefab [i].position = planeLightSnec[i].position = Vector3.up * 100f;
 			}
-			this.StopCoroutine(coroutineHand);
-			this.startEffect = false;
+			StopCoroutine(coroutineHand);
+			startEffect = false;
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Spell that freezes the opponent's cards with a countdown; on the casting side it only blocks the
@@ -14,7 +15,7 @@ public class AI22 : RootSpell
         End
     }
 
-    private UnityEngine.GameObject objectTimer;
+    private GameObject objectTimer;
     private GameObject cartObject;
     private UILabel labelTimer;
     private UIWidget widgetTimer;
@@ -25,7 +26,7 @@ public class AI22 : RootSpell
     private bool IsActive = false;
     private float startDistance;
     private float newDistance;
-    private AI22.StateAnimation state = AI22.StateAnimation.End;
+    private StateAnimation state = StateAnimation.End;
     private Vector3 startPosCard = new Vector3(0.0f, -270f, 0.0f);
     private Vector3 endScale = new Vector3(0.75f, 0.75f, 0.75f);
 
@@ -36,14 +37,14 @@ public class AI22 : RootSpell
     private int[] startDepths;
     private UIWidget[] widgets;
     private AudioClip clipRising;
-    private System.Collections.Generic.List<Crisis> cartsComponent = new System.Collections.Generic.List<Crisis>();
+    private List<Crisis> cartsComponent = new List<Crisis>();
     private SpellMessage messageSpell = new SpellMessage();
 
     /// <summary>
     /// Runs as a coroutine, waiting 0.5 s before looking up scene objects, so "CartsGui" and
     /// "ObjectCrisis" must exist by then or Find returns null and the rest fails.
     /// </summary>
-    private System.Collections.IEnumerator Start()
+    private IEnumerator Start()
     {
         yield return new WaitForSeconds(0.5f);
         clipRising = Resources.Load("Music/Spells/RisingPriceSound") as AudioClip;
@@ -87,7 +88,7 @@ public class AI22 : RootSpell
         {
 
             // Scale grows 0.6 units per frame, so the speed depends on frame rate, not on time.
-            if (state == AI22.StateAnimation.Start && transformCart.localScale != endScale)
+            if (state == StateAnimation.Start && transformCart.localScale != endScale)
             {
                 transformCart.localScale = Vector3.MoveTowards(transformCart.localScale, endScale, 0.6f);
                 widgetBlackSprite.alpha = transformCart.localScale.x / endScale.x * startAlphaBlack;
@@ -95,7 +96,7 @@ public class AI22 : RootSpell
                 // to finish switches the state after 0.8 s.
                 StartCoroutine(NextState());
             }
-            else if (state == AI22.StateAnimation.ChangePosition)
+            else if (state == StateAnimation.ChangePosition)
             {
                 transformCart.localPosition = Vector3.MoveTowards(transformCart.localPosition, transformTimer.localPosition, 30f);
                 newDistance = Vector3.Distance(transformCart.localPosition, transformTimer.localPosition);
@@ -111,7 +112,7 @@ public class AI22 : RootSpell
                 // 30 units, making the distance exactly 0.
                 if (lerp == 0.0f)
                 {
-                    state = AI22.StateAnimation.End;
+                    state = StateAnimation.End;
                     widgetBlackSprite.enabled = false;
                     cartObject.SetActive(false);
                     for (int i = 0; i < startDepths.Length; i++)
@@ -135,7 +136,7 @@ public class AI22 : RootSpell
 
     public override void CartBagID(int ID)
     {
-        this.messageSpell.cardInBag = ID;
+        messageSpell.cardInBag = ID;
     }
 
     public override void Activation()
@@ -146,7 +147,7 @@ public class AI22 : RootSpell
     private IEnumerator NextState()
     {
         yield return new WaitForSeconds(0.8f);
-        state = AI22.StateAnimation.ChangePosition;
+        state = StateAnimation.ChangePosition;
         yield break;
     }
 
@@ -175,15 +176,15 @@ public class AI22 : RootSpell
             }
             objectTimer.SetActive(true);
             cartObject.SetActive(true);
-            transformCart.localPosition = this.startPosCard;
+            transformCart.localPosition = startPosCard;
             widgetCart.alpha = 1.0f;
             transformTimer.localScale = Vector3.zero;
             transformCart.localScale = Vector3.zero;
             widgetBlackSprite.enabled = true;
             widgetBlackSprite.alpha = 0.0f;
             IsActive = true;
-            state = AI22.StateAnimation.Start;
-            this.fixedTime = Time.realtimeSinceStartup + milisec;
+            state = StateAnimation.Start;
+            fixedTime = Time.realtimeSinceStartup + milisec;
             for (int i = 0; i < startDepths.Length; i++)
             {
                 // Lifts the overlay above the other UI; the original depths are restored when the

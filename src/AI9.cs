@@ -16,7 +16,7 @@ public class AI9 : RootSpell
     private void Start()
     {
         boxObject = Resources.Load("CartModels/ForSpell/Box") as GameObject;
-        target = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/Target/TargetPrefab") as GameObject).transform;
+        target = Instantiate(Resources.Load("Prefabs/Target/TargetPrefab") as GameObject).transform;
         selectLabel = GameObject.Find("SelectTarget").GetComponent<UILabel>();
         // Parks the marker far above the scene until a target is being chosen.
         target.position = Vector3.up * 100f;
@@ -64,7 +64,7 @@ public class AI9 : RootSpell
 
     public override void CartBagID(int ID)
     {
-        this.messageBox.cardInBag = ID;
+        messageBox.cardInBag = ID;
     }
 
     public void SetType(TypeEnemy type)
@@ -74,7 +74,7 @@ public class AI9 : RootSpell
     public override void Activation()
     {
         base.Activation();
-        this.selectLabel.enabled = true;
+        selectLabel.enabled = true;
     }
 
     public override void UseSpell(string nameHero)
