@@ -115,7 +115,7 @@ public class GUIPlayer : ComponentObject
     void Awake()
     {
         // Frees the assets left from the menu before the battle resources are loaded.
-        UnityEngine.Resources.UnloadUnusedAssets();
+        Resources.UnloadUnusedAssets();
         StaticResourcesComponent.LoadBattleResources();
         if (DataSystem.GetVariable("IsFirstBattles","True")=="True")
         {
@@ -211,7 +211,7 @@ public class GUIPlayer : ComponentObject
             windowConnect.WindowActivate();
             AnalitycsSystemComponent.MainComponent.LogScreen("Disconnect Window");
             TimeCheckServer = Time.realtimeSinceStartup + 1000;
-            base.enabled = false;
+            enabled = false;
             return;
         }
         fixedTime = DateTime.Now.ToFileTime();
@@ -285,7 +285,7 @@ public class GUIPlayer : ComponentObject
                 {
                     // Spell objects are spawned far off-screen at 1000 on each axis until they are
                     // activated.
-                    InstCart = Instantiate(ForCopy, Vector3.one * 1000, ForCopy.transform.rotation) as GameObject;
+                    InstCart = Instantiate(ForCopy, Vector3.one * 1000, ForCopy.transform.rotation);
                     InstCart.tag = "Player1";
                     spellObject.Add(addCart.ToString(), InstCart.GetComponent<RootSpell>());
                     spellObject[addCart.ToString()].SetCartComponent(CartComponents[a]);
@@ -500,7 +500,7 @@ public class GUIPlayer : ComponentObject
             //NotificationShow === not ""
             if (notificationKey!=string.Empty)
             {
-                GameObject notificationInst = Instantiate(alertObject, mainTransform.position + Vector3.forward * 18 + Vector3.up, alertObject.transform.rotation) as GameObject;
+                GameObject notificationInst = Instantiate(alertObject, mainTransform.position + Vector3.forward * 18 + Vector3.up, alertObject.transform.rotation);
                 notificationInst.GetComponent<ResourcesText>().SetDataText(notificationKey, materialAlert, notificationSpeed);
                 notificationInst.transform.parent = mainTransform;
                 notificationKey = string.Empty;

@@ -96,9 +96,9 @@ public class GateUpdate : MonoBehaviour
     {
         // Any level other than 2 builds the level 3 model.
         if (level == 2)
-            instBase = Instantiate(BaseLevel2, position, BaseLevel2.transform.rotation) as GameObject;
+            instBase = Instantiate(BaseLevel2, position, BaseLevel2.transform.rotation);
         else
-            instBase = Instantiate(BaseLevel3, position, BaseLevel3.transform.rotation) as GameObject;
+            instBase = Instantiate(BaseLevel3, position, BaseLevel3.transform.rotation);
 
         instBase.tag = Tag;
         instBase.name = "Base" + Tag;

@@ -96,7 +96,7 @@ public class ObjectPool : MonoBehaviour
 		}
 		else
 		{
-			obj = (GameObject)Instantiate(prefab, position, rotation);
+			obj = Instantiate(prefab, position, rotation);
 		}
 		pool.spawnedObjects[obj] = prefab;
 		return obj;

@@ -88,14 +88,14 @@ public class PlaceEnemy : ResourcePlaceLoad
         // instantiated on top.
         if (type == TypeBuild.Room)
         {
-            RoomInstalled = ObjectPool.Spawn(Room, mainTransform.position, ResourcePlaceLoad.Room.transform.rotation);
+            RoomInstalled = ObjectPool.Spawn(Room, mainTransform.position, Room.transform.rotation);
         }
         else
         {
             if (RoomInstalled != null)
                 RoomInstalled.SetActive(false);
 
-            BuildInstalled = Instantiate(BuildConstruct, mainTransform.position, BuildConstruct.transform.rotation) as GameObject;
+            BuildInstalled = Instantiate(BuildConstruct, mainTransform.position, BuildConstruct.transform.rotation);
             // DontRequireReceiver lets buildings without SetLevelBuild skip it silently.
             BuildInstalled.SendMessage("SetLevelBuild", coordinateBuild, SendMessageOptions.DontRequireReceiver);
             // Registers the building with the server at this place's coordinates.

@@ -172,7 +172,7 @@ public class PlaceOfConstructionDOWN : ResourcePlaceLoad
 		else
 		{
 			RoomInstalled.SetActive(false);
-			BuildingInstalled = Instantiate(BuildConstruct, mainTransform.position, BuildConstruct.transform.rotation) as GameObject;
+			BuildingInstalled = Instantiate(BuildConstruct, mainTransform.position, BuildConstruct.transform.rotation);
 			// The new building gets the plot coordinates as its level key and is registered with
 			// the server by x, y.
 			BuildingInstalled.SendMessage("SetLevelBuild", coordinateBuild);

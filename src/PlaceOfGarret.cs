@@ -136,7 +136,7 @@ public class PlaceOfGarret : ResourcePlaceLoad
 			activeGarret.SetActive(false);
 			// Requires a room spawned earlier; otherwise RoomInstalled is null.
 			RoomInstalled.SetActive(false);
-			BuildInstalled = Instantiate(BuildConstruct, mainTransform.position + Vector3.up, BuildConstruct.transform.rotation) as GameObject;
+			BuildInstalled = Instantiate(BuildConstruct, mainTransform.position + Vector3.up, BuildConstruct.transform.rotation);
 			BuildInstalled.GetComponent<DestroyBuildComponent>().SetCoordinate(x, y);
 			mainGameObject.SetActive(false);
 		}

@@ -80,7 +80,7 @@ public class ShopBuildersWindow : MonoBehaviour
         if(dataMarket!=null)
             MarketComponent.component.SetDataMarket(dataMarket);
 
-	    this.gameObject.SetActive(false);
+	    gameObject.SetActive(false);
 	}
 
     void UpdateFrame()

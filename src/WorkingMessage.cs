@@ -123,7 +123,7 @@ public class WorkingMessage : MonoBehaviour
 			GameObject cardModel = Resources.Load("CartModels/" + cardId) as GameObject;
 			if (!enemySpells.ContainsKey(cardId) && cardModel.GetComponent<RootSpell>() != null)
 			{
-				GameObject spell = Instantiate(cardModel, Vector3.one * 1000, cardModel.transform.rotation) as GameObject;
+				GameObject spell = Instantiate(cardModel, Vector3.one * 1000, cardModel.transform.rotation);
 				spell.tag = "Enemy";
 				enemySpells.Add(cardId, spell.GetComponent<RootSpell>());
 			}
@@ -414,7 +414,7 @@ public class WorkingMessage : MonoBehaviour
 		string id = hero.id.ToString();
 		GameObject heroModel = Resources.Load("CartModels/" + hero.heroId) as GameObject;
 		Vector3 basePosition = (isPlayer ? GateUpdate.mainUpdate.basePlayer : GateUpdate.mainUpdate.baseEnemy).mainTransform.position;
-		GameObject heroObject = Instantiate(heroModel, new Vector3(basePosition.x, 0, basePosition.z), heroModel.transform.rotation) as GameObject;
+		GameObject heroObject = Instantiate(heroModel, new Vector3(basePosition.x, 0, basePosition.z), heroModel.transform.rotation);
 		heroObject.name = id;
 		heroObject.tag = isPlayer ? "Player1" : "Enemy";
 		HeroesScene.Add(id, heroObject);
