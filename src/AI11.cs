@@ -79,10 +79,10 @@ public class AI11 : RootSpell{
 	/// <summary>
 	/// Expects at least two bytes: column then row.
 	/// </summary>
-	private void SetLevelBuild(byte[] level)
+	private void SetLevelBuild(byte[] coordinate)
 	{
-		message.x = level [0];
-		message.y = level [1];
+		message.x = coordinate [0];
+		message.y = coordinate [1];
 	}
 
 	override public void UseSpell(string namePerson)

@@ -24,7 +24,7 @@ public class BasicBuilding : ComponentObject
     const byte MAX_LEVEL = 5;
 
     byte level = 1;
-    byte[] buildLevel = new byte[2];
+    byte[] coordinateBuild = new byte[2];
     /// <summary>
     /// Each row holds the wood, cloth and mana cost to go from level row+1 to row+2, so four rows
     /// cover levels 1 to 5; level 5 has no row.
@@ -114,7 +114,7 @@ public class BasicBuilding : ComponentObject
         if (!UICamera.IsRoot())
             return;
         // At max level the panel still opens but its upgrade button is hidden.
-        if (level < 5)
+        if (level < MAX_LEVEL)
             upLevel.SetActive(true);
         else
         {
@@ -132,7 +132,7 @@ public class BasicBuilding : ComponentObject
         localize.Key = (currentLevel.ToString() + nameBuild);
         // Costs are read only below level 5, since level - 1 = 4 would run past the four-row
         // table.
-        if (level < 5)
+        if (level < MAX_LEVEL)
         {
             tree.Text = costBuild[level - 1, 0].ToString();
             cloth.Text = costBuild[level - 1, 1].ToString();
@@ -156,7 +156,7 @@ public class BasicBuilding : ComponentObject
         }
         else
         {
-            if (level < 5)
+            if (level < MAX_LEVEL)
                 MainCamera.SendMessage("SendOnServer", payNewLevel);
             hintObject.SetActive(false);
             resourcesObject.SetActive(false);
@@ -171,16 +171,16 @@ public class BasicBuilding : ComponentObject
 
     void GetBuildLevel(GameObject sender)
     {
-        sender.SendMessage("SetLevelBuild", buildLevel);
+        sender.SendMessage("SetLevelBuild", coordinateBuild);
     }
 
-    void SetLevelBuild(byte[] level)
+    void SetLevelBuild(byte[] coordinate)
     {
-        buildLevel = level;
+        coordinateBuild = coordinate;
         payNewLevel.build = new BuildLevel();
-        // The level array carries grid coordinates: index 0 is x, index 1 is y.
-        payNewLevel.build.x = level[0];
-        payNewLevel.build.y = level[1];
+        // The array carries grid coordinates: index 0 is x, index 1 is y.
+        payNewLevel.build.x = coordinate[0];
+        payNewLevel.build.y = coordinate[1];
     }
 
     /// <summary>
@@ -192,7 +192,7 @@ public class BasicBuilding : ComponentObject
         while (true)
         {
             yield return new WaitForSeconds(0.5f);
-            if (level == 5)
+            if (level == MAX_LEVEL)
                 StopAllCoroutines();
             else
             {

@@ -5,20 +5,20 @@ using UnityEngine;
 /// </summary>
 public class BuildinServer : MonoBehaviour 
 {
-    byte[] buildLevel = new byte[2];
+    byte[] coordinateBuild = new byte[2];
 
     void GetTypeObject(GameObject sender)
     {
         sender.SendMessage("SetType", TypeEnemy.Build);
     }
 
-    void SetLevelBuild(byte[] level)
+    void SetLevelBuild(byte[] coordinate)
     {
-        buildLevel = level;
+        coordinateBuild = coordinate;
     }
 
     void GetBuildLevel(GameObject sender)
     {
-        sender.SendMessage("SetLevelBuild", buildLevel);
+        sender.SendMessage("SetLevelBuild", coordinateBuild);
     }
 }

@@ -27,7 +27,7 @@ public class Forge : ComponentObject
     /// <summary>
     /// уровни улучшений здания
     /// </summary>
-    byte[] buildLevel = new byte[2];
+    byte[] coordinateBuild = new byte[2];
     /// <summary>
     /// задержка окна после нажатия
     /// </summary>
@@ -107,16 +107,16 @@ public class Forge : ComponentObject
     /// <summary>
     /// получить уровни улучшений с базы
     /// </summary>
-    /// <param name="level"></param>
-    void SetLevelBuild(byte[] level)
+    /// <param name="coordinate"></param>
+    void SetLevelBuild(byte[] coordinate)
     {
         // Keeps the caller's array reference, not a copy.
-        buildLevel = level;
+        coordinateBuild = coordinate;
     }
 
     void GetBuildLevel(GameObject sender)
     {
-	    sender.SendMessage("SetLevelBuild", buildLevel);
+	    sender.SendMessage("SetLevelBuild", coordinateBuild);
     }
 
     /// <summary>

@@ -12,7 +12,7 @@ public class ShopBuilders : ComponentObject
 	DestroyBuildComponent destroyComponent;
 	GameObject containerButton;
 	NGUIAnimWindow animWindow;
-	byte []buildLevel = new byte[2];
+	byte []coordinateBuild = new byte[2];
 
 	public static bool isBuild
 	{
@@ -79,15 +79,15 @@ public class ShopBuilders : ComponentObject
 	}
 	
     // Установить уровень постройки
-    void SetLevelBuild(byte[] level)
+    void SetLevelBuild(byte[] coordinate)
     {
-        buildLevel = level;
+        coordinateBuild = coordinate;
     }
 
     // Получить уровень постройки
     void GetBuildLevel(GameObject sender)
     {
-        sender.SendMessage("SetLevelBuild", buildLevel);
+        sender.SendMessage("SetLevelBuild", coordinateBuild);
     }
 	
     // Когда был отправлен противником враг о начале прокачки - окно прокачки на некотоое время становится неактивным.
