@@ -11,7 +11,7 @@ public class Box : ComponentObject
 
 	#region Private Variables
 
-	private float Times;
+	private float timeDestroy;
 	private bool IsDead;
 	private string destroy = "Destroy";
 	private string createBox = "CreateBox";
@@ -30,7 +30,7 @@ public class Box : ComponentObject
 			mainAnimation.CrossFade(stand);
 		}
 
-		if (Times < Time.realtimeSinceStartup && !IsDead)
+		if (timeDestroy < Time.realtimeSinceStartup && !IsDead)
 		{
 			IsDead = true;
 			mainAnimation.Play(destroy);
@@ -71,7 +71,7 @@ public class Box : ComponentObject
 	private void TimeBox(float TimeStand)
 	{
 		// Uses real time, so the box's lifetime ignores Time.timeScale and pausing.
-		Times = Time.realtimeSinceStartup + TimeStand;
+		timeDestroy = Time.realtimeSinceStartup + TimeStand;
 	}
 
 	#endregion

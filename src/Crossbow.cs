@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class Crossbow : CrossbowRoot
 {
-    private Camera MainIntegrate;
+    private Camera mainCamera;
     private Transform enemyTransform;
     private Transform radialBowTransform;
     private Vector3 position;
     private Vector3 ToWorldPoint;
     private Vector3 posCrossbowRadial;
-    private float Times;
+    private float timeReloaded;
     private float fixedTime;
     private float zAxis;
     private UISprite radialBow;
@@ -30,7 +30,7 @@ public class Crossbow : CrossbowRoot
     protected override void Start()
     {
         base.Start();
-        MainIntegrate = Camera.main;
+        mainCamera = Camera.main;
         zAxis = UIRoot.list[0].transform.position.z;
         radialBowTransform = GameObject.Find("RadialBow").transform;
         labelTime = radialBowTransform.GetComponentInChildren<UILabel>();
@@ -45,17 +45,17 @@ public class Crossbow : CrossbowRoot
         // "RadialBow" is a single shared object, so the last tower to fire owns it.
         if(state != StateBowRadial.None)
             {
-                posCrossbowRadial = MainIntegrate.WorldToScreenPoint(mainTransform.position);
+                posCrossbowRadial = mainCamera.WorldToScreenPoint(mainTransform.position);
                 posCrossbowRadial = UICamera.mainCamera.ScreenToWorldPoint(posCrossbowRadial);
                 posCrossbowRadial.y += 0.09f;
                 posCrossbowRadial.z = zAxis;
                 radialBowTransform.position = posCrossbowRadial;
-                if(Times >= Time.time)
+                if(timeReloaded >= Time.time)
                 {
                     // Drains from 1 to 0 over the reload, and the label shows the whole seconds
                     // left, truncated.
-                    radialBow.fillAmount = Mathl.Lerp(1, 0,(Time.time - fixedTime)/ (Times - fixedTime));
-                    labelTime.text = ((int)(Times - Time.time)).ToString();
+                    radialBow.fillAmount = Mathl.Lerp(1, 0,(Time.time - fixedTime)/ (timeReloaded - fixedTime));
+                    labelTime.text = ((int)(timeReloaded - Time.time)).ToString();
                 }
                 else
                 {
@@ -83,14 +83,14 @@ public class Crossbow : CrossbowRoot
             }
     }
 
-    public void WithServerShoot(Transform target, float Replace)
+    public void WithServerShoot(Transform target, float reloadTime)
     {
         mainSource.Play();
         InstBolt = ObjectPool.Spawn(bolt, positionInstant.position, mainTransform.rotation).transform;
         InstBolt.Rotate(Vector3.up * 180); 
         InstBolt.SendMessage("SetDirection",target);
-        // Replace is the reload time in seconds, counted from the moment of the shot.
-        Times = Time.time + Replace;
+        // The reload time is in seconds, counted from the moment of the shot.
+        timeReloaded = Time.time + reloadTime;
         fixedTime = Time.time;
         state = StateBowRadial.MaxSize;
         radialBowTransform.localScale = Vector3.one;

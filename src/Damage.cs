@@ -4,7 +4,7 @@ public class Damage : ComponentObject
 {
 	public TypogenicText currentText;
 	
-	private float Times;
+	private float timeNextFade;
 	
 	private float Speed;
 	
@@ -19,9 +19,9 @@ public class Damage : ComponentObject
 	void Update () 
 	{
 		mainTransform.Translate(0, Speed * Time.deltaTime, 0);
-		if(mainColor.a > 0 && Times < Time.time)
+		if(mainColor.a > 0 && timeNextFade < Time.time)
 		{
-			Times = Time.time + SpeedColor;
+			timeNextFade = Time.time + SpeedColor;
 			Speed -= SpeedColor * 4;
 			mainColor.a -= SpeedColor * 2;
 			mainRenderer.material.SetColor("_OutlineColor", mainColor);
@@ -40,7 +40,7 @@ public class Damage : ComponentObject
 	/// </summary>
 	void OnEnable () 
 	{
-		Times = Time.time + 0.7f;
+		timeNextFade = Time.time + 0.7f;
 		
 		Speed = 3;
 		

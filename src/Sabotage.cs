@@ -10,7 +10,7 @@ public class Sabotage : ComponentObject
 	
 	#region Private variables
 
-	private float Times;
+	private float timeRecycle;
 
 	private float DestroyTime = 15;
 
@@ -20,7 +20,7 @@ public class Sabotage : ComponentObject
 
 	private void Update()
 	{
-		if (Times < Time.time)
+		if (timeRecycle < Time.time)
 		{
 			ObjectPool.Recycle(mainGameObject);
 		}
@@ -30,7 +30,7 @@ public class Sabotage : ComponentObject
 	{
 		// Uses scaled game time, unlike the other effects, so pausing delays the 15 second
 		// recycle.
-		Times = Time.time + DestroyTime;
+		timeRecycle = Time.time + DestroyTime;
 		mainSource.Play();
 	}
 
