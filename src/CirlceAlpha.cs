@@ -15,7 +15,7 @@ public class CirlceAlpha : ComponentObject
 
 	private Color mainColor;
 	private float TimeForColor = 0.01f;
-	private float ColorMinus = 0.12f;
+	private float alphaStep = 0.12f;
 
 	#endregion
 
@@ -36,7 +36,7 @@ public class CirlceAlpha : ComponentObject
 		mainColor = mainRenderer.material.color;
 		
 		// With step 0.12 alpha goes 0, 0.12 ... 0.96 in nine steps, never reaching exactly 1.
-		for (float alpha = 0.0f; alpha < 1; alpha += ColorMinus)
+		for (float alpha = 0.0f; alpha < 1; alpha += alphaStep)
 		{
 			mainColor.a = alpha;
 			mainRenderer.material.color = mainColor;
@@ -46,7 +46,7 @@ public class CirlceAlpha : ComponentObject
 		yield return new WaitForSeconds(0.1f);
 		
 		// Fades from 1 down to 0.04, then to 0 so the circle is fully hidden.
-		for (float alpha = 1.0f; alpha > 0; alpha -= ColorMinus)
+		for (float alpha = 1.0f; alpha > 0; alpha -= alphaStep)
 		{
 			mainColor.a = alpha;
 			mainRenderer.material.color = mainColor;

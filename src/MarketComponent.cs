@@ -57,7 +57,7 @@ public class MarketComponent : ComponentObject
     //значения для рентабельных цен
     float countGiveResource;
     float countGetResource;
-    float getOutUI;
+    float stockGive;
 
     ExchangeMessage message = new ExchangeMessage();
 
@@ -166,7 +166,7 @@ public class MarketComponent : ComponentObject
 
         // Slider 0 gives 5 and slider 1 gives all held stock; after the reset the stored slider
         // value is still used.
-        countGiveResource = (int)Mathl.Lerp(5, getOutUI, valueSlider);
+        countGiveResource = (int)Mathl.Lerp(5, stockGive, valueSlider);
         countGetResource = (int)(countGiveResource / exchangeValue[currentLevel]);
 
         labels[currentResource[0] - 2][0].text = countGiveResource.ToString();
@@ -179,19 +179,19 @@ public class MarketComponent : ComponentObject
         switch (currentResource[0])
         {
             case 2:
-                getOutUI = uiComponent.Mana;
+                stockGive = uiComponent.Mana;
                 break;
 
             case 3:
-                getOutUI = uiComponent.Tree;
+                stockGive = uiComponent.Tree;
                 break;
 
             case 4:
-                getOutUI = uiComponent.Cloth;
+                stockGive = uiComponent.Cloth;
                 break;
         }
 
-        countGiveResource = (int)Mathl.Lerp(5, getOutUI, valueSlider);
+        countGiveResource = (int)Mathl.Lerp(5, stockGive, valueSlider);
         // E.g. 50 given at rate 1.4 gives (int)35.7 = 35.
         countGetResource = (int)(countGiveResource / exchangeValue[currentLevel]);
 

@@ -18,7 +18,7 @@ public class PlaceOfConstructionDOWN : ResourcePlaceLoad
 	GameObject BuildConstruct;
 	GameObject currentHint;
 		
-	GameObject roomConatiner;
+	GameObject roomContainer;
 	GameObject buildContainer;
 	GameObject plusObject;
 	
@@ -54,7 +54,7 @@ public class PlaceOfConstructionDOWN : ResourcePlaceLoad
         messagePay.build.x = coordinateBuild[0] = x;
         messagePay.build.y = coordinateBuild[1] = y;
         // Находим все контейнеры и кнопки
-        roomConatiner = mainTransform.FindChild("RoomContain").gameObject;
+        roomContainer = mainTransform.FindChild("RoomContain").gameObject;
         buildContainer = mainTransform.FindChild("BuildContain").gameObject;
         plusObject = mainTransform.FindChild("Plus").FindChild("PlusButton").gameObject;
 
@@ -73,7 +73,7 @@ public class PlaceOfConstructionDOWN : ResourcePlaceLoad
 			weavingHint.GetComponent<ResourceLabelInit>().SetDataResource(weaving);
 			forgeHint.GetComponent<ResourceLabelInit>().SetDataResource(forge);
 			shopBuildersHint.GetComponent<ResourceLabelInit>().SetDataResource(shop) ;
-			roomConatiner.transform.FindChild("RoomButton").GetComponent<ResourceLabelInit>().SetDataResource(room);
+			roomContainer.transform.FindChild("RoomButton").GetComponent<ResourceLabelInit>().SetDataResource(room);
         }
 		
 		// Деактивируем
@@ -83,7 +83,7 @@ public class PlaceOfConstructionDOWN : ResourcePlaceLoad
 		forgeHint.SetActive(false);
 		shopBuildersHint.SetActive(false);
 		
-		roomConatiner.SetActive(false);
+		roomContainer.SetActive(false);
 		buildContainer.SetActive(false);
 		
 		MainCamera = Camera.main.gameObject;
@@ -113,7 +113,7 @@ public class PlaceOfConstructionDOWN : ResourcePlaceLoad
 					currentHint.SetActive(false);
 				currentHint = null;
 				
-				roomConatiner.SetActive(false);
+				roomContainer.SetActive(false);
 				buildContainer.SetActive(false);
 				plusObject.SetActive(true);
 			}
@@ -131,7 +131,7 @@ public class PlaceOfConstructionDOWN : ResourcePlaceLoad
 			IsActive = true;
 			IsDown = true;
 			buildContainer.SetActive(IsRed);
-			roomConatiner.SetActive(!IsRed);
+			roomContainer.SetActive(!IsRed);
 			plusObject.SetActive(false);
 		}	
 	}
@@ -162,7 +162,7 @@ public class PlaceOfConstructionDOWN : ResourcePlaceLoad
 		{
             PlaceLevelUp.SetActive(true);
 			IsActive = false;
-			roomConatiner.SetActive(false);
+			roomContainer.SetActive(false);
 			buildContainer.SetActive(false);
 			plusObject.SetActive(true);
 			RoomInstalled = ObjectPool.Spawn(Room, mainTransform.position, Room.transform.rotation);

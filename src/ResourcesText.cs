@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ResourcesText : ComponentObject 
 {
-	private const float TOUPY = 1.5f;
+	private const float RISE_HEIGHT = 1.5f;
 	
 	public TypogenicText currentText;
 	
@@ -10,7 +10,7 @@ public class ResourcesText : ComponentObject
 	
 	private float Speed = 1.5f;
 	
-	private float speed = 1.5f;
+	private float baseSpeed = 1.5f;
 	
 	private Color mainColor;
 	
@@ -28,13 +28,13 @@ public class ResourcesText : ComponentObject
 		
 		// Alpha falls from 1 at the start height to 0 at 1.5 units above it, at which point the
 		// text is destroyed.
-		mainColor.a = Mathl.InverseLerp(y + TOUPY, y, mainTransform.position.y);
+		mainColor.a = Mathl.InverseLerp(y + RISE_HEIGHT, y, mainTransform.position.y);
 		
 		// Speed slows as the text rises, but never below 0.3 so it always reaches the top.
-		Speed = (speed * Mathl.InverseLerp(y + TOUPY, y, mainTransform.position.y)) + 0.3f;
+		Speed = (baseSpeed * Mathl.InverseLerp(y + RISE_HEIGHT, y, mainTransform.position.y)) + 0.3f;
 		
 		mainRenderer.material.SetColor("_OutlineColor", mainColor);
-		currentText.ColorTopLeft.a = Mathl.InverseLerp(y + TOUPY, y, mainTransform.position.y);
+		currentText.ColorTopLeft.a = Mathl.InverseLerp(y + RISE_HEIGHT, y, mainTransform.position.y);
 		
 		if(mainColor.a <= 0)
 			Destroy(gameObject);
@@ -44,7 +44,7 @@ public class ResourcesText : ComponentObject
 	{
 		localizeComponent.Key = Text;
 		// Multiplies the stored speed, so calling this twice compounds the factor.
-		speed = speed * Speed;
+		baseSpeed = baseSpeed * Speed;
 		mainRenderer.material = material;
 	}
 }
