@@ -243,19 +243,19 @@ public class TrainingComponent : MonoBehaviour
     /// </summary>
     public static T[] GetComponentsChild<T>(Transform trans)
     {
-        var arTransBind = new List<T>();
+        var components = new List<T>();
         var t = trans.GetComponent<T>();
         if (t != null)
         {
-            arTransBind.Add(t);
+            components.Add(t);
         }
 
         for (int i = 0; i < trans.childCount; i++)
         {
             Transform child = trans.GetChild(i);
-            arTransBind.AddRange(GetComponentsChild<T>(child));
+            components.AddRange(GetComponentsChild<T>(child));
         }
-        return arTransBind.ToArray();
+        return components.ToArray();
     }
     IEnumerator StateApplyBattle()
     {

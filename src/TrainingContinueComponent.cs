@@ -21,7 +21,7 @@ public class TrainingContinueComponent : ComponentObject
     private UIWidget[] widgetsCard, leftCurtainWidgets, rightCurtainWidgets;
     private bool IsTraining, IsBattleTraining, LastShot;
     private int defaultLayer, countPressed, depthHealthBar, depthHealthBarClear, lastFrame;
-    private int[] layersLeftCurtain, layersRightCurtain;
+    private int[] depthsLeftCurtain, depthsRightCurtain;
     private int trainingLayer = 21;
     private bool IsAnim = true;
     private CartScaleComponent componentScale;
@@ -42,12 +42,12 @@ public class TrainingContinueComponent : ComponentObject
             rightCurtainWidgets = TrainingComponent.GetComponentsChild<UIWidget>(rightCurtain);
             // Original curtain depths are saved here so the +100 raise in later steps can be
             // undone exactly.
-            layersLeftCurtain = new int[leftCurtainWidgets.Length];
-            layersRightCurtain = new int[rightCurtainWidgets.Length];
-            for (int i = 0; i < layersLeftCurtain.Length; i++)
-                layersLeftCurtain[i] = leftCurtainWidgets[i].depth;
-            for (int i = 0; i < layersRightCurtain.Length; i++)
-                layersRightCurtain[i] = rightCurtainWidgets[i].depth;
+            depthsLeftCurtain = new int[leftCurtainWidgets.Length];
+            depthsRightCurtain = new int[rightCurtainWidgets.Length];
+            for (int i = 0; i < depthsLeftCurtain.Length; i++)
+                depthsLeftCurtain[i] = leftCurtainWidgets[i].depth;
+            for (int i = 0; i < depthsRightCurtain.Length; i++)
+                depthsRightCurtain[i] = rightCurtainWidgets[i].depth;
             componentScale = cardButton.GetComponent<CartScaleComponent>();
             MoveCamera.moveCamera.ChangeMoved(false);
             GuiCarts.isKeyboardCall = false;
@@ -137,10 +137,10 @@ public class TrainingContinueComponent : ComponentObject
         componentScale.RecalculateDepth = true;
         if (SettingsModule.ComponentWindow.TypeCamera != "DraggingCamera")
         {
-            for (int i = 0; i < layersLeftCurtain.Length; i++)
-                leftCurtainWidgets[i].depth = layersLeftCurtain[i] + 100;
-            for (int i = 0; i < layersRightCurtain.Length; i++)
-                rightCurtainWidgets[i].depth = layersRightCurtain[i] + 100;
+            for (int i = 0; i < depthsLeftCurtain.Length; i++)
+                leftCurtainWidgets[i].depth = depthsLeftCurtain[i] + 100;
+            for (int i = 0; i < depthsRightCurtain.Length; i++)
+                rightCurtainWidgets[i].depth = depthsRightCurtain[i] + 100;
             arrowLeftCurtain.enabled = arrowRightCurtain.enabled = true;
             if (SettingsModule.ComponentWindow.TypeCamera == "HoverCamera")
                 labelCurtainClick.enabled = true;
@@ -209,13 +209,13 @@ public class TrainingContinueComponent : ComponentObject
             arrowIconTraining.enabled = labelIconTraining.enabled = labelInfoStandaloneTraining.enabled = labelInfoTraining.enabled = arrowInfoTraining.enabled = false;
             spriteResourcesTraining.enabled = labelResourcesTraining.enabled = true;
             for (int i = 0; i < rightCurtainWidgets.Length; i++)
-                rightCurtainWidgets[i].depth = layersRightCurtain[i] + 100;
+                rightCurtainWidgets[i].depth = depthsRightCurtain[i] + 100;
         }
         else if (countPressed == 4)
         {
             componentPlace.isReturn = false;
             for (int i = 0; i < rightCurtainWidgets.Length; i++)
-                rightCurtainWidgets[i].depth = layersRightCurtain[i];
+                rightCurtainWidgets[i].depth = depthsRightCurtain[i];
             spriteResourcesTraining.enabled = labelResourcesTraining.enabled = false;
             arrowCardTraining.enabled = labelCardTraining.enabled = true;
             widgetsCard[0].depth = 101;
@@ -233,10 +233,10 @@ public class TrainingContinueComponent : ComponentObject
     void ChangeLayers(GameObject objectLayers, int layer)
     {
         objectLayers.layer = layer;
-        Transform Transforms = objectLayers.transform;
-        for (int i = 0; i < Transforms.childCount; i++)
+        Transform parentTransform = objectLayers.transform;
+        for (int i = 0; i < parentTransform.childCount; i++)
         {
-            Transform childTransform = Transforms.GetChild(i);
+            Transform childTransform = parentTransform.GetChild(i);
             if (childTransform.childCount > 0)
                 ChangeLayers(childTransform.gameObject, layer);
             else
@@ -299,10 +299,10 @@ public class TrainingContinueComponent : ComponentObject
     IEnumerator CurtainMoved()
     {
         yield return new WaitForSeconds(1f);
-        for (int i = 0; i < layersLeftCurtain.Length; i++)
-            leftCurtainWidgets[i].depth = layersLeftCurtain[i];
-        for (int i = 0; i < layersRightCurtain.Length; i++)
-            rightCurtainWidgets[i].depth = layersRightCurtain[i];
+        for (int i = 0; i < depthsLeftCurtain.Length; i++)
+            leftCurtainWidgets[i].depth = depthsLeftCurtain[i];
+        for (int i = 0; i < depthsRightCurtain.Length; i++)
+            rightCurtainWidgets[i].depth = depthsRightCurtain[i];
         if (SettingsModule.ComponentWindow.TypeCamera != "DraggingCamera")
             arrowLeftCurtain.enabled = labelCurtainPress.enabled = labelCurtainClick.enabled = arrowRightCurtain.enabled = false;
         else
