@@ -62,11 +62,11 @@ public class GUIPlayer : ComponentObject
     /// Spell object refference
     /// </summary>
     private Dictionary<string, RootSpell> spellObject = new Dictionary<string, RootSpell>();
-    private GameObject ForCopy, InstCart;
+    private GameObject cartPrefab, spellInstance;
     //Resources variables
     public UIWidget widgetCurtainLeft, widgetCurtainRight;
     public UILabel treeLabel, manaLabel, clothLabel, treeAddLabel, manaAddLabel, clothAddLabel;
-    private int tree, cloth, mana, maxRes, addCart;
+    private int tree, cloth, mana, maxRes, cartId;
     public int Tree
     {
         get { return tree; }
@@ -84,7 +84,7 @@ public class GUIPlayer : ComponentObject
     }
     //Cart variables
     private List<int> availableCart;
-    private GuiCarts[] CartComponents = new GuiCarts[9];
+    private GuiCarts[] CartComponents = new GuiCarts[MAX_CART];
     //If camera is move
     private bool FastMove = true;
     //Value map camera
@@ -158,7 +158,7 @@ public class GUIPlayer : ComponentObject
         upgradeMaterial = Resources.Load("AlertMaterial/Upgrade") as Material;
         selectMaterial = Resources.Load("AlertMaterial/Select") as Material;
         //Carts init
-        Cycles();
+        InitCarts();
         //Notification load
         StartCoroutine(NotificationsUpdate());
         //Bind to Event safe working with it
@@ -251,7 +251,7 @@ public class GUIPlayer : ComponentObject
     /// <summary>
     /// Carts init, cycle do 9 times
     /// </summary>
-    private void Cycles()
+    private void InitCarts()
     {
         // Buttons CartButton0 to CartButton8 must exist. Slots beyond the deck size are destroyed
         // right away so the grid lays out only the used slots.
@@ -275,22 +275,22 @@ public class GUIPlayer : ComponentObject
         availableCart = SavedVariables.variables.PlayerCart;
         for (byte a = 0; a < availableCart.Count; a++)
         {
-            addCart = HeroesVariables.AvailableCarts[HeroesVariables.getPosBagId[availableCart[a]]];
+            cartId = HeroesVariables.AvailableCarts[HeroesVariables.getPosBagId[availableCart[a]]];
             // A spell card is instantiated only once even if the deck holds it more than once;
             // later copies share the same RootSpell.
-            if (!spellObject.ContainsKey(addCart.ToString()))
+            if (!spellObject.ContainsKey(cartId.ToString()))
             {
-                ForCopy = Resources.Load("CartModels/" + addCart) as GameObject;
+                cartPrefab = Resources.Load("CartModels/" + cartId) as GameObject;
                 if (HeroesVariables.infoOfCart[HeroesVariables.getPosBagId[availableCart[a]]].IsSpell)
                 {
                     // Spell objects are spawned far off-screen at 1000 on each axis until they are
                     // activated.
-                    InstCart = Instantiate(ForCopy, Vector3.one * 1000, ForCopy.transform.rotation);
-                    InstCart.tag = "Player1";
-                    spellObject.Add(addCart.ToString(), InstCart.GetComponent<RootSpell>());
-                    spellObject[addCart.ToString()].SetCartComponent(CartComponents[a]);
-                    addCart = availableCart[a];
-                    InstCart.SendMessage("CartBagID", availableCart[a]);
+                    spellInstance = Instantiate(cartPrefab, Vector3.one * 1000, cartPrefab.transform.rotation);
+                    spellInstance.tag = "Player1";
+                    spellObject.Add(cartId.ToString(), spellInstance.GetComponent<RootSpell>());
+                    spellObject[cartId.ToString()].SetCartComponent(CartComponents[a]);
+                    cartId = availableCart[a];
+                    spellInstance.SendMessage("CartBagID", availableCart[a]);
                 }
             }
         }
@@ -300,12 +300,12 @@ public class GUIPlayer : ComponentObject
 
         for (byte a = 0; a < availableCart.Count; a++)
         {
-            addCart = HeroesVariables.AvailableCarts[HeroesVariables.getPosBagId[availableCart[a]]];
+            cartId = HeroesVariables.AvailableCarts[HeroesVariables.getPosBagId[availableCart[a]]];
             CartComponents[a].InitCart();
             //Number cart info
             CartComponents[a].NumberCart(availableCart[a]);
             CartComponents[a].InfoOfCart(HeroesVariables.getPosBagId[availableCart[a]]);
-            CartComponents[a].name = addCart + "Cart";
+            CartComponents[a].name = cartId + "Cart";
         }
     }
     IEnumerator Reposition()
@@ -429,7 +429,7 @@ public class GUIPlayer : ComponentObject
     public void SelectSpell(int number)
     {
         int cartId = HeroesVariables.AvailableCarts[HeroesVariables.getPosBagId[number]];
-        // Throws if the card is not a spell loaded in Cycles, since only spells are in the
+        // Throws if the card is not a spell loaded in InitCarts, since only spells are in the
         // dictionary.
         spellObject[cartId.ToString()].CartBagID(number);
         spellObject[cartId.ToString()].Activation();
