@@ -60,8 +60,8 @@ public class DataFromJson {
             dataDesignLoad.forge [0], dataDesignLoad.shop [0], 
             dataDesignLoad.warehouse, dataDesignLoad.library, dataDesignLoad.room_garet, 
             dataDesignLoad.room);
-        ForgeWindow.SetCostUpgades (dataDesignLoad.forge_improvements);
-        ShopBuildersWindow.SetCostUpgades (dataDesignLoad.shop_improvements);
+        ForgeWindow.SetCostUpgrades (dataDesignLoad.forge_improvements);
+        ShopBuildersWindow.SetCostUpgrades (dataDesignLoad.shop_improvements);
         HeroesVariables.expCards = dataDesignLoad.max_hero_exp;
         HeroesVariables.InitCostCards (dataDesignLoad.cards_levels);
 

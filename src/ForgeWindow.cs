@@ -9,7 +9,7 @@ public class ForgeWindow : ComponentObject
     public static ForgeWindow forgeWindow;
     /// <summary>
     /// Cost per upgrade type (outer index = type - 1) and level (inner index = current level);
-    /// these defaults stand until SetCostUpgades replaces them with server data.
+    /// these defaults stand until SetCostUpgrades replaces them with server data.
     /// </summary>
     private static int[][] costLevel = { new int[] { 30, 35, 40, 45, 50 }, new int[] { 50, 60, 70, 80, 90 }, new int[] { 20, 25, 30, 35, 40 }, new int[] { 30, 35, 45, 50, 55 }, new int[] { 100, 140, 180, 240, 280 }, new int[] { 50, 60, 70, 80, 90 } };
 
@@ -189,7 +189,7 @@ public class ForgeWindow : ComponentObject
     /// Assumes keys "1".."N" with N at most six; a missing key throws and a larger count overruns
     /// costLevel.
     /// </summary>
-    public static void SetCostUpgades(Dictionary<string, DataForgeImprovements[]> data)
+    public static void SetCostUpgrades(Dictionary<string, DataForgeImprovements[]> data)
     {
         for (int i = 0; i < data.Count; i++)
         {

@@ -16,7 +16,7 @@ public class ShopBuildersWindow : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Wood cost per upgrade line (1 to 4) and current level; default values until SetCostUpgades
+	/// Wood cost per upgrade line (1 to 4) and current level; default values until SetCostUpgrades
 	/// replaces them. A line is at maximum when level equals its length, e.g. line 3 holds one
 	/// cost, so level 1 is maximum.
 	/// </summary>
@@ -199,7 +199,7 @@ public class ShopBuildersWindow : MonoBehaviour
     }
 	
 	// Получить данные при входе в режим
-	public static void SetCostUpgades(Dictionary<string, DataShopBuildersImprovements[]> data)
+	public static void SetCostUpgrades(Dictionary<string, DataShopBuildersImprovements[]> data)
 	{
 		dataMarket = data["4"];
 		// Проверяем сколько получено уровней прокачки
