@@ -21,7 +21,7 @@ public class CrossbowRoot : ComponentObject
 
     protected Vector3 direction;
 
-    protected CrossbowRoot.Target findTarget;
+    protected Target findTarget;
 
     protected static AudioClip clipCrossbow;
 
