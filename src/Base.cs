@@ -57,10 +57,10 @@ public class Base : ComponentObject
 
     private string StayAnim = "Stay";
 
-    private bool mode = true;
+    private bool pass = true;
 
     public bool Pass
-    { get { return mode; } }
+    { get { return pass; } }
 
     private void Start()
     {
@@ -183,10 +183,10 @@ public class Base : ComponentObject
     
     public void SetPass(bool gate)
     {
-        // The stored mode is the inverse of the flag the server sends: true from the server means
+        // The stored flag is the inverse of the one the server sends: true from the server means
         // the gate shows "close" and Pass is false.
-        mode = !gate;
-        gateButton.normalSprite = mode ? "open":"close";
+        pass = !gate;
+        gateButton.normalSprite = pass ? "open":"close";
     }
 
     public void GateState()
