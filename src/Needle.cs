@@ -12,7 +12,7 @@ public class Needle : ComponentObject
 
 	#region Private variables
 
-	private float direct = 20f;
+	private float speed = 20f;
 
 	#endregion
 
@@ -21,7 +21,7 @@ public class Needle : ComponentObject
 	private void Update()
 	{
 		// Translate is in local space, so the 180 degree turn from Direction makes it fly left.
-		mainTransform.Translate(Vector3.right * direct * Time.deltaTime);
+		mainTransform.Translate(Vector3.right * speed * Time.deltaTime);
 
 		// Recycled once it leaves x in -100..100.
 		if (mainTransform.position.x > 100 || mainTransform.position.x < -100)
