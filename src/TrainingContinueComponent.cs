@@ -31,7 +31,7 @@ public class TrainingContinueComponent : ComponentObject
     {
         // The stored flag means training has already been done; when it is "True" the component
         // removes itself and touches nothing else in the scene.
-        IsTraining = DataSystem.GetVariable("IsTraining", "False") == "True" ? true : false;
+        IsTraining = DataSystem.GetVariable("IsTraining", "False") == "True";
         if (!IsTraining)
         {
             blackPlane.SetActive(true);
