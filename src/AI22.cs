@@ -153,9 +153,8 @@ public class AI22 : RootSpell
 
     public override void UseSpell(string nameHero)
     {
-        // The server sends the duration in milliseconds; despite the name, this value is in
-        // seconds.
-        float milisec = WorkingMessage.server.getMessage.data.duration / 1000.0f;
+        // The server sends the duration in milliseconds; this value is in seconds.
+        float seconds = WorkingMessage.server.getMessage.data.duration / 1000.0f;
         mainSource.Play();
         if (WorkingMessage.server.getMessage.isPlayer)
         {
@@ -164,7 +163,7 @@ public class AI22 : RootSpell
                 cartsComponent[i].enabled = true;
                 // Half a second is taken off so the cards unblock in step with the 0.5 s start
                 // delay used for the opponent.
-                cartsComponent[i].BlockedCrisis(milisec - 0.5f);
+                cartsComponent[i].BlockedCrisis(seconds - 0.5f);
             }
         }
         else
@@ -172,7 +171,7 @@ public class AI22 : RootSpell
             for (int i = 0; i < cartsComponent.Count; i++)
             {
                 cartsComponent[i].enabled = true;
-                cartsComponent[i].StartCrisis(0.5f, milisec - 0.5f);
+                cartsComponent[i].StartCrisis(0.5f, seconds - 0.5f);
             }
             objectTimer.SetActive(true);
             cartObject.SetActive(true);
@@ -184,7 +183,7 @@ public class AI22 : RootSpell
             widgetBlackSprite.alpha = 0.0f;
             IsActive = true;
             state = StateAnimation.Start;
-            fixedTime = Time.realtimeSinceStartup + milisec;
+            fixedTime = Time.realtimeSinceStartup + seconds;
             for (int i = 0; i < startDepths.Length; i++)
             {
                 // Lifts the overlay above the other UI; the original depths are restored when the
