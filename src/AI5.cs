@@ -3,7 +3,7 @@ using UnityEngine;
 public class AI5 : RootPerson
 {
     private const int COUNT_FIRE_PARTICLES = 2;
-    private GameObject[] particleSystems = new GameObject[COUNT_FIRE_PARTICLES];
+    private GameObject[] particleObjects = new GameObject[COUNT_FIRE_PARTICLES];
     private static GameObject blockText;
     [SerializeField]
     private AudioSource sourceFlame;
@@ -18,8 +18,8 @@ public class AI5 : RootPerson
         systemFire = GetComponentsInChildren<ParticleSystem>();
         for (int i = 0; i < COUNT_FIRE_PARTICLES; i++)
         {
-            particleSystems[i] = systemFire[i].gameObject;
-            particleSystems[i].SetActive(false);
+            particleObjects[i] = systemFire[i].gameObject;
+            particleObjects[i].SetActive(false);
         }
         // The pool is shared across instances through a static field, so only the first hero loads
         // and pools the prefab.
@@ -52,15 +52,15 @@ public class AI5 : RootPerson
     {
         if (heroState == HeroState.attack)
         {
-            if (!particleSystems[0].activeInHierarchy)
+            if (!particleObjects[0].activeInHierarchy)
             {
-                foreach (GameObject system in particleSystems)
+                foreach (GameObject system in particleObjects)
                     system.SetActive(true);
             }
         }
-        else if (particleSystems[0].activeInHierarchy)
+        else if (particleObjects[0].activeInHierarchy)
         {
-            foreach (GameObject system in particleSystems)
+            foreach (GameObject system in particleObjects)
                 system.SetActive(false);
         }
         if (heroState != HeroState.attack)
