@@ -20,7 +20,7 @@ public class CardRoot : ComponentObject
 	public UIWidget[] widgetObject;
 
 	protected int posInMassive;
-	protected string currentNull;
+	protected string frameSprite;
 	private Ray ray;
 	private RaycastHit[] hits;
 	
@@ -31,24 +31,24 @@ public class CardRoot : ComponentObject
 		// Fill runs from 0 to 1 as exp approaches expCards; for example exp 30 with expCards 120
 		// gives 0.25.
 		expSprite.fillAmount = (float)HeroesVariables.infoOfCart[posInMassive].exp / (float)HeroesVariables.expCards;
-		// A unique value outside 0 to 2 leaves currentNull as it was for the previous card shown
+		// A unique value outside 0 to 2 leaves frameSprite as it was for the previous card shown
 		// by this object.
 		switch (HeroesVariables.infoOfCart[posInMassive].unique)
 		{
 		case 0:
-			currentNull = "CartGreen";
+			frameSprite = "CartGreen";
 			break;
 		case 1:
-			currentNull = "CartBlue";
+			frameSprite = "CartBlue";
 			break;
 		case 2:
-			currentNull = "CartRed";
+			frameSprite = "CartRed";
 			break;
 		}
 		if(HeroesVariables.infoOfCart[posInMassive].IsSpell)
 		{
 			// Spells use a separate frame sprite and show no tree, cloth, health or damage values.
-			currentNull = "Spell" + currentNull;
+			frameSprite = "Spell" + frameSprite;
 			damage.text = (tree.text = cloth.text = health.text = string.Empty);
 		}
 		else
@@ -59,7 +59,7 @@ public class CardRoot : ComponentObject
 			damage.text = HeroesVariables.infoOfCart[posInMassive].damage.ToString();
 		}
 		mana.text = HeroesVariables.infoOfCart[posInMassive].mana.ToString();
-		mainSprite.spriteName = currentNull;
+		mainSprite.spriteName = frameSprite;
 		// The GameObject name, face sprite and name sprite all take the card id, so the name atlas
 		// must hold a sprite for every id.
 		name = (faceCart.spriteName = (nameCart.spriteName = HeroesVariables.AvailableCarts[posInMassive].ToString()));

@@ -20,7 +20,7 @@ public class CardStoreComponent : MonoBehaviour
 
     private int posInMassive;
 
-    private string currentNull;
+    private string frameSprite;
 
     void Awake()
     {
@@ -47,13 +47,13 @@ public class CardStoreComponent : MonoBehaviour
             switch (HeroesVariables.infoOfCart[posInMassive].unique)
             {
                 case 0:
-                    currentNull = "SpellCartGreen";
+                    frameSprite = "SpellCartGreen";
                     break;
                 case 1:
-                    currentNull = "SpellCartBlue";
+                    frameSprite = "SpellCartBlue";
                     break;
                 case 2:
-                    currentNull = "SpellCartRed";
+                    frameSprite = "SpellCartRed";
                     break;
             }
             // Spells show only mana. The other stats are cleared so a reused view keeps no earlier
@@ -65,13 +65,13 @@ public class CardStoreComponent : MonoBehaviour
             switch (HeroesVariables.infoOfCart[posInMassive].unique)
             {
                     case 0:
-                    currentNull = "CartGreen";
+                    frameSprite = "CartGreen";
                     break;
                 case 1:
-                    currentNull = "CartBlue";
+                    frameSprite = "CartBlue";
                     break;
                 case 2:
-                    currentNull = "CartRed";
+                    frameSprite = "CartRed";
                     break;
             }
             tree.text = HeroesVariables.infoOfCart[posInMassive].tree.ToString();
@@ -80,7 +80,7 @@ public class CardStoreComponent : MonoBehaviour
             damage.text = HeroesVariables.infoOfCart[posInMassive].damage.ToString();
         }
         mana.text = HeroesVariables.infoOfCart[posInMassive].mana.ToString();
-        mainSprite.spriteName = currentNull;
+        mainSprite.spriteName = frameSprite;
         // AvailableCarts and infoOfCart must be indexed in step. The card id names the GameObject
         // and both sprites, so atlases need sprites named by id.
         string nameSprite = HeroesVariables.AvailableCarts[posInMassive].ToString();

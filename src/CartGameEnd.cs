@@ -22,7 +22,7 @@ public class CartGameEnd : ComponentObject
 
     private int posInMassive;
 
-    private string currentNull;
+    private string frameSprite;
 
     private float speed;
 
@@ -57,13 +57,13 @@ public class CartGameEnd : ComponentObject
         switch(HeroesVariables.infoOfCart[posInMassive].unique)
         {
             case 0: 
-                currentNull =  "CartGreen";
+                frameSprite =  "CartGreen";
                 break;
             case 1:
-                currentNull = "CartBlue";
+                frameSprite = "CartBlue";
                 break;
             case 2:
-                currentNull = "CartRed";
+                frameSprite = "CartRed";
                 break;
 
         }
@@ -71,7 +71,7 @@ public class CartGameEnd : ComponentObject
         {
             // A spell uses the "Spell" frame variant and shows no unit stats, but it still shows
             // mana.
-            currentNull = "Spell" + currentNull;
+            frameSprite = "Spell" + frameSprite;
             damage.text = health.text = cloth.text = tree.text = string.Empty;
         }
         else
@@ -83,7 +83,7 @@ public class CartGameEnd : ComponentObject
         }
         
         mana.text = HeroesVariables.infoOfCart[posInMassive].mana.ToString();
-        mainSprite.spriteName = currentNull;
+        mainSprite.spriteName = frameSprite;
         // The card id names the face and name sprites as well as the GameObject itself.
         faceCart.spriteName = nameCart.spriteName = base.name = HeroesVariables.AvailableCarts[posInMassive].ToString();
         // Experience over the per-level threshold gives the fill.

@@ -56,7 +56,7 @@ public class UpgradeCart : ComponentObject
 	UpdateMessage updateMessage = new UpdateMessage();
 	int posInMassive;
 	int UpgradeTo;
-	string currentNull;
+	string frameSprite;
 	CartInfo information;
 	Dictionary<int, CartUpdate> UpdateInfo;
 
@@ -112,21 +112,21 @@ public class UpgradeCart : ComponentObject
 		switch(HeroesVariables.infoOfCart[posInMassive].unique)
 		{
 			case 0:
-				currentNull = "CartGreen";
+				frameSprite = "CartGreen";
 				break;
 				
 			case 1:
-				currentNull = "CartBlue";
+				frameSprite = "CartBlue";
 				break;
 				
 			case 2:
-				currentNull = "CartRed";
+				frameSprite = "CartRed";
 				break;
 		}
 		
 		if(HeroesVariables.infoOfCart[posInMassive].IsSpell)
 		{
-			currentNull = "Spell" + currentNull;
+			frameSprite = "Spell" + frameSprite;
 			damage.text = string.Empty;
 			health.text = string.Empty;
 			cloth.text = string.Empty;
@@ -141,7 +141,7 @@ public class UpgradeCart : ComponentObject
 		}
 		
 		mana.text = HeroesVariables.infoOfCart[posInMassive].mana.ToString();
-		spriteCart.spriteName = currentNull;
+		spriteCart.spriteName = frameSprite;
 		// This assignment also renames this component's GameObject to the card id.
 		string nameSprite = name = HeroesVariables.AvailableCarts[posInMassive].ToString();
 		nameCart.spriteName = nameSprite;
