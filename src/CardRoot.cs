@@ -30,7 +30,7 @@ public class CardRoot : ComponentObject
 		nameCart.atlas = Menu.atlasLaunguage[Localization.language];
 		// Fill runs from 0 to 1 as exp approaches expCards; for example exp 30 with expCards 120
 		// gives 0.25.
-		expSprite.fillAmount = (float)HeroesVariables.infoOfCart[posInMassive].exp / (float)HeroesVariables.expCards;
+		expSprite.fillAmount = (float)HeroesVariables.infoOfCart[posInMassive].exp / HeroesVariables.expCards;
 		// A unique value outside 0 to 2 leaves frameSprite as it was for the previous card shown
 		// by this object.
 		switch (HeroesVariables.infoOfCart[posInMassive].unique)

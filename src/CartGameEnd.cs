@@ -85,7 +85,7 @@ public class CartGameEnd : ComponentObject
         mana.text = HeroesVariables.infoOfCart[posInMassive].mana.ToString();
         mainSprite.spriteName = frameSprite;
         // The card id names the face and name sprites as well as the GameObject itself.
-        faceCart.spriteName = nameCart.spriteName = base.name = HeroesVariables.AvailableCarts[posInMassive].ToString();
+        faceCart.spriteName = nameCart.spriteName = name = HeroesVariables.AvailableCarts[posInMassive].ToString();
         // Experience over the per-level threshold gives the fill.
         expSprite.fillAmount = (float)HeroesVariables.infoOfCart[posInMassive].exp / HeroesVariables.expCards;
         level.text = HeroesVariables.infoOfCart[posInMassive].level.ToString();
