@@ -302,8 +302,8 @@ public class UpgradeCart : ComponentObject
 	/// </summary>
 	public void StartSell()
 	{
-		int count = costSellCard[(int)HeroesVariables.infoOfCart[posInMassive].unique];
-		areYouSellCard.text = Localization.Get("areYouSold") + " " + count + " " + Localization.Get("silver") + "?";
+		int sellPrice = costSellCard[HeroesVariables.infoOfCart[posInMassive].unique];
+		areYouSellCard.text = Localization.Get("areYouSold") + " " + sellPrice + " " + Localization.Get("silver") + "?";
 	}
 	
 	public void SellCard()
