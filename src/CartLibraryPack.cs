@@ -132,7 +132,7 @@ public class CartLibraryPack : CardRoot
         else
         {
             scrollView.Scroll(0.01f);
-			component.RemoveRepeateCard(posInMassive);
+			component.RemoveRepeatCard(posInMassive);
         }
     }
 

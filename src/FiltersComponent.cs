@@ -23,9 +23,9 @@ public class FiltersComponent : ComponentObject
     private List<int> uniqueCart = new List<int>();
     private List<int> heroCart = new List<int>();
     private List<int> spellCart = new List<int>();
-    private List<int> repeateCards = new List<int>();
+    private List<int> repeatCards = new List<int>();
     private List<int> cartHave = new List<int>();
-    private List<int> repeateCardCurrent = new List<int>();
+    private List<int> repeatCardCurrent = new List<int>();
 
     private Transform gridTransform;
     private Transform rootTransform;
@@ -38,9 +38,9 @@ public class FiltersComponent : ComponentObject
     uniqueName = "button_red_",
     heroName = "heroes_",
     spellName = "spells_",
-    repeateName = "same_";
+    repeatName = "same_";
 
-    private Dictionary<int, int> maxRepeateCard = new Dictionary<int, int>();
+    private Dictionary<int, int> maxRepeatCard = new Dictionary<int, int>();
 
     public UIButton repeatCardButton1;
     public UIButton repeatCardButton2;
@@ -165,23 +165,23 @@ public class FiltersComponent : ComponentObject
         InRepeat = !InRepeat;
         if (InRepeat)
         {
-            UIButton.current.normalSprite = repeateName + "on";
+            UIButton.current.normalSprite = repeatName + "on";
         }
         else
         {
-            UIButton.current.normalSprite = repeateName + "off";
+            UIButton.current.normalSprite = repeatName + "off";
         }
         for (int i = 0; i < transformCart.Count; i++)
         {
-            FilterRepeateCards(i);
+            FilterRepeatCards(i);
         }
         // Switching the duplicate filter back on drops the per-id best-copy table, so the next
         // switch off rebuilds it from scratch.
         if (InRepeat)
         {
             cartHave.Clear();
-            repeateCardCurrent.Clear();
-            maxRepeateCard.Clear();
+            repeatCardCurrent.Clear();
+            maxRepeatCard.Clear();
         }
     }
 
@@ -190,22 +190,22 @@ public class FiltersComponent : ComponentObject
         InRepeat = repeat;
         if (InRepeat)
         {
-            repeatCardButton1.normalSprite = repeatCardButton2.normalSprite = repeateName + "on";
+            repeatCardButton1.normalSprite = repeatCardButton2.normalSprite = repeatName + "on";
         }
         else
         {
-            repeatCardButton1.normalSprite = repeatCardButton2.normalSprite = repeateName + "off";
+            repeatCardButton1.normalSprite = repeatCardButton2.normalSprite = repeatName + "off";
         }
 
         for (int i = 0; i < transformCart.Count; i++)
         {
-            FilterRepeateCards(i);
+            FilterRepeatCards(i);
         }
         if (InRepeat)
         {
             cartHave.Clear();
-            repeateCardCurrent.Clear();
-            maxRepeateCard.Clear();
+            repeatCardCurrent.Clear();
+            maxRepeatCard.Clear();
         }
     }
 	
@@ -235,7 +235,7 @@ public class FiltersComponent : ComponentObject
 		{
 			FilterSpell(pos);
 		}
-		FilterRepeateCards(pos);
+		FilterRepeatCards(pos);
 	}
 
     private void FilterSimple(int i)
@@ -252,7 +252,7 @@ public class FiltersComponent : ComponentObject
 		
             if (!IsSimple)
             {
-                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeateCards.Contains(i))
+                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].gameObject.SetActive(false);
                     // Hidden cards are moved under the UI root so the grid no longer lays them
@@ -265,7 +265,7 @@ public class FiltersComponent : ComponentObject
             }
             else
             {
-                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeateCards.Contains(i))
+                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].parent = gridTransform;
                     transformCart[i].gameObject.SetActive(true);
@@ -290,7 +290,7 @@ public class FiltersComponent : ComponentObject
         {
             if (!IsFew)
             {
-                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeateCards.Contains(i))
+                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].gameObject.SetActive(false);
                     transformCart[i].parent = rootTransform;
@@ -302,7 +302,7 @@ public class FiltersComponent : ComponentObject
             }
             else
             {
-                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeateCards.Contains(i))
+                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].parent = gridTransform;
                     transformCart[i].gameObject.SetActive(true);
@@ -331,7 +331,7 @@ public class FiltersComponent : ComponentObject
         {
             if (!IsUnique)
             {
-                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeateCards.Contains(i))
+                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].gameObject.SetActive(false);
                     transformCart[i].parent = rootTransform;
@@ -341,7 +341,7 @@ public class FiltersComponent : ComponentObject
             }
             else
             {
-                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeateCards.Contains(i))
+                if (!heroCart.Contains(i) && !spellCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].parent = gridTransform;
                     transformCart[i].gameObject.SetActive(true);
@@ -364,7 +364,7 @@ public class FiltersComponent : ComponentObject
         {
             if (!IsHero)
             {
-                if (!simpleCart.Contains(i) && !fewCart.Contains(i) && !uniqueCart.Contains(i) && !repeateCards.Contains(i))
+                if (!simpleCart.Contains(i) && !fewCart.Contains(i) && !uniqueCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].gameObject.SetActive(false);
                     transformCart[i].parent = rootTransform;
@@ -374,7 +374,7 @@ public class FiltersComponent : ComponentObject
             }
             else
             {
-                if (!simpleCart.Contains(i) && !fewCart.Contains(i) && !uniqueCart.Contains(i) && !repeateCards.Contains(i))
+                if (!simpleCart.Contains(i) && !fewCart.Contains(i) && !uniqueCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].parent = gridTransform;
                     transformCart[i].gameObject.SetActive(true);
@@ -397,7 +397,7 @@ public class FiltersComponent : ComponentObject
         {
             if (!IsSpell)
             {
-                if (!simpleCart.Contains(i) && !fewCart.Contains(i) && !uniqueCart.Contains(i) && !repeateCards.Contains(i))
+                if (!simpleCart.Contains(i) && !fewCart.Contains(i) && !uniqueCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].gameObject.SetActive(false);
                     transformCart[i].parent = rootTransform;
@@ -407,7 +407,7 @@ public class FiltersComponent : ComponentObject
             }
             else
             {
-                if (!simpleCart.Contains(i) && !fewCart.Contains(i) && !uniqueCart.Contains(i) && !repeateCards.Contains(i))
+                if (!simpleCart.Contains(i) && !fewCart.Contains(i) && !uniqueCart.Contains(i) && !repeatCards.Contains(i))
                 {
                     transformCart[i].parent = gridTransform;
                     transformCart[i].gameObject.SetActive(true);
@@ -420,9 +420,9 @@ public class FiltersComponent : ComponentObject
 
     /// <summary>
     /// With duplicates hidden, keeps one copy per card id, the one with the highest level, or the
-    /// highest exp when levels tie, and hides the rest in repeateCards.
+    /// highest exp when levels tie, and hides the rest in repeatCards.
     /// </summary>
-    private void FilterRepeateCards(int i)
+    private void FilterRepeatCards(int i)
     {
         if (HeroesVariables.infoOfCart[i].IsSold)
         {
@@ -436,20 +436,20 @@ public class FiltersComponent : ComponentObject
             if (!InRepeat)
             {
                 // The first copy seen becomes the visible copy for its id.
-                if (!maxRepeateCard.ContainsKey(HeroesVariables.AvailableCarts[i]))
+                if (!maxRepeatCard.ContainsKey(HeroesVariables.AvailableCarts[i]))
                 {
-                    maxRepeateCard.Add(HeroesVariables.AvailableCarts[i], i);
+                    maxRepeatCard.Add(HeroesVariables.AvailableCarts[i], i);
                 }
-                else if (!maxRepeateCard.ContainsValue(i) && !repeateCards.Contains(i))
+                else if (!maxRepeatCard.ContainsValue(i) && !repeatCards.Contains(i))
                 {
-                    int positionMaxCart = maxRepeateCard[HeroesVariables.AvailableCarts[i]];
+                    int positionMaxCart = maxRepeatCard[HeroesVariables.AvailableCarts[i]];
                     if (HeroesVariables.infoOfCart[i].level > HeroesVariables.infoOfCart[positionMaxCart].level)
                     {
                         transformCart[positionMaxCart].gameObject.SetActive(false);
                         transformCart[positionMaxCart].parent = rootTransform;
                         transformCart[positionMaxCart].localPosition = Vector3.right * 1000;
-                        repeateCards.Add(maxRepeateCard[HeroesVariables.AvailableCarts[i]]);
-                        maxRepeateCard[HeroesVariables.AvailableCarts[i]] = i;
+                        repeatCards.Add(maxRepeatCard[HeroesVariables.AvailableCarts[i]]);
+                        maxRepeatCard[HeroesVariables.AvailableCarts[i]] = i;
                     }
                     else if (HeroesVariables.infoOfCart[i].level == HeroesVariables.infoOfCart[positionMaxCart].level)
                     {
@@ -458,15 +458,15 @@ public class FiltersComponent : ComponentObject
                             transformCart[positionMaxCart].gameObject.SetActive(false);
                             transformCart[positionMaxCart].parent = rootTransform;
                             transformCart[positionMaxCart].localPosition = Vector3.right * 1000;
-                            repeateCards.Add(maxRepeateCard[HeroesVariables.AvailableCarts[i]]);
-                            maxRepeateCard[HeroesVariables.AvailableCarts[i]] = i;
+                            repeatCards.Add(maxRepeatCard[HeroesVariables.AvailableCarts[i]]);
+                            maxRepeatCard[HeroesVariables.AvailableCarts[i]] = i;
                         }
                         else
                         {
                             transformCart[i].gameObject.SetActive(false);
                             transformCart[i].parent = rootTransform;
                             transformCart[i].localPosition = Vector3.right * 1000;
-                            repeateCards.Add(i);
+                            repeatCards.Add(i);
                         }
                     }
                     else
@@ -474,7 +474,7 @@ public class FiltersComponent : ComponentObject
                         transformCart[i].gameObject.SetActive(false);
                         transformCart[i].parent = rootTransform;
                         transformCart[i].localPosition = Vector3.right * 1000;
-                        repeateCards.Add(i);
+                        repeatCards.Add(i);
                     }
                 }
             }
@@ -482,7 +482,7 @@ public class FiltersComponent : ComponentObject
             {
                 // When duplicates are shown again, a copy reappears only if no type or rarity
                 // filter still hides it.
-                if (repeateCards.Contains(i))
+                if (repeatCards.Contains(i))
                 {
                     if (!heroCart.Contains(i) && !spellCart.Contains(i) && !simpleCart.Contains(i) && !fewCart.Contains(i) && !uniqueCart.Contains(i))
                     {
@@ -490,22 +490,22 @@ public class FiltersComponent : ComponentObject
                         transformCart[i].gameObject.SetActive(true);
 						transformCart[i].SendMessage("ChangeParent");
                     }
-                    repeateCards.Remove(i);
+                    repeatCards.Remove(i);
                 }
             }
         }
     }
 	
-	public void RemoveRepeateCard(int i)
+	public void RemoveRepeatCard(int i)
 	{
 		if (HeroesVariables.infoOfCart[i].IsSold)
         {
             return;
         }
 		
-        if(!InRepeat && repeateCardCurrent.Contains(i))
+        if(!InRepeat && repeatCardCurrent.Contains(i))
 		{
-			repeateCardCurrent.Remove(i);
+			repeatCardCurrent.Remove(i);
 			cartHave.Remove(HeroesVariables.AvailableCarts[i]);
 		}
 	}

@@ -142,7 +142,7 @@ public class PreBattleCart : CardRoot
 		else
 		{
 			scrollView.Scroll(0.01f);
-			component.RemoveRepeateCard(posInMassive);
+			component.RemoveRepeatCard(posInMassive);
 		}
 		
 	}
