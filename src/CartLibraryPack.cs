@@ -8,7 +8,7 @@ public class CartLibraryPack : CardRoot
     private bool isPress;
     private bool isSlot;
     private Transform slot;
-    private FiltersComponent component;
+    private FiltersComponent filters;
     private Transform parentSlot;
     private UIScrollView scrollView;
 
@@ -18,7 +18,7 @@ public class CartLibraryPack : CardRoot
     {
         SettingsModule.ComponentWindow.updateName += UpdateCartName;
         scrollView = CreatePackWindow.createPackComponent.scrollView;
-        component = CreatePackWindow.createPackComponent.ComponentFilter;
+        filters = CreatePackWindow.createPackComponent.ComponentFilter;
     }
 
     void OnDestroy()
@@ -127,12 +127,12 @@ public class CartLibraryPack : CardRoot
         // nudged so it refreshes.
         if (!mainTransform.parent.CompareTag("Slot"))
         {
-			component.UpdateCart(posInMassive);
+			filters.UpdateCart(posInMassive);
         }
         else
         {
             scrollView.Scroll(0.01f);
-			component.RemoveRepeatCard(posInMassive);
+			filters.RemoveRepeatCard(posInMassive);
         }
     }
 

@@ -4,7 +4,7 @@ public class PreBattleCart : CardRoot
 {
 	Transform parentSlot;
 	Transform slot;
-    FiltersComponent component;
+    FiltersComponent filters;
 	UIScrollView scrollView;
 	bool isPress;
     bool isSlot;
@@ -12,7 +12,7 @@ public class PreBattleCart : CardRoot
 
 	void Awake()
 	{
-		component = PreBattleWindow.component.componentFilters;
+		filters = PreBattleWindow.component.componentFilters;
 		scrollView = PreBattleWindow.component.ScrollView;
 		SettingsModule.ComponentWindow.updateName += UpdateCartName;
 	}
@@ -136,13 +136,13 @@ public class PreBattleCart : CardRoot
 		
 		if(!mainTransform.parent.CompareTag("Slot"))
 		{
-			component.UpdateCart(posInMassive);
+			filters.UpdateCart(posInMassive);
 			
 		}
 		else
 		{
 			scrollView.Scroll(0.01f);
-			component.RemoveRepeatCard(posInMassive);
+			filters.RemoveRepeatCard(posInMassive);
 		}
 		
 	}
