@@ -73,8 +73,8 @@ public class SlotCart : SlotRoot {
         }
         if (paySlot != null)
             paySlot.gameObject.SetActive(false);
-        if (messages != null)
-            Destroy(messages);
+        if (payButton != null)
+            Destroy(payButton);
 
         MainSprite.spriteName = "empty_slot";
         tag = "Slot";
@@ -86,9 +86,9 @@ public class SlotCart : SlotRoot {
     public override void SetPayNumber(int number)
     {
         currentPay = number;
-        messages = GetComponent<UIButton>();
+        payButton = GetComponent<UIButton>();
         MainSprite.spriteName = "locked_slot";
-        messages.enabled = true;
+        payButton.enabled = true;
         if (goldLabel == null)
         {
             goldLabel = paySlot.FindChild("LabelGold").GetComponent<UILabel>();

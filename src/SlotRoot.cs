@@ -8,7 +8,7 @@ public class SlotRoot : ComponentObject
 {
     public Transform paySlot;
     protected UIDragDropContainer container;
-    protected UIButton messages;
+    protected UIButton payButton;
     protected UISprite mainSprite;
 
     protected static AudioClip[] clipInSlot = new AudioClip[3];
@@ -125,8 +125,8 @@ public class SlotRoot : ComponentObject
         }
         if (paySlot != null)
             paySlot.gameObject.SetActive(false);
-        if (messages != null)
-            Destroy(messages);
+        if (payButton != null)
+            Destroy(payButton);
 
         MainSprite.spriteName = "empty_slot";
         // The tag marks the slot as open for drops; SetPayNumber changes it to SlotLocked.
@@ -136,8 +136,8 @@ public class SlotRoot : ComponentObject
     public virtual void SetPayNumber(int number)
     {
         currentPay = number;
-        messages = GetComponent<UIButton>();
-        messages.enabled = true;
+        payButton = GetComponent<UIButton>();
+        payButton.enabled = true;
         MainSprite.spriteName = "locked_slot";
         paySlot.gameObject.SetActive(true);
         if (goldLabel == null)
