@@ -27,8 +27,8 @@ public class PreBattleWindow : WindowCardsRoot
 	Dictionary<UIButton, int> buttonsDeck = new Dictionary<UIButton, int>();
 	UIScrollView scrollView;
 	AudioSource EffectSource;
-	GameObject cartLoad;
-	GameObject pageLoad;
+	GameObject cartPrefab;
+	GameObject pagePrefab;
 	Transform slots;
 	Transform gridTransform;
 	Transform rootTransform;
@@ -47,7 +47,7 @@ public class PreBattleWindow : WindowCardsRoot
 	float fixedTime;
 	bool IsMultyBattle;
 	bool IsInit;
-	float TimeToBattle;
+	float countdownStart;
 
 	public Transform TransformCart
 	{
@@ -93,15 +93,15 @@ public class PreBattleWindow : WindowCardsRoot
 	{		
 		buttonApply = applyButton.GetComponent<UIButton>();
 		spriteApply = applyButton.GetComponent<UISprite>();
-		cartLoad = Resources.Load("Prefabs/SpriteCart") as GameObject;
-		pageLoad = Resources.Load("Prefabs/Page") as GameObject;
+		cartPrefab = Resources.Load("Prefabs/SpriteCart") as GameObject;
+		pagePrefab = Resources.Load("Prefabs/Page") as GameObject;
 		
 		// Set before cards are created, because PreBattleCart.Awake reads
 		// PreBattleWindow.component.
 		component = this;
 		scrollView = GetComponentInChildren<UIScrollView>();
 		gridTransform = gridCarts.transform;
-		slots = transform.FindChild("Slots").transform;
+		slots = transform.FindChild("Slots");
         rootTransform = UIRoot.list[0].transform;
 
 		// Nine slots: the first AvailableSlots are open, the next AmountPaySlots are for sale, the
@@ -132,7 +132,7 @@ public class PreBattleWindow : WindowCardsRoot
 			{
 				// Sold cards get a placeholder so InstCarts stays aligned with infoOfCart indexes
 				// used elsewhere.
-				InstCarts.Add(NGUITools.AddChild(gridCarts.gameObject, cartLoad).GetComponent<PreBattleCart>());
+				InstCarts.Add(NGUITools.AddChild(gridCarts.gameObject, cartPrefab).GetComponent<PreBattleCart>());
 				cartTransform.Add(InstCarts[i].transform);
 				
 				if(minDepth == int.MinValue)
@@ -167,7 +167,7 @@ public class PreBattleWindow : WindowCardsRoot
 		
 		for(int i = 0; i < countPage; i++)
 		{
-			pagesActive.Add(NGUITools.AddChild(gridPage.gameObject, pageLoad));
+			pagesActive.Add(NGUITools.AddChild(gridPage.gameObject, pagePrefab));
 		}
 		
 		lbPages.UpdatePages();
@@ -207,7 +207,7 @@ public class PreBattleWindow : WindowCardsRoot
 		filtersMulty2.SetActive(true);
 		timeLabel.enabled = true;
 		timeLabel.text = "120";
-		TimeToBattle = Time.realtimeSinceStartup;
+		countdownStart = Time.realtimeSinceStartup;
 		IsMultyBattle = true;
 	}
 
@@ -320,7 +320,7 @@ public class PreBattleWindow : WindowCardsRoot
 	{
 		for(int i = 0; i < cards.Length; i++)
 		{
-			InstCarts.Add(NGUITools.AddChild(gridCarts.gameObject, cartLoad).GetComponent<PreBattleCart>());
+			InstCarts.Add(NGUITools.AddChild(gridCarts.gameObject, cartPrefab).GetComponent<PreBattleCart>());
 			cartTransform.Add(InstCarts[InstCarts.Count - 1].transform);
 			
 			InstCarts[InstCarts.Count - 1].PosInMassive(cards[i]);
@@ -464,7 +464,7 @@ public class PreBattleWindow : WindowCardsRoot
 			if(IsMultyBattle)
 			{
 				// Remaining seconds, clamped at 0: 35 s after start the label shows 85.
-				int timer = (int)(120 - (Time.realtimeSinceStartup - TimeToBattle));
+				int timer = (int)(120 - (Time.realtimeSinceStartup - countdownStart));
 				
 				if(timer < 0)
 				{
@@ -486,7 +486,7 @@ public class PreBattleWindow : WindowCardsRoot
 			{
 				for(int i = countPage - pagesActive.Count; i > 0; i--)
 				{
-					pagesActive.Add(NGUITools.AddChild(gridPage.gameObject, pageLoad));
+					pagesActive.Add(NGUITools.AddChild(gridPage.gameObject, pagePrefab));
 				}
 				
 				gridPage.repositionNow = true;
