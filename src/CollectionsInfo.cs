@@ -142,14 +142,14 @@ public class CollectionsInfo : MonoBehaviour
             InitObject(gridThirdPack, idThirdPack[i], prefabThirdPack);
         }
     }
-    private void InitObject(GameObject grid, int card, GameObject objectCard)
+    private void InitObject(GameObject grid, int cardId, GameObject cardPrefab)
     {
         // The prefab's scale is kept because AddChild may reset the child's scale under the grid.
-        Vector3 previousScale = objectCard.transform.localScale;
-        GameObject cardObject = NGUITools.AddChild(grid, objectCard);
+        Vector3 previousScale = cardPrefab.transform.localScale;
+        GameObject cardObject = NGUITools.AddChild(grid, cardPrefab);
         InfoCartComponent comp = cardObject.GetComponent<InfoCartComponent>();
 		comp.transform.localScale = previousScale;
-        comp.SetHeroID(card.ToString());
+        comp.SetHeroID(cardId.ToString());
         // The card component is disabled after setting the id, so these cards are display-only.
         comp.enabled = false;
     }
