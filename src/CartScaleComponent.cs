@@ -23,9 +23,9 @@ public class CartScaleComponent : MonoBehaviour
     
     private Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
     
-    private int changeDepth = 6;
+    private int depthRaise = 6;
     
-    private UIWidget[] spritesComponent;
+    private UIWidget[] widgets;
     
     private int[] depths;
 
@@ -47,13 +47,13 @@ public class CartScaleComponent : MonoBehaviour
 
     private void Start()
     {
-        spritesComponent = GetComponentsInChildren<UIWidget>();
-        depths = new int[spritesComponent.Length];
+        widgets = GetComponentsInChildren<UIWidget>();
+        depths = new int[widgets.Length];
         for (int i = 0; i < depths.Length; i++) 
         {
             // Original depths are recorded once. Every later change is relative to these values,
             // so the raised depth never accumulates.
-            depths[i] = spritesComponent[i].depth;
+            depths[i] = widgets[i].depth;
         }
         if (!mStarted)
         {
@@ -96,7 +96,7 @@ public class CartScaleComponent : MonoBehaviour
             for(int i = 0; i < depths.Length; i++)
             {
                 // Each press toggles between the original depth and the raised depth.
-                spritesComponent[i].depth = spritesComponent[i].depth == depths[i] + changeDepth ?depths[i]: depths[i] + changeDepth;
+                widgets[i].depth = widgets[i].depth == depths[i] + depthRaise ?depths[i]: depths[i] + depthRaise;
             }
         }
         
@@ -114,7 +114,7 @@ public class CartScaleComponent : MonoBehaviour
         {
             for (int i = 0; i < depths.Length; i++)
             {
-                spritesComponent[i].depth = isOver ? depths[i] + changeDepth : depths[i];
+                widgets[i].depth = isOver ? depths[i] + depthRaise : depths[i];
             }
         }
         if (enabled)
@@ -134,7 +134,7 @@ public class CartScaleComponent : MonoBehaviour
         {
             for (int i = 0; i < depths.Length; i++)
             {
-                spritesComponent[i].depth = depths[i];
+                widgets[i].depth = depths[i];
             }
         }
         TweenScale.Begin(tweenTarget.gameObject, duration, mScale).method = UITweener.Method.EaseInOut;
