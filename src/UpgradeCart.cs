@@ -58,7 +58,7 @@ public class UpgradeCart : ComponentObject
 	int UpgradeTo;
 	string frameSprite;
 	CartInfo information;
-	Dictionary<int, CartUpdate> UpdateInfo;
+	Dictionary<int, CartUpdate> levelUpgrades;
 
 	/// <summary>
 	/// Subscribes to the name and card-info events; nothing here unsubscribes, so the handlers stay
@@ -148,7 +148,7 @@ public class UpgradeCart : ComponentObject
 		faceCart.spriteName = nameSprite;
 		
 		information = HeroesVariables.infoOfCart[posInMassive];
-		UpdateInfo = HeroesVariables.UpdateCarts[posInMassive];
+		levelUpgrades = HeroesVariables.UpdateCarts[posInMassive];
 		
 		labelGold.text = GameVariables.variables.Gold.ToString();
 		labelSilver.text = GameVariables.variables.Silver.ToString();		
@@ -177,25 +177,25 @@ public class UpgradeCart : ComponentObject
 		// card gets UpgradeTo 11 and takes the max-level branch.
 		if(UpgradeTo < HeroesVariables.levelCards + 1)
 		{
-			bool isHero = UpdateInfo[UpgradeTo].IsHero;
+			bool isHero = levelUpgrades[UpgradeTo].IsHero;
 			objectHero.SetActive(isHero);
 			objectSpell.SetActive(!isHero);
 		
 			if(isHero)
 			{
 				oldMana.text = information.mana.ToString();
-				newMana.text = UpdateInfo[UpgradeTo].nextMana.ToString();
+				newMana.text = levelUpgrades[UpgradeTo].nextMana.ToString();
 				
 				oldCloth.text = information.cloth.ToString();
-				newCloth.text = UpdateInfo[UpgradeTo].nextCloth.ToString();
+				newCloth.text = levelUpgrades[UpgradeTo].nextCloth.ToString();
 				
 				oldTree.text = information.tree.ToString();
-				newTree.text = UpdateInfo[UpgradeTo].nextTree.ToString();
+				newTree.text = levelUpgrades[UpgradeTo].nextTree.ToString();
 			}
 			else
 			{
 				oldManaSpell.text = information.mana.ToString();
-				newManaSpell.text = UpdateInfo[UpgradeTo].nextMana.ToString();
+				newManaSpell.text = levelUpgrades[UpgradeTo].nextMana.ToString();
 			}
 			
 			// Cost lookup is by rarity, then by the target level as a string key.
