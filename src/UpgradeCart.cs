@@ -56,9 +56,9 @@ public class UpgradeCart : ComponentObject
 	UpdateMessage updateMessage = new UpdateMessage();
 	int posInMassive;
 	int UpgradeTo;
-	string currentNull;
+	string frameSprite;
 	CartInfo information;
-	Dictionary<int, CartUpdate> UpdateInfo;
+	Dictionary<int, CartUpdate> levelUpgrades;
 
 	/// <summary>
 	/// Subscribes to the name and card-info events; nothing here unsubscribes, so the handlers stay
@@ -112,21 +112,21 @@ public class UpgradeCart : ComponentObject
 		switch(HeroesVariables.infoOfCart[posInMassive].unique)
 		{
 			case 0:
-				currentNull = "CartGreen";
+				frameSprite = "CartGreen";
 				break;
 				
 			case 1:
-				currentNull = "CartBlue";
+				frameSprite = "CartBlue";
 				break;
 				
 			case 2:
-				currentNull = "CartRed";
+				frameSprite = "CartRed";
 				break;
 		}
 		
 		if(HeroesVariables.infoOfCart[posInMassive].IsSpell)
 		{
-			currentNull = "Spell" + currentNull;
+			frameSprite = "Spell" + frameSprite;
 			damage.text = string.Empty;
 			health.text = string.Empty;
 			cloth.text = string.Empty;
@@ -141,14 +141,14 @@ public class UpgradeCart : ComponentObject
 		}
 		
 		mana.text = HeroesVariables.infoOfCart[posInMassive].mana.ToString();
-		spriteCart.spriteName = currentNull;
+		spriteCart.spriteName = frameSprite;
 		// This assignment also renames this component's GameObject to the card id.
 		string nameSprite = name = HeroesVariables.AvailableCarts[posInMassive].ToString();
 		nameCart.spriteName = nameSprite;
 		faceCart.spriteName = nameSprite;
 		
 		information = HeroesVariables.infoOfCart[posInMassive];
-		UpdateInfo = HeroesVariables.UpdateCarts[posInMassive];
+		levelUpgrades = HeroesVariables.UpdateCarts[posInMassive];
 		
 		labelGold.text = GameVariables.variables.Gold.ToString();
 		labelSilver.text = GameVariables.variables.Silver.ToString();		
@@ -177,25 +177,25 @@ public class UpgradeCart : ComponentObject
 		// card gets UpgradeTo 11 and takes the max-level branch.
 		if(UpgradeTo < HeroesVariables.levelCards + 1)
 		{
-			bool isHero = UpdateInfo[UpgradeTo].IsHero;
+			bool isHero = levelUpgrades[UpgradeTo].IsHero;
 			objectHero.SetActive(isHero);
 			objectSpell.SetActive(!isHero);
 		
 			if(isHero)
 			{
 				oldMana.text = information.mana.ToString();
-				newMana.text = UpdateInfo[UpgradeTo].nextMana.ToString();
+				newMana.text = levelUpgrades[UpgradeTo].nextMana.ToString();
 				
 				oldCloth.text = information.cloth.ToString();
-				newCloth.text = UpdateInfo[UpgradeTo].nextCloth.ToString();
+				newCloth.text = levelUpgrades[UpgradeTo].nextCloth.ToString();
 				
 				oldTree.text = information.tree.ToString();
-				newTree.text = UpdateInfo[UpgradeTo].nextTree.ToString();
+				newTree.text = levelUpgrades[UpgradeTo].nextTree.ToString();
 			}
 			else
 			{
 				oldManaSpell.text = information.mana.ToString();
-				newManaSpell.text = UpdateInfo[UpgradeTo].nextMana.ToString();
+				newManaSpell.text = levelUpgrades[UpgradeTo].nextMana.ToString();
 			}
 			
 			// Cost lookup is by rarity, then by the target level as a string key.
@@ -302,8 +302,8 @@ public class UpgradeCart : ComponentObject
 	/// </summary>
 	public void StartSell()
 	{
-		int count = costSellCard[(int)HeroesVariables.infoOfCart[posInMassive].unique];
-		areYouSellCard.text = Localization.Get("areYouSold") + " " + count + " " + Localization.Get("silver") + "?";
+		int sellPrice = costSellCard[HeroesVariables.infoOfCart[posInMassive].unique];
+		areYouSellCard.text = Localization.Get("areYouSold") + " " + sellPrice + " " + Localization.Get("silver") + "?";
 	}
 	
 	public void SellCard()
