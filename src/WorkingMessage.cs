@@ -71,8 +71,8 @@ public class WorkingMessage : MonoBehaviour
 	/// Bytes of a message not finished yet; they wait for the next read.
 	/// </summary>
 	private List<byte> allReadByte = new List<byte>();
-	private string jsonMessageWrite;
-	private string jsonMessageRead;
+	private string JsonMessageWrite;
+	private string JsonMessageRead;
 
 	private Dictionary<string, RootSpell> spellObject;
 	/// <summary>
@@ -156,7 +156,7 @@ public class WorkingMessage : MonoBehaviour
 		int end;
 		while ((end = allReadByte.IndexOf(0)) >= 0)
 		{
-			jsonMessageRead = Encoding.UTF8.GetString(allReadByte.GetRange(0, end).ToArray());
+			JsonMessageRead = Encoding.UTF8.GetString(allReadByte.GetRange(0, end).ToArray());
 			allReadByte.RemoveRange(0, end + 1);
 			GetMessage();
 		}
@@ -165,9 +165,9 @@ public class WorkingMessage : MonoBehaviour
 	public void SendOnServer(object message)
 	{
 		// The server splits messages on a zero byte, so every request ends with "\0".
-		jsonMessageWrite = JsonMapper.ToJson(message) + "\0";
-		Debug.Log(jsonMessageWrite);
-		dataWrite = Encoding.UTF8.GetBytes(jsonMessageWrite);
+		JsonMessageWrite = JsonMapper.ToJson(message) + "\0";
+		Debug.Log(JsonMessageWrite);
+		dataWrite = Encoding.UTF8.GetBytes(JsonMessageWrite);
 		stream.Write(dataWrite, 0, dataWrite.Length);
 	}
 
@@ -185,11 +185,11 @@ public class WorkingMessage : MonoBehaviour
 	#region Messages
 	void GetMessage()
 	{
-		getMessage = JsonMapper.ToObject<GettingMessage>(jsonMessageRead);
+		getMessage = JsonMapper.ToObject<GettingMessage>(JsonMessageRead);
 		// Frames come several times a second and are not written to the log.
 		if (getMessage._op != "frame")
 		{
-			Debug.Log(jsonMessageRead);
+			Debug.Log(JsonMessageRead);
 		}
 		// Refused requests (not enough resources and the like) change nothing.
 		if (getMessage._status != 200)
