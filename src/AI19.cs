@@ -24,9 +24,9 @@ public class AI19 : RootPerson
     override protected void AttackFunc()
     {
     	mainAnimation.CrossFade (KicksRandom[randKick]);
-    	// One lets the kick sound play once per swing: once past half the clip, rearmed below
-    	// half.
-    	if (Kicks > 0.5f && One) {
+    	// kickSoundReady lets the kick sound play once per swing: once past half the clip, rearmed
+    	// below half.
+    	if (Kicks > 0.5f && kickSoundReady) {
     		switch (randKick) {
     		case 0:
     			mainSource.clip = clipContainer [numberCart].ClipKick;
@@ -37,9 +37,9 @@ public class AI19 : RootPerson
     		}
 
     		mainSource.Play ();
-    		One = false;
-    	} else if (Kicks < 0.5f && !One) {
-    		One = true;
+    		kickSoundReady = false;
+    	} else if (Kicks < 0.5f && !kickSoundReady) {
+    		kickSoundReady = true;
     	}
 
     	if (Kicks > 0.8f) {		

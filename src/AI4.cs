@@ -4,22 +4,22 @@ public class AI4 : RootPerson
 {
 
     /// <summary>
-    /// The kick sound plays once per cycle when the animation passes its midpoint; One resets in
-    /// the first half so the next loop can sound again.
+    /// The kick sound plays once per cycle when the animation passes its midpoint; kickSoundReady
+    /// resets in the first half so the next loop can sound again.
     /// </summary>
     protected override void AttackFunc()
     {
         mainAnimation.CrossFade(KicksRandom[0]);
         Kicks = mainAnimation[KicksRandom[0]].normalizedTime;
-        if (Kicks > 0.5f && One)
+        if (Kicks > 0.5f && kickSoundReady)
         {
             mainSource.clip = clipContainer[numberCart].ClipKick;
             mainSource.Play();
-            One = false;
+            kickSoundReady = false;
         }
-        else if (Kicks < 0.5f && !One)
+        else if (Kicks < 0.5f && !kickSoundReady)
         {
-            One = true;
+            kickSoundReady = true;
         }
     }
 

@@ -26,7 +26,7 @@ public class RootPerson : ComponentObject
 	protected HeroState heroState;
 	protected int randKick;
 	protected float Kicks;
-	protected bool One = true;
+	protected bool kickSoundReady = true;
 	protected int numberCart = -1;
 
 	#endregion
@@ -148,15 +148,15 @@ public class RootPerson : ComponentObject
 	{
 		mainAnimation.CrossFade(KicksRandom[randKick]);
 		Kicks = mainAnimation[KicksRandom[randKick]].normalizedTime;
-		if (Kicks > 0.5f && One)
+		if (Kicks > 0.5f && kickSoundReady)
 		{
 			mainSource.clip = clipContainer[numberCart].ClipKick;
 			mainSource.Play();
-			One = false;
+			kickSoundReady = false;
 		}
-		else if (Kicks < 0.5f && !One)
+		else if (Kicks < 0.5f && !kickSoundReady)
 		{
-			One = true;
+			kickSoundReady = true;
 		}
 		if (Kicks > 0.8f)
 		{
