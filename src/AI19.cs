@@ -26,7 +26,7 @@ public class AI19 : RootPerson
     	mainAnimation.CrossFade (KicksRandom[randKick]);
     	// kickSoundReady lets the kick sound play once per swing: once past half the clip, rearmed
     	// below half.
-    	if (Kicks > 0.5f && kickSoundReady) {
+    	if (kickProgress > 0.5f && kickSoundReady) {
     		switch (randKick) {
     		case 0:
     			mainSource.clip = clipContainer [numberCart].ClipKick;
@@ -38,15 +38,15 @@ public class AI19 : RootPerson
 
     		mainSource.Play ();
     		kickSoundReady = false;
-    	} else if (Kicks < 0.5f && !kickSoundReady) {
+    	} else if (kickProgress < 0.5f && !kickSoundReady) {
     		kickSoundReady = true;
     	}
 
-    	if (Kicks > 0.8f) {		
+    	if (kickProgress > 0.8f) {		
     		// A new kick of two is picked near the end of a swing.
     		randKick = Random.Range (0, 2);			
     	}
-    	Kicks = mainAnimation [KicksRandom[randKick]].normalizedTime;
+    	kickProgress = mainAnimation [KicksRandom[randKick]].normalizedTime;
     }
 
     override protected void SpellFunc()

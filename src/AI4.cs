@@ -10,14 +10,14 @@ public class AI4 : RootPerson
     protected override void AttackFunc()
     {
         mainAnimation.CrossFade(KicksRandom[0]);
-        Kicks = mainAnimation[KicksRandom[0]].normalizedTime;
-        if (Kicks > 0.5f && kickSoundReady)
+        kickProgress = mainAnimation[KicksRandom[0]].normalizedTime;
+        if (kickProgress > 0.5f && kickSoundReady)
         {
             mainSource.clip = clipContainer[numberCart].ClipKick;
             mainSource.Play();
             kickSoundReady = false;
         }
-        else if (Kicks < 0.5f && !kickSoundReady)
+        else if (kickProgress < 0.5f && !kickSoundReady)
         {
             kickSoundReady = true;
         }

@@ -25,7 +25,7 @@ public class RootPerson : ComponentObject
 	protected Ray currentRay;
 	protected HeroState heroState;
 	protected int randKick;
-	protected float Kicks;
+	protected float kickProgress;
 	protected bool kickSoundReady = true;
 	protected int numberCart = -1;
 
@@ -147,18 +147,18 @@ public class RootPerson : ComponentObject
 	protected virtual void AttackFunc()
 	{
 		mainAnimation.CrossFade(KicksRandom[randKick]);
-		Kicks = mainAnimation[KicksRandom[randKick]].normalizedTime;
-		if (Kicks > 0.5f && kickSoundReady)
+		kickProgress = mainAnimation[KicksRandom[randKick]].normalizedTime;
+		if (kickProgress > 0.5f && kickSoundReady)
 		{
 			mainSource.clip = clipContainer[numberCart].ClipKick;
 			mainSource.Play();
 			kickSoundReady = false;
 		}
-		else if (Kicks < 0.5f && !kickSoundReady)
+		else if (kickProgress < 0.5f && !kickSoundReady)
 		{
 			kickSoundReady = true;
 		}
-		if (Kicks > 0.8f)
+		if (kickProgress > 0.8f)
 		{
 			randKick = Random.Range(0, KicksRandom.Length);
 		}
