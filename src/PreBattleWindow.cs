@@ -385,7 +385,7 @@ public class PreBattleWindow : WindowCardsRoot
 			
 			// The first training run is labeled "learn" until the IsTraining flag is stored as
 			// "True".
-			bool trainOnce = DataSystem.GetVariable("IsTraining", "False") == "True" ? true : false;
+			bool trainOnce = DataSystem.GetVariable("IsTraining", "False") == "True";
 			
 			if(SavedVariables.variables.IsTrain && !trainOnce)
 			{
